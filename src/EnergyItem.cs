@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EnergyItem : MonoBehaviour {
+
+    public UnityEngine.UI.Image Energy;
+}

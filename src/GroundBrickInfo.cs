@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty type with no fields or members.
+/// </summary>
+public class GroundBrickInfo  {
+    
+}
