@@ -92,7 +92,7 @@ public class CamreaControl : MonoBehaviour
             .Do();
     }
 
-    public void CameraBackToReday(Tween.CallBack call)
+    public void CameraBackToReday(Tween.CallBack call = null)
     {
         FollowClose();
 

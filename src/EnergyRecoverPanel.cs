@@ -166,7 +166,7 @@ public class EnergyRecoverPanel : Panel
 			Singleton<PanelManager>.Instance.ShowEnergyBuy(delegate
 			{
 				base.Show(rm);
-			}, back: true, delegate
+			}, backWhenBuy: true, delegate
 			{
 				if (playCallback != null)
 				{

@@ -100,7 +100,7 @@ public class FeedbackPanel : MonoBehaviour
 			array[i] = list[i];
 		}
 		User.SetLoveCountries(array);
-		SaveDataManager<PlayerDataManager>.Instance.SetFeedbackState(state: true);
+		SaveDataManager<PlayerDataManager>.Instance.SetFeedbackState(b: true);
 		Singleton<PanelManager>.Instance.ShowNotice(Singleton<TextManager>.Instance.Get("GanXieNinDeFanKui"));
 	}
 

@@ -431,7 +431,7 @@ public class GameUIControl : MonoBehaviour
                PanelGame.SetActive(false);
                BackToLevels();
            });
-        }, null, TextManager.Instance.Get("FanHuiDaoGuanqiaxuanze"));
+        }, null, TextManager.Instance.Get("FanHuiDaoGuanqiaxuanze"), TextManager.Instance.Get("QueDing"));
     }
 
     private void BackToLevels()

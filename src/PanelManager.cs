@@ -185,28 +185,28 @@ public void ShowEnergyBuy(Action callback, bool backWhenBuy = false, Action buyS
 #region 私有功能函数
 	void LoadCoinsPanel()
 	{
-		GameObject preObj = Instantiate(Resources.Load("Prefabs/CoinsPanel")) as GameObject;
+		GameObject preObj = MonoBehaviour.Instantiate(Resources.Load("Prefabs/CoinsPanel")) as GameObject;
 		preObj.name = "CoinsPanel";
 		coinsPanel = preObj.GetComponent<CoinsPanel>();
 	}
 
 	void LoadEnergyRecoverPanel()
 	{
-		GameObject preObj = Instantiate(Resources.Load("Prefabs/EnergyRecoverPanel")) as GameObject;
+		GameObject preObj = MonoBehaviour.Instantiate(Resources.Load("Prefabs/EnergyRecoverPanel")) as GameObject;
 		preObj.name = "EnergyPanel";
 		energyRecoverPanel = preObj.GetComponent<EnergyRecoverPanel>();
 	}
 
 	void LoadEnergyBuyPanel()
 	{
-		GameObject preObj = Instantiate(Resources.Load("Prefabs/EnergyBuyPanel")) as GameObject;
+		GameObject preObj = MonoBehaviour.Instantiate(Resources.Load("Prefabs/EnergyBuyPanel")) as GameObject;
 		preObj.name = "EnergyBuyPanel";
 		energyBuyPanel = preObj.GetComponent<EnergyBuyPanel>();
 	}
 
 	void LoadCoinsBuyPanel()
 	{
-		GameObject preObj = Instantiate(Resources.Load("Prefabs/CoinsBuyPanel")) as GameObject;
+		GameObject preObj = MonoBehaviour.Instantiate(Resources.Load("Prefabs/CoinsBuyPanel")) as GameObject;
 		preObj.name = "CoinsBuyPanel";
 		coinsBuyPanel = preObj.GetComponent<CoinsBuyPanel>();
 	}
@@ -225,11 +225,11 @@ public void ShowEnergyBuy(Action callback, bool backWhenBuy = false, Action buyS
 		GameObject preObj;
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            preObj = Instantiate(Resources.Load("Prefabs/SettingsPanel")) as GameObject;
+            preObj = MonoBehaviour.Instantiate(Resources.Load("Prefabs/SettingsPanel")) as GameObject;
         }
         else
         {
-            preObj = Instantiate(Resources.Load("Prefabs/SettingsPanelAndroid")) as GameObject;
+            preObj = MonoBehaviour.Instantiate(Resources.Load("Prefabs/SettingsPanelAndroid")) as GameObject;
         }
 		preObj.name = "SettingsPanel";
 		settingsPanel = preObj.GetComponent<SettingsPanel>();

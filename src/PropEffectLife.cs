@@ -44,7 +44,7 @@ public class PropEffectLife :PropEffect
             return;
         }
         // Outside normal play the chain ends and does not start again by itself.
-        if(GameState.NORMAL!=GameControl.GameState)
+        if(GameControl.STATE.PLAYING!=GameControl.GameState)
         {
             return;
         }

@@ -921,7 +921,7 @@ public class Role : MonoBehaviour {
         DieCube.SetActive(false);
     }
 
-    void HideDieCubes()
+    public void HideDieCubes()
     {
 
         for (int i = 0; i < 4; i++)

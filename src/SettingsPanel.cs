@@ -176,7 +176,7 @@ public class SettingsPanel : Panel
         InAppPurchase.Instance.RequestRestore(RestoreCallback);
 		Tween.Wait (1, delegate {
 			clickEnable = true;
-			Panel notice = Singleton<PanelManager>.Instance.ShowNotice(Singleton<TextManager>.Instance.Get("RestoreSuccess"));
+			Singleton<PanelManager>.Instance.ShowNotice(Singleton<TextManager>.Instance.Get("RestoreSuccess"));
 		});
 	}
 

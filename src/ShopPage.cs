@@ -255,7 +255,7 @@ public class ShopPage : MonoBehaviour {
 
 		txtBtnBuy.text = content;
 
-		if (Singleton<TextManager>.Instance.GetLanguage() == Language.ch) {
+		if (Singleton<TextManager>.Instance.GetLanguage() == Language.Chinese) {
 			txtName.text = GetCurrentSelectedRole().name;
 		} else {
 			txtName.text = GetCurrentSelectedRole().en;

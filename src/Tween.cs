@@ -309,7 +309,7 @@ public class Tween
         tween.SetPlanTime(time).SetCallBack(cb).Do();
         return tween;
     }
-    public static void ShowButton(Button btn, float Time, CallBack call, float alfa = 1f)
+    public static void ShowButton(Button btn, float Time, CallBack call = null, float alfa = 1f)
     {
         Color colorBegin = new Color(btn.image.color.r, btn.image.color.g, btn.image.color.b, 0f), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, alfa);
         btn.gameObject.SetActive(true);
@@ -322,7 +322,7 @@ public class Tween
             btn.transform.localScale = Vector3.one * (GetSinValue(fl) * 0.5f + fl);
         }).SetCallBack(call).Do();
     }
-    public static void HideButton(Button btn, float Time, CallBack call)
+    public static void HideButton(Button btn, float Time = 0.4f, CallBack call = null)
     {
         Color colorBegin = new Color(btn.image.color.r, btn.image.color.g, btn.image.color.b, btn.image.color.a), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, 0f);
         Tween t = new Tween();
@@ -337,7 +337,7 @@ public class Tween
             if (call != null) call();
         }).Do();
     }
-    public static void ShowPanel(GameObject panel, float Time, CallBack call)
+    public static void ShowPanel(GameObject panel, float Time = 0.4f, CallBack call = null)
     {
         MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>();
 
@@ -361,7 +361,7 @@ public class Tween
         }).SetCallBack(call).Do();
         panel.SetActive(true);
     }
-    public static void HidePanel(GameObject panel, float Time, CallBack call)
+    public static void HidePanel(GameObject panel, float Time, CallBack call = null)
     {
 
         MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>();
@@ -380,7 +380,7 @@ public class Tween
             if(call!=null)call();
         }).Do();
     }
-    public static void ShowUI(MaskableGraphic UI, float Time, CallBack call,float alfa=1f)
+    public static void ShowUI(MaskableGraphic UI, float Time, CallBack call = null,float alfa=1f)
     {
         Color colorBegin = new Color(UI.color.r, UI.color.g, UI.color.b, 0f), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, alfa);
         UI.gameObject.SetActive(true);
@@ -392,7 +392,7 @@ public class Tween
             UI.transform.localScale = Vector3.one * (Mathf.Sin(Mathf.PI*fl) * 0.5f + fl);
         }).SetCallBack(call).Do();
     }
-    public static void HideUI(MaskableGraphic UI, float Time, CallBack call)
+    public static void HideUI(MaskableGraphic UI, float Time, CallBack call = null)
     {
         Color colorBegin = new Color(UI.color.r,UI.color.g, UI.color.b, UI.color.a), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, 0f);
         Tween t = new Tween();

@@ -24,16 +24,3 @@ public enum Language
     Spanish = 4,
     Portuguese = 5,
 }
-
-/// <summary>
-/// 按钮类型
-/// </summary>
-public enum ButtonType
-{
-    //默认按钮
-    Button = 1,
-    //空壳按钮,面板可以响应的按钮
-    Panel = 1 << 1,
-    //选项卡类型的按钮
-    Toggle = 1 << 2,
-}

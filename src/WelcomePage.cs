@@ -828,7 +828,7 @@ public class WelcomePage : MonoBehaviour
             showUnlock = true;
         }
 
-        if (Singleton<TextManager>.Instance.GetLanguage() == Language.chinese)
+        if (Singleton<TextManager>.Instance.GetLanguage() == Language.Chinese)
         {
             txtName.text = role.name;
         }

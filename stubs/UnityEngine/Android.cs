@@ -1,0 +1,52 @@
+// Stand-in for Unity's engine: AndroidJavaClass/AndroidJavaObject and the game's Android activity (billing "Pay", "ShareMsg"), answering through SendMessage a frame later.
+using System;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject
+	{
+		public virtual void Call(string methodName, params object[] args)
+		{
+			Debug.LogWarning("AndroidJavaObject.Call " + methodName + " has no stand-in");
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		readonly string className;
+		public AndroidJavaClass(string className) { this.className = className; }
+
+		public T GetStatic<T>(string fieldName)
+		{
+			if (className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity")
+				return (T)(object)new AndroidActivity();
+			return default(T);
+		}
+	}
+
+	// The game's Android activity: billing answers unpaid ("") unless a test sets AnswerPaid; a
+	// share ends as its dialog closes. Both answer on the object named "InAppPurchase".
+	public class AndroidActivity : AndroidJavaObject
+	{
+		public static bool AnswerPaid;
+
+		public override void Call(string methodName, params object[] args)
+		{
+			if (methodName == "Pay")
+			{
+				string result = AnswerPaid ? (string)args[0] : "";
+				EngineHost.Later(1, () => Answer("AndroidBuy", result));
+			}
+			else if (methodName == "ShareMsg")
+				EngineHost.Later(1, () => Answer("AndroidShareEnd", null));
+			else
+				base.Call(methodName, args);
+		}
+
+		static void Answer(string method, string value)
+		{
+			GameObject go = GameObject.Find("InAppPurchase");
+			if (go != null) go.SendMessage(method, value);
+		}
+	}
+}
