@@ -55,12 +55,18 @@ public static class Host
 				EngineHost.Mouse(w[1], float.Parse(w[2]), float.Parse(w[3]));
 				EngineHost.Frame();
 				return "";
+			case "type":
+				Find(w[1]).GetComponent<InputField>().text = string.Join(" ", w.Skip(2));
+				EngineHost.Frame();
+				return "";
 			case "call":
 				return Call(Find(w[1]), w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
 			case "texts":
 				return Lines(EngineHost.AllObjects().Where(o => o.activeInHierarchy)
 					.SelectMany(o => o.GetComponents<Text>()).Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
-					.Select(t => PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n")));
+					.Select(t => PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n"))
+					.Concat(EngineHost.AllObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<InputField>())
+						.Where(f => f.enabled && f.text != "").Select(f => PathOf(f.transform) + ": [" + f.text + "]")));
 			case "show":
 				Transform root = Find(w[1]).transform;
 				return Lines(EngineHost.AllObjects().Where(o => o.activeInHierarchy && IsUnder(o.transform, root))
@@ -91,12 +97,27 @@ public static class Host
 		return type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
+	// A path may pick one of several same-named objects: "Grid/Button(Clone)#23/Text" is the 23rd.
 	static GameObject Find(string path)
 	{
-		GameObject obj = GameObject.Find(path);
+		GameObject obj = path.Contains('#') ? Nth(path) : GameObject.Find(path);
 		if (obj == null)
 		{
 			throw new ArgumentException("no active object " + path);
+		}
+		return obj;
+	}
+
+	static GameObject Nth(string path)
+	{
+		string[] p = path.Split('#', 2);
+		string[] rest = p[1].Split('/', 2);
+		GameObject obj = EngineHost.AllObjects().Where(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + p[0]))
+			.ElementAtOrDefault(int.Parse(rest[0]) - 1);
+		if (obj != null && rest.Length > 1)
+		{
+			Transform t = obj.transform.Find(rest[1]);
+			obj = t == null ? null : t.gameObject;
 		}
 		return obj;
 	}
