@@ -36,7 +36,8 @@ namespace UnityEngine
 			{
 				if (url.StartsWith("file://"))
 				{
-					data = await File.ReadAllBytesAsync(new Uri(url).LocalPath);
+					// Unity also reads "file:///" + an absolute path ("file:////tmp/a"), which Uri takes as a share.
+					data = await File.ReadAllBytesAsync(new Uri("file:///" + url.Substring(7).TrimStart('/')).LocalPath);
 					return;
 				}
 				HttpResponseMessage res = form == null
