@@ -71,7 +71,8 @@ public class Play : IDisposable
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsLiteral && !f.IsInitOnly)
+					// Of the readonly statics, the game's own objects (DataManager.GetCtrl()) are kept, to reset in place.
+					if (!f.IsLiteral && (!f.IsInitOnly || f.GetValue(null) is object v && v.GetType().Assembly == t.Assembly))
 					{
 						firstStatics[f] = f.GetValue(null);
 					}
@@ -80,7 +81,17 @@ public class Play : IDisposable
 		}
 		foreach (KeyValuePair<FieldInfo, object> f in firstStatics)
 		{
-			f.Key.SetValue(null, f.Value);
+			if (!f.Key.IsInitOnly)
+			{
+				f.Key.SetValue(null, f.Value);
+				continue;
+			}
+			// The same object for the whole process: its fields go back to those of a new one.
+			object fresh = Activator.CreateInstance(f.Value.GetType(), true);
+			foreach (FieldInfo i in f.Value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				i.SetValue(f.Value, i.GetValue(fresh));
+			}
 		}
 	}
 
