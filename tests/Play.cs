@@ -71,16 +71,38 @@ public class Play : IDisposable
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsLiteral && !f.IsInitOnly)
+					object value = f.IsLiteral ? null : f.GetValue(null);
+					if (!f.IsLiteral && (!f.IsInitOnly || value != null && value.GetType() == t && !t.IsValueType))
 					{
-						firstStatics[f] = f.GetValue(null);
+						firstStatics[f] = value;
 					}
 				}
 			}
 		}
 		foreach (KeyValuePair<FieldInfo, object> f in firstStatics)
 		{
-			f.Key.SetValue(null, f.Value);
+			if (f.Key.IsInitOnly)
+			{
+				Renew(f.Value);
+			}
+			else
+			{
+				f.Key.SetValue(null, f.Value);
+			}
+		}
+	}
+
+	// A readonly singleton (DataManager, MonsterManager, TweenManager...) stays the same object: its
+	// fields go back to those of a newly made one.
+	static void Renew(object single)
+	{
+		object fresh = Activator.CreateInstance(single.GetType(), true);
+		for (Type t = single.GetType(); t != null; t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				f.SetValue(single, f.GetValue(fresh));
+			}
 		}
 	}
 
