@@ -71,26 +71,37 @@ public class Play : IDisposable
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					// Of the readonly statics, the game's own objects (DataManager.GetCtrl()) are kept, to reset in place.
-					if (!f.IsLiteral && (!f.IsInitOnly || f.GetValue(null) is object v && v.GetType().Assembly == t.Assembly))
+					object value = f.IsLiteral ? null : f.GetValue(null);
+					if (!f.IsLiteral && (!f.IsInitOnly || value != null && value.GetType() == t && !t.IsValueType))
 					{
-						firstStatics[f] = f.GetValue(null);
+						firstStatics[f] = value;
 					}
 				}
 			}
 		}
 		foreach (KeyValuePair<FieldInfo, object> f in firstStatics)
 		{
-			if (!f.Key.IsInitOnly)
+			if (f.Key.IsInitOnly)
+			{
+				Renew(f.Value);
+			}
+			else
 			{
 				f.Key.SetValue(null, f.Value);
-				continue;
 			}
-			// The same object for the whole process: its fields go back to those of a new one.
-			object fresh = Activator.CreateInstance(f.Value.GetType(), true);
-			foreach (FieldInfo i in f.Value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		}
+	}
+
+	// A readonly singleton (DataManager, MonsterManager, TweenManager...) stays the same object: its
+	// fields go back to those of a newly made one.
+	static void Renew(object single)
+	{
+		object fresh = Activator.CreateInstance(single.GetType(), true);
+		for (Type t = single.GetType(); t != null; t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				i.SetValue(f.Value, i.GetValue(fresh));
+				f.SetValue(single, f.GetValue(fresh));
 			}
 		}
 	}
