@@ -91,10 +91,12 @@ namespace UnityEngine
 		{
 			get { return playing && (loop || Time.time < endTime); }
 		}
+		// No sound output: a play is printed instead, so the host and tests can see it.
 		public void Play()
 		{
 			playing = true;
 			endTime = Time.time + (clip == null ? 0f : clip.length);
+			if (clip != null) Debug.Log("AudioSource.Play " + clip.name);
 		}
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }

@@ -1,0 +1,82 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class WelcomeTests
+{
+	const string ToMap = "mouse down 640 150|mouse up 640 150|wait 4";
+	const string MapToRightEdge = "mouse down 1000 360|mouse move 800 360|mouse move 600 360|mouse up 600 360|wait 4";
+
+	static string Do(Play play, string lines)
+	{
+		return play.Do(lines.Split('|'));
+	}
+
+	static string SpriteOfMyTrail(Play play)
+	{
+		return play.Find<RoleSystem>("GameMain/RoleSystem").GetMyRole().Trail.GetComponent<SpriteRenderer>().sprite.name;
+	}
+
+	[Fact]
+	public void UseOnABoughtRoleKeepsItAndTheNextLevelPlaysWithIt()
+	{
+		using (Play play = new Play())
+		{
+			AndroidActivity.AnswerPaid = true;
+			Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|tap WelcomePage/stage/sampleModel/1001|wait 2|click WelcomePage/Canvas/shopUI/btnBuy|wait 3");
+			Assert.Contains("txtBuy: Use", play.Do("texts"));
+			Do(play, "click WelcomePage/Canvas/shopUI/btnBuy|wait 4");
+
+			play.Restart();
+			string shop = Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|texts");
+			Assert.Contains("txtName: Fox", shop);
+			Assert.Contains("txtBuy: Play", shop);
+			Do(play, "click WelcomePage/Canvas/shopUI/btnBuy|wait 4|tap LevelPage/normalParent/10001|wait 8");
+			Assert.Equal("1001", SpriteOfMyTrail(play));
+		}
+	}
+
+	[Fact]
+	public void ChosenLanguageChangesTheTextsAndIsKeptAfterARestart()
+	{
+		using (Play play = new Play())
+		{
+			Do(play, "wait 4|click WelcomePage/Canvas/btnSettings|wait 2|click SettingsPanel/canvas/language|wait 1|click SettingsPanel/lanPanel/French|click SettingsPanel/lanPanel/lanClose|wait 2");
+			Assert.Contains("SettingsPanel/canvas/language/txtLanguage: Langue", play.Do("texts"));
+
+			play.Restart();
+			Assert.Contains("WelcomePage/Canvas/tap: Touchez pour commencer", play.Do("wait 4", "texts"));
+		}
+	}
+
+	[Fact]
+	public void FeedbackSendsTheTickedCountriesOnceAndNothingWhenNoneIsTicked()
+	{
+		using (Play play = new Play())
+		{
+			Do(play, "wait 4|" + ToMap + "|" + MapToRightEdge + "|click FeedbackPanel(Clone)/panel/btnOK|wait 2");
+			Assert.DoesNotContain("love_countries", play.Log);
+
+			Do(play, MapToRightEdge + "|click FeedbackPanel(Clone)/panel/content/2|click FeedbackPanel(Clone)/panel/content/9|click FeedbackPanel(Clone)/panel/btnOK|wait 1");
+			Assert.Contains("POST /test/test/love_countries.php user=0 info=2_9", play.Log);
+			Assert.Contains("NoticePanel(Clone)/panel/text: Thank you for your feedback!", play.Do("texts"));
+
+			Assert.DoesNotContain("FeedbackPanel", Do(play, "wait 3|" + MapToRightEdge + "|texts"));
+		}
+	}
+
+	[Fact]
+	public void SoundEffectsPlayOnlyWhileSoundIsOn()
+	{
+		using (Play play = new Play())
+		{
+			Do(play, "wait 4|click WelcomePage/Canvas/btnSettings|wait 2|click SettingsPanel/canvas/soundOn|click SettingsPanel/canvas/btnClose|wait 2|" + ToMap + "|tap LevelPage/normalParent/10001|wait 1");
+			Assert.Contains("AudioSource.Play welcome", play.Log);
+			Assert.DoesNotContain("AudioSource.Play btn_click", play.Log);
+
+			play.Restart();
+			Do(play, "wait 4|click WelcomePage/Canvas/btnSettings|wait 2|click SettingsPanel/canvas/soundOff|click SettingsPanel/canvas/btnClose|wait 2|" + ToMap + "|tap LevelPage/normalParent/10001|wait 1");
+			Assert.Single(Regex.Matches(play.Log, "AudioSource.Play btn_click"));
+		}
+	}
+}
