@@ -79,4 +79,20 @@ public class WelcomeTests
 			Assert.Single(Regex.Matches(play.Log, "AudioSource.Play btn_click"));
 		}
 	}
+
+	[Fact]
+	public void ClearTakesBackBoughtRolesAndCoinsAndTheMapStillOpens()
+	{
+		using (Play play = new Play())
+		{
+			AndroidActivity.AnswerPaid = true;
+			Assert.Contains("txtBuy: Use", Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|tap WelcomePage/stage/sampleModel/1001|wait 2|click WelcomePage/Canvas/shopUI/btnBuy|wait 3|texts"));
+			Assert.Contains("txtCoins: 100", Do(play, "click WelcomePage/Canvas/shopUI/btnBack|wait 3|" + ToMap + "|texts"));
+
+			string shop = Do(play, "click LevelPage/canvas/btnBack|wait 3|click WelcomePage/Canvas/btnClear|wait 2|click WelcomePage/Canvas/btnShop|wait 3|tap WelcomePage/stage/sampleModel/1001|wait 2|texts");
+			Assert.Contains("txtUnlock: Buy this character and get 100 coins", shop);
+			Assert.DoesNotContain("txtBuy: Use", shop);
+			Assert.Contains("txtCoins: 0", Do(play, "click WelcomePage/Canvas/shopUI/btnBack|wait 3|" + ToMap + "|texts"));
+		}
+	}
 }
