@@ -18,20 +18,22 @@ public class WelcomeTests
 	}
 
 	[Fact]
-	public void UseOnABoughtRoleKeepsItAndTheNextLevelPlaysWithIt()
+	public void UnpaidBuyGrantsNothingAndUseOnABoughtRoleKeepsItForTheNextLevel()
 	{
 		using (Play play = new Play())
 		{
+			string unpaid = Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|tap WelcomePage/stage/sampleModel/1001|wait 2|click WelcomePage/Canvas/shopUI/btnBuy|wait 3|texts");
+			Assert.DoesNotContain("txtBuy: Use", unpaid);
+
 			AndroidActivity.AnswerPaid = true;
-			Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|tap WelcomePage/stage/sampleModel/1001|wait 2|click WelcomePage/Canvas/shopUI/btnBuy|wait 3");
-			Assert.Contains("txtBuy: Use", play.Do("texts"));
+			Assert.Contains("txtBuy: Use", Do(play, "click WelcomePage/Canvas/shopUI/btnBuy|wait 3|texts"));
 			Do(play, "click WelcomePage/Canvas/shopUI/btnBuy|wait 4");
 
 			play.Restart();
 			string shop = Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|texts");
 			Assert.Contains("txtName: Fox", shop);
 			Assert.Contains("txtBuy: Play", shop);
-			Do(play, "click WelcomePage/Canvas/shopUI/btnBuy|wait 4|tap LevelPage/normalParent/10001|wait 8");
+			Do(play, "click WelcomePage/Canvas/shopUI/btnBuy|wait 4|tap LevelPage/normalParent/10001|wait 5");
 			Assert.Equal("1001", SpriteOfMyTrail(play));
 		}
 	}
