@@ -104,17 +104,6 @@ public class Play : IDisposable
 				f.SetValue(single, f.GetValue(fresh));
 			}
 		}
-		// A static readonly instance (DataManager.GetCtrl(), TweenManager.GetCtrl()...) cannot be set
-		// again: its fields go back to those of a new instance.
-		foreach (FieldInfo f in GameTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			.Where(f => f.IsInitOnly && f.FieldType == f.DeclaringType))
-		{
-			object fresh = Activator.CreateInstance(f.FieldType, true);
-			foreach (FieldInfo i in f.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				i.SetValue(f.GetValue(null), i.GetValue(fresh));
-			}
-		}
 	}
 
 	// The game's own types, with the singleton bases closed over each of them (Singleton<T>.instance).
