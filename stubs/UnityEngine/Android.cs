@@ -26,19 +26,28 @@ namespace UnityEngine
 
 	// The game's Android activity: billing answers unpaid ("") unless a test sets AnswerPaid; a
 	// share ends as its dialog closes. Both answer on the object named "InAppPurchase".
+	// The share dialog is another activity in front: the Unity player pauses while the user
+	// shares, which takes a few seconds of the real clock (InAppPurchase counts a share as done
+	// only when the user was away more than 2 seconds).
 	public class AndroidActivity : AndroidJavaObject
 	{
 		public static bool AnswerPaid;
+		const int ShareSeconds = 3;
 
 		public override void Call(string methodName, params object[] args)
 		{
 			if (methodName == "Pay")
 			{
 				string result = AnswerPaid ? (string)args[0] : "";
+				Debug.Log("Android Pay " + args[0] + (AnswerPaid ? ": paid" : ": unpaid"));
 				EngineHost.Later(1, () => Answer("AndroidBuy", result));
 			}
 			else if (methodName == "ShareMsg")
+			{
+				Debug.Log("Android ShareMsg " + args[0]);
+				System.Threading.Thread.Sleep(ShareSeconds * 1000);
 				EngineHost.Later(1, () => Answer("AndroidShareEnd", null));
+			}
 			else
 				base.Call(methodName, args);
 		}
