@@ -18,6 +18,7 @@ public class Play : IDisposable
 {
 	static readonly GameServer.Server server = new GameServer.Server();
 	static Dictionary<FieldInfo, object> firstStatics;
+	static readonly List<FieldInfo> readonlyStatics = new List<FieldInfo>();
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
 	public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -75,12 +76,27 @@ public class Play : IDisposable
 					{
 						firstStatics[f] = f.GetValue(null);
 					}
+					else if (f.IsInitOnly && f.FieldType.Assembly == t.Assembly && f.FieldType.IsClass)
+					{
+						readonlyStatics.Add(f);
+					}
 				}
 			}
 		}
 		foreach (KeyValuePair<FieldInfo, object> f in firstStatics)
 		{
 			f.Key.SetValue(null, f.Value);
+		}
+		// A readonly singleton (MonsterManager.gMonsterManager...) cannot be set again: its fields
+		// go back to those of a new one.
+		foreach (FieldInfo f in readonlyStatics)
+		{
+			object o = f.GetValue(null);
+			object fresh = Activator.CreateInstance(o.GetType(), true);
+			foreach (FieldInfo i in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				i.SetValue(o, i.GetValue(fresh));
+			}
 		}
 	}
 
