@@ -1,0 +1,162 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class EconomyTests
+{
+	static readonly string[] ToLevels = { "wait 4", "mouse down 100 100", "mouse up 100 100", "wait 4" };
+	static readonly string[] PlayLevel1 = { "tap LevelPage/normalParent/10001", "wait 3",
+		"call GameMain/GameUI GameUIControl.GamePlay", "wait 1", "call GameMain/GameUI/PanelGame/GameUIGuide GameUIGuide.Hide", "wait 3" };
+	static readonly string[] StopToLevels = { "call GameMain/GameUI GameUIControl.GameStop", "wait 1",
+		"call GameMain/GameUI GameUIControl.BackToLevelsPanelFromStop", "wait 1", "click GameMain/GameUI/GameUIConfirm/BtnConfirm", "wait 4" };
+
+	static EnergyManager Energy { get { return SaveDataManager<EnergyManager>.Instance; } }
+
+	// PlayerDataManager is internal to the game: its calls by name.
+	static object Player(string method, params object[] args)
+	{
+		Type t = typeof(GameControl).Assembly.GetType("PlayerDataManager");
+		object player = t.BaseType.BaseType.GetProperty("Instance").GetValue(null);
+		return t.GetMethod(method).Invoke(player, args);
+	}
+
+	// The real clock moves on by t, as the energy manager sees it: its full-at time comes nearer;
+	// the next frame's count and the save follow from it.
+	static void Elapse(TimeSpan t)
+	{
+		FieldInfo f = typeof(EnergyManager).GetField("timestamp", BindingFlags.Instance | BindingFlags.NonPublic);
+		f.SetValue(Energy, (long)f.GetValue(Energy) - t.Ticks);
+		Energy.Update();
+		Energy.SaveEnergy();
+	}
+
+	[Fact]
+	public void EnergyIsSpentByPlayAndComesBackWithTheClockAcrossARestart()
+	{
+		using (Play play = new Play())
+		{
+			string texts = play.Do(ToLevels) + play.Do("texts");
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/5\n", texts);
+			Assert.DoesNotContain("txtTime", texts);
+
+			play.Do(PlayLevel1);
+			Assert.Equal(4, Energy.GetCurrentEnergy());
+			texts = play.Do(StopToLevels) + play.Do("texts");
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 4/5\n", texts);
+			Assert.Contains("CoinsPanel/parent/txtTime: 29:", texts);
+
+			Elapse(TimeSpan.FromMinutes(20));
+			play.Restart();
+			texts = play.Do(ToLevels) + play.Do("texts");
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 4/5\n", texts);
+			Assert.Contains("CoinsPanel/parent/txtTime: 09:", texts);
+
+			Elapse(TimeSpan.FromMinutes(10));
+			texts = play.Do("wait 1", "texts");
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/5\n", texts);
+			Assert.DoesNotContain("txtTime", texts);
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void WithoutEnergyPlayIsRefusedAndARefillEndsUnpaidUnlessTheBillingAnswersPaid()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(ToLevels);
+			Energy.Cost(5);
+			string texts = play.Do(PlayLevel1[0], PlayLevel1[1], "texts");
+			Assert.Contains("EnergyPanel/canvas/txtNextTime: <color=#FFFFFFFF>Next energy in</color>: <color=#FFD600FF>29:", texts);
+			Assert.Null(GameObject.Find("EnergyPanel/canvas/btnPlay"));
+			Assert.Equal(0, Energy.GetCurrentEnergy());
+
+			play.Do("wait 1", "click EnergyPanel/canvas/btnMore", "wait 1.5", "click EnergyBuyPanel/canvas/btnBuy1", "wait 1",
+				"click EnergyBuyPanel/canvas/btnBuy2", "wait 1");
+			Assert.Contains("Android Pay com.velralia.cubetraveler.item.04: unpaid", play.Log);
+			Assert.Contains("Android Pay com.velralia.cubetraveler.item.06: unpaid", play.Log);
+			Assert.Equal(0, Energy.GetCurrentEnergy());
+			Assert.Equal(5, Energy.GetUpperLimit());
+
+			// Paid, the refill fills the energy and the level's start screen comes back: Play spends one.
+			AndroidActivity.AnswerPaid = true;
+			texts = play.Do("click EnergyBuyPanel/canvas/btnBuy1", "wait 2", "texts");
+			Assert.Equal(5, Energy.GetCurrentEnergy());
+			Assert.Contains("GameUIStart/TextLevel: LEVEL 1", texts);
+			play.Do(PlayLevel1[2..]);
+			Assert.Equal(4, Energy.GetCurrentEnergy());
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void EnergyLimitGrowsByTwoOnceWhenPaid()
+	{
+		using (Play play = new Play())
+		{
+			AndroidActivity.AnswerPaid = true;
+			string texts = play.Do(ToLevels) + play.Do("click CoinsPanel/parent/addEnergy", "wait 1.5",
+				"click EnergyBuyPanel/canvas/btnBuy2", "wait 1", "texts");
+			Assert.Equal(7, Energy.GetUpperLimit());
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/7\n", texts);
+			play.Do("click EnergyBuyPanel/canvas/btnBuy2", "wait 1");
+			Assert.Equal(7, Energy.GetUpperLimit());
+			// The second is refused before it reaches the billing.
+			Assert.Equal(2, play.Log.Split("Android Pay").Length);
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void CoinsRefusedWithoutCoinsOpenTheCoinShopWhosePackIsGrantedOnlyWhenPaid()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(ToLevels);
+			Energy.Cost(1);
+			string texts = play.Do("click CoinsPanel/parent/addEnergy", "wait 1.5", "click EnergyBuyPanel/canvas/btnBuy0", "wait 1.5", "texts");
+			Assert.Contains("CoinsPanel/notEnoughPanel/txtNotEnough: Not enough coins", texts);
+			Assert.Equal(4, Energy.GetCurrentEnergy());
+
+			texts = play.Do("click CoinsPanel/notEnoughPanel/btnOK", "wait 1.5", "click CoinsBuyPanel/canvas/btnBuy0", "wait 1", "texts");
+			Assert.Contains("Android Pay com.velralia.cubetraveler.item.01: unpaid", play.Log);
+			Assert.Contains("CoinsBuyPanel/canvas/txtTitle: Coin Shop", texts);
+			Assert.Equal(0, Player("GetPlayerCoins"));
+
+			AndroidActivity.AnswerPaid = true;
+			texts = play.Do("click CoinsBuyPanel/canvas/btnBuy0", "wait 3", "texts");
+			Assert.Equal(100, Player("GetPlayerCoins"));
+			Assert.Contains("CoinsPanel/parent/txtCoins: 100\n", texts);
+
+			// The coin shop closes back to the energy shop: one energy for 25 coins, refused when full.
+			play.Do("click EnergyBuyPanel/canvas/btnBuy0", "wait 2", "click EnergyBuyPanel/canvas/btnBuy0", "wait 2");
+			Assert.Equal(5, Energy.GetCurrentEnergy());
+			Assert.Equal(75, Player("GetPlayerCoins"));
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void SharingAWinGivesCoinsOncePerLevelAndTheTenthSharedLevelUnlocksTheShareRole()
+	{
+		using (Play play = new Play())
+		{
+			PlayerPrefs.SetString(GameStr.SharedLevels, "_2_3_4_5_6_7_8_9_10_");
+			play.Do(ToLevels);
+			play.Do(PlayLevel1);
+			// The game's own win path, as the level's end calls it.
+			play.Do("call GameMain GameControl.RoleWin", "wait 8", "call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
+			int coins = (int)Player("GetPlayerCoins");
+			Assert.InRange(coins, 3, 7);
+			Assert.True((bool)Player("FindRole", ConstSaveData.SHARE_ROLE_ID));
+			Assert.NotNull(GameObject.Find("GameMain/GameUI/PanelGame/GameUIGetRole"));
+
+			play.Do("call GameMain/GameUI/PanelGame/GameUIGetRole GameUIGetRole.Close", "wait 3",
+				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
+			Assert.Equal(coins, Player("GetPlayerCoins"));
+			Assert.NotNull(GameObject.Find("GameMain/GameUI/PanelGame/GameUIWin/Btns/BtnShare"));
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+}
