@@ -159,4 +159,37 @@ public class EconomyTests
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
+
+	[Fact]
+	public void CoinsPickedUpInAWonLevelAreAddedAndMoreThanTwoStarsGiveAnEnergy()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(ToLevels);
+			play.Do(PlayLevel1);
+			// Level 1 shows three stars and three coins over 16 seconds: the role picks up each, as
+			// the prop does on touch.
+			Role role = GameControl.Instance.ground.RoleSys.GetMyRole();
+			int golds = 0;
+			for (int i = 0; i < 10 && (golds < 3 || GameControl.Instance.ground.RoleSys.GetStar() < 3); i++)
+			{
+				foreach (GameObject o in EngineHost.AllObjects())
+				{
+					Prop p = o.activeInHierarchy ? o.GetComponent<Prop>() : null;
+					if (p is PorpGold || p is PorpStar)
+					{
+						golds += p is PorpGold ? 1 : 0;
+						p.Work(role);
+					}
+				}
+				play.Do("wait 2");
+			}
+			Assert.Equal(4, Energy.GetCurrentEnergy());
+			string texts = play.Do("call GameMain GameControl.RoleWin", "wait 12", "texts");
+			Assert.Contains("CoinsPanel/parent/txtCoins: 3\n", texts);
+			Assert.Equal(3, Player("GetPlayerCoins"));
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/5\n", texts);
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
 }
