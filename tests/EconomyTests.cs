@@ -138,15 +138,21 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void SharingAWinGivesCoinsOncePerLevelAndTheTenthSharedLevelUnlocksTheShareRole()
+	public void A150StarWinAndTheTenthSharedLevelUnlockTheirRolesAndASharePaysCoinsOnce()
 	{
 		using (Play play = new Play())
 		{
+			// The scene's developer switch: fifty levels passed with three stars each.
+			PageController.Instance.passLevel = 50;
 			PlayerPrefs.SetString(GameStr.SharedLevels, "_2_3_4_5_6_7_8_9_10_");
 			play.Do(ToLevels);
 			play.Do(PlayLevel1);
 			// The game's own win path, as the level's end calls it.
-			play.Do("call GameMain GameControl.RoleWin", "wait 8", "call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
+			play.Do("call GameMain GameControl.RoleWin", "wait 8");
+			Assert.True((bool)Player("FindRole", ConstSaveData.STAR_ROLE_ID));
+			Assert.False((bool)Player("FindRole", ConstSaveData.SHARE_ROLE_ID));
+			play.Do("call GameMain/GameUI/PanelGame/GameUIGetRole GameUIGetRole.Close", "wait 2",
+				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
 			int coins = (int)Player("GetPlayerCoins");
 			Assert.InRange(coins, 3, 7);
 			Assert.True((bool)Player("FindRole", ConstSaveData.SHARE_ROLE_ID));
