@@ -18,7 +18,6 @@ public class Play : IDisposable
 {
 	static readonly GameServer.Server server = new GameServer.Server();
 	static Dictionary<FieldInfo, object> firstStatics;
-	static readonly List<FieldInfo> readonlyStatics = new List<FieldInfo>();
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
 	public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -77,10 +76,6 @@ public class Play : IDisposable
 					{
 						firstStatics[f] = value;
 					}
-					else if (f.IsInitOnly && f.FieldType.Assembly == t.Assembly && f.FieldType.IsClass)
-					{
-						readonlyStatics.Add(f);
-					}
 				}
 			}
 		}
@@ -107,17 +102,6 @@ public class Play : IDisposable
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				f.SetValue(single, f.GetValue(fresh));
-			}
-		}
-		// A readonly singleton (MonsterManager.gMonsterManager...) cannot be set again: its fields
-		// go back to those of a new one.
-		foreach (FieldInfo f in readonlyStatics)
-		{
-			object o = f.GetValue(null);
-			object fresh = Activator.CreateInstance(o.GetType(), true);
-			foreach (FieldInfo i in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				i.SetValue(o, i.GetValue(fresh));
 			}
 		}
 	}
