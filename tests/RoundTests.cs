@@ -1,0 +1,137 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs in a round (issue 12): tools bought on the start screen and spent in play, revival, the
+/// special level's end.
+/// </summary>
+public class RoundTests
+{
+	const string UI = "GameMain/GameUI";
+	const string Panels = UI + "/PanelGame";
+	const string StartTools = Panels + "/GameUIStart/ImgToolBackground/Tools";
+
+	static string[] EnterLevel(string node)
+	{
+		return new[] { "wait 4", "mouse down 640 100", "mouse up 640 100", "wait 3", "tap LevelPage/" + node, "wait 5" };
+	}
+
+	// The player's coins through the game's own PlayerDataManager, after adding some.
+	static int Coins(int add = 0)
+	{
+		Type manager = typeof(GameControl).Assembly.GetType("PlayerDataManager");
+		object instance = typeof(SaveDataManager<>).MakeGenericType(manager)
+			.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+		manager.GetMethod("AddCoins").Invoke(instance, new object[] { add });
+		return (int)manager.GetMethod("GetPlayerCoins").Invoke(instance, null);
+	}
+
+	// The role stands still under the monsters' fire until its life runs out; gives the screen's
+	// texts once the relife panel has shown.
+	static string UntilLifeRunsOut(Play play)
+	{
+		for (int i = 0; i < 60 && GameControl.GameState != GameControl.STATE.FAIL; i++)
+		{
+			play.Do("wait 1");
+		}
+		Assert.Equal(GameControl.STATE.FAIL, GameControl.GameState);
+		return play.Do("wait 3", "texts");
+	}
+
+	[Fact]
+	public void ToolIsBoughtWithCoinsAndSpentInPlay()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(EnterLevel("normalParent/10001"));
+			string buy = play.Do("click " + StartTools + "/Cannon", "wait 1", "texts");
+			Assert.Contains("PanelOfBuyOne/TextTitle: Cannon", buy);
+			Assert.Contains("PanelOfBuyOne/TextPrice: 100", buy);
+
+			string poor = play.Do("call " + Panels + "/GameUIBuyTool GameUIBuyTool.BuyOne", "wait 1", "texts");
+			Assert.Contains("CoinsPanel/notEnoughPanel/txtNotEnough: Not enough coins", poor);
+			Assert.Equal(0, SpecialTool.GetNum(SpecialTool.Type.Cannon));
+
+			Coins(100);
+			play.Do("click CoinsPanel/notEnoughPanel/btnClose", "wait 1", "call " + Panels + "/GameUIBuyTool GameUIBuyTool.BuyOne", "wait 2");
+			Assert.Equal(3, SpecialTool.GetNum(SpecialTool.Type.Cannon));
+			Assert.Equal(0, Coins());
+			Assert.Contains("coin.php user=0 level=1 v=100 resion=道具:Cannon", play.Log);
+
+			// The bought tool is selected: it shows in play, and a tap on an awake monster's tag
+			// fires the cannon at it.
+			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
+			Assert.NotNull(GameObject.Find(UI + "/Tools/BtnCannon"));
+			play.Do("call " + UI + " GameUIControl.DoSupportOne", "wait 1");
+			UITarget tag = play.Find<UITarget>(UI + "/PanelTarget/Tags/TagBase(Clone)");
+			Monster monster = tag.Monster;
+			play.Do("call " + UI + "/PanelTarget/Tags/TagBase(Clone) UITarget.ButtonAction", "wait 5");
+			Assert.Equal(2, SpecialTool.GetNum(SpecialTool.Type.Cannon));
+			Assert.False(tag.IsAbleToDestory());
+			Assert.Equal(0, monster.Life);
+			Assert.True(monster == null);
+			Assert.Null(GameObject.Find(UI + "/Tools/BtnCannon"));
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void RevivalCostsSixtyCoinsElseTheLevelFails()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(EnterLevel("normalParent/10001"));
+			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide");
+			Assert.Contains("GameUIRelife/BtnRelifeByGold/TextPrice: 60", UntilLifeRunsOut(play));
+
+			string poor = play.Do("click " + Panels + "/GameUIRelife/BtnRelifeByGold", "wait 1", "texts");
+			Assert.Contains("CoinsPanel/notEnoughPanel/txtNotEnough: Not enough coins", poor);
+			Assert.Contains("CoinsBuyPanel/canvas/txtTitle: Coin Shop", play.Do("click CoinsPanel/notEnoughPanel/btnOK", "wait 1", "texts"));
+			Assert.Contains("GameUIRelife/TextMiddle", play.Do("click CoinsBuyPanel/canvas/btnClose", "wait 2", "texts"));
+
+			Coins(60);
+			play.Do("click " + Panels + "/GameUIRelife/BtnRelifeByGold", "wait 5");
+			Assert.Equal(0, Coins());
+			Assert.Contains("coin.php user=0 level=1 v=60 resion=复活", play.Log);
+			Assert.Equal(GameControl.STATE.PLAYING, GameControl.GameState);
+			Assert.True(GameControl.Instance.ground.IsPlaying);
+
+			UntilLifeRunsOut(play);
+			string fail = play.Do("click " + Panels + "/GameUIRelife/BtnClose", "wait 2", "texts");
+			Assert.Contains("GameUIFail/TextLevel: LEVEL 1", fail);
+			Assert.Contains("level.php user=0 level=1 death=2", play.Log);
+			Assert.Contains("result=0", play.Log);
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void SpecialLevelEndsAfterThirtySecondsAndPaysTheCoins()
+	{
+		using (Play play = new Play())
+		{
+			// The inspector's debug value: ten levels passed, so the special node 20001 is open.
+			play.Find<PageController>("PageController").passLevel = 10;
+			play.Do(EnterLevel("specialParent/20001"));
+			Assert.Contains("GameUIStart/TextLevel: Special Level", play.Do("texts"));
+			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 3");
+			Assert.Contains("PanelGameUI/TextSpecialTime: 30", play.Do("texts"));
+
+			play.Do("wait 37");
+			int gold = GameControl.Instance.ground.RoleSys.GetGold();
+			Assert.Equal(gold, Coins());
+			Assert.Contains("coin.php user=0 level=10001 v=" + gold + " resion=special_get", play.Log);
+			Assert.True(SaveDataManager<LevelSaveInfoManager>.Instance.GetLevelInfo(20001).IsPass());
+
+			string rate = play.Do("call " + UI + " GameUIControl.BackToLevelsPanelFromSpecial", "wait 2", "texts");
+			Assert.Contains("GameUIConfirm/TextNotice: Enjoying the game? Please give us a good rating!", rate);
+			play.Do("click " + UI + "/GameUIConfirm/BtnConfirm", "wait 4");
+			Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", play.Log);
+			Assert.Equal(1, PlayerPrefs.GetInt("GoodComment"));
+			Assert.True(GameObject.Find("LevelPage").activeInHierarchy);
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+}
