@@ -131,6 +131,14 @@ public class RoundTests
 			Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", play.Log);
 			Assert.Equal(1, PlayerPrefs.GetInt("GoodComment"));
 			Assert.True(GameObject.Find("LevelPage").activeInHierarchy);
+
+			// Rated once: the next special level's Next goes straight back to the map.
+			play.Restart();
+			play.Find<PageController>("PageController").passLevel = 10;
+			play.Do(EnterLevel("specialParent/20001"));
+			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 40", "call " + UI + " GameUIControl.BackToLevelsPanelFromSpecial", "wait 2");
+			Assert.False(GameObject.Find(UI + "/GameUIConfirm"));
+			Assert.True(GameObject.Find("LevelPage").activeInHierarchy);
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
