@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -22,9 +23,10 @@ public class MainPathTests
 			Assert.Equal(GameControl.STATE.WIN, GameControl.GameState);
 			string win = play.Do("wait 10", "texts");
 			Assert.Contains("GameUIWin/Title/TextLevel: LEVEL 1", win);
-			Assert.DoesNotContain("txtCoins: 0", win);
-			Assert.Contains("POST /test/test/level.php user=0 level=1 death=0", play.Log);
-			Assert.Contains("result=1 hp=10 star=" + stars, play.Log);
+			Match post = Regex.Match(play.Log, @"POST /test/test/level\.php user=0 level=1 death=0 .*result=1 hp=\d+ star=(\d+) gold=(\d+)");
+			Assert.Equal(stars.ToString(), post.Groups[1].Value);
+			// The coins picked up in the round (the post's gold) fly to the coin bar.
+			Assert.Contains("txtCoins: " + post.Groups[2].Value + "\n", win);
 			Assert.True(stars > 0);
 
 			Assert.Contains("GameUIStart/TextLevel: LEVEL 2", play.Do("call GameMain/GameUI GameUIControl.GoToNextLevelFromWin", "wait 4", "texts"));

@@ -72,6 +72,7 @@ namespace UnityEngine
 			Input.Clear();
 			Resources.Clear();
 			PlayerPrefs.Reload();
+			Random.rng = new System.Random(0);
 			Time.time = 0f;
 			Time.frameCount = 0;
 			Time.deltaTime = Time.unscaledDeltaTime = Time.fixedDeltaTime = FrameTime;

@@ -482,7 +482,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		// The same seed at every start (EngineHost.Reset too), so that a run can be repeated.
+		internal static System.Random rng = new System.Random(0);
 
 		// Max is exclusive for ints.
 		public static int Range(int min, int max)
