@@ -13,13 +13,7 @@ public class EconomyTests
 
 	static EnergyManager Energy { get { return SaveDataManager<EnergyManager>.Instance; } }
 
-	// PlayerDataManager is internal to the game: its calls by name.
-	static object Player(string method, params object[] args)
-	{
-		Type t = typeof(GameControl).Assembly.GetType("PlayerDataManager");
-		object player = t.BaseType.BaseType.GetProperty("Instance").GetValue(null);
-		return t.GetMethod(method).Invoke(player, args);
-	}
+	static PlayerDataManager Player { get { return SaveDataManager<PlayerDataManager>.Instance; } }
 
 	// The real clock moves on by t, as the energy manager sees it: its full-at time comes nearer;
 	// the next frame's count and the save follow from it.
@@ -122,17 +116,17 @@ public class EconomyTests
 			texts = play.Do("click CoinsPanel/notEnoughPanel/btnOK", "wait 1.5", "click CoinsBuyPanel/canvas/btnBuy0", "wait 1", "texts");
 			Assert.Contains("Android Pay com.velralia.cubetraveler.item.01: unpaid", play.Log);
 			Assert.Contains("CoinsBuyPanel/canvas/txtTitle: Coin Shop", texts);
-			Assert.Equal(0, Player("GetPlayerCoins"));
+			Assert.Equal(0, Player.GetPlayerCoins());
 
 			AndroidActivity.AnswerPaid = true;
 			texts = play.Do("click CoinsBuyPanel/canvas/btnBuy0", "wait 3", "texts");
-			Assert.Equal(100, Player("GetPlayerCoins"));
+			Assert.Equal(100, Player.GetPlayerCoins());
 			Assert.Contains("CoinsPanel/parent/txtCoins: 100\n", texts);
 
 			// The coin shop closes back to the energy shop: one energy for 25 coins, refused when full.
 			play.Do("click EnergyBuyPanel/canvas/btnBuy0", "wait 2", "click EnergyBuyPanel/canvas/btnBuy0", "wait 2");
 			Assert.Equal(5, Energy.GetCurrentEnergy());
-			Assert.Equal(75, Player("GetPlayerCoins"));
+			Assert.Equal(75, Player.GetPlayerCoins());
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
@@ -149,18 +143,18 @@ public class EconomyTests
 			play.Do(PlayLevel1);
 			// The game's own win path, as the level's end calls it.
 			play.Do("call GameMain GameControl.RoleWin", "wait 8");
-			Assert.True((bool)Player("FindRole", ConstSaveData.STAR_ROLE_ID));
-			Assert.False((bool)Player("FindRole", ConstSaveData.SHARE_ROLE_ID));
+			Assert.True(Player.FindRole(ConstSaveData.STAR_ROLE_ID));
+			Assert.False(Player.FindRole(ConstSaveData.SHARE_ROLE_ID));
 			play.Do("call GameMain/GameUI/PanelGame/GameUIGetRole GameUIGetRole.Close", "wait 2",
 				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
-			int coins = (int)Player("GetPlayerCoins");
+			int coins = Player.GetPlayerCoins();
 			Assert.InRange(coins, 3, 7);
-			Assert.True((bool)Player("FindRole", ConstSaveData.SHARE_ROLE_ID));
+			Assert.True(Player.FindRole(ConstSaveData.SHARE_ROLE_ID));
 			Assert.NotNull(GameObject.Find("GameMain/GameUI/PanelGame/GameUIGetRole"));
 
 			play.Do("call GameMain/GameUI/PanelGame/GameUIGetRole GameUIGetRole.Close", "wait 3",
 				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
-			Assert.Equal(coins, Player("GetPlayerCoins"));
+			Assert.Equal(coins, Player.GetPlayerCoins());
 			Assert.NotNull(GameObject.Find("GameMain/GameUI/PanelGame/GameUIWin/Btns/BtnShare"));
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
@@ -193,7 +187,7 @@ public class EconomyTests
 			Assert.Equal(4, Energy.GetCurrentEnergy());
 			string texts = play.Do("call GameMain GameControl.RoleWin", "wait 12", "texts");
 			Assert.Contains("CoinsPanel/parent/txtCoins: 3\n", texts);
-			Assert.Equal(3, Player("GetPlayerCoins"));
+			Assert.Equal(3, Player.GetPlayerCoins());
 			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/5\n", texts);
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
@@ -229,7 +223,7 @@ public class EconomyTests
 			Assert.True(golds > 0 && gold >= golds);
 			string texts = play.Do("wait 12", "texts");
 			Assert.Contains("GameUISpecial/TextGoldCount: " + gold + "\n", texts);
-			Assert.Equal(gold, Player("GetPlayerCoins"));
+			Assert.Equal(gold, Player.GetPlayerCoins());
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}

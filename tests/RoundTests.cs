@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,11 +19,9 @@ public class RoundTests
 	// The player's coins through the game's own PlayerDataManager, after adding some.
 	static int Coins(int add = 0)
 	{
-		Type manager = typeof(GameControl).Assembly.GetType("PlayerDataManager");
-		object instance = typeof(SaveDataManager<>).MakeGenericType(manager)
-			.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
-		manager.GetMethod("AddCoins").Invoke(instance, new object[] { add });
-		return (int)manager.GetMethod("GetPlayerCoins").Invoke(instance, null);
+		PlayerDataManager player = SaveDataManager<PlayerDataManager>.Instance;
+		player.AddCoins(add);
+		return player.GetPlayerCoins();
 	}
 
 	// The role stands still under the monsters' fire until its life runs out; gives the screen's
