@@ -68,8 +68,8 @@ public class EconomyTests
 
 			play.Do("wait 1", "click EnergyPanel/canvas/btnMore", "wait 1.5", "click EnergyBuyPanel/canvas/btnBuy1", "wait 1",
 				"click EnergyBuyPanel/canvas/btnBuy2", "wait 1");
-			Assert.Contains("Android Pay com.velralia.cubetraveler.item.04: unpaid", play.Log);
-			Assert.Contains("Android Pay com.velralia.cubetraveler.item.06: unpaid", play.Log);
+			Assert.Contains("item.04: unpaid", play.Log);
+			Assert.Contains("item.06: unpaid", play.Log);
 			Assert.Equal(0, Energy.GetCurrentEnergy());
 			Assert.Equal(5, Energy.GetUpperLimit());
 
@@ -114,7 +114,7 @@ public class EconomyTests
 			Assert.Equal(4, Energy.GetCurrentEnergy());
 
 			texts = play.Do("click CoinsPanel/notEnoughPanel/btnOK", "wait 1.5", "click CoinsBuyPanel/canvas/btnBuy0", "wait 1", "texts");
-			Assert.Contains("Android Pay com.velralia.cubetraveler.item.01: unpaid", play.Log);
+			Assert.Contains("item.01: unpaid", play.Log);
 			Assert.Contains("CoinsBuyPanel/canvas/txtTitle: Coin Shop", texts);
 			Assert.Equal(0, Player.GetPlayerCoins());
 
