@@ -23,19 +23,7 @@ public class PageController : MonoBehaviour
 #region MONO
 	void Awake()
 	{
-		// A language saved under "Language" takes priority; -1 means none was saved, and then the
-		// country code is used.
-		Language def;
-		int saved = PlayerPrefs.GetInt("Language", -1);
-		if (saved >= 0)
-		{
-			def = (Language)saved;
-		}
-		else
-		{
-			def = GameCenterManager.GetInstance().GetCountryCode();
-		}
-		Singleton<TextManager>.Instance.Load(def);
+		Singleton<TextManager>.Instance.LoadSaved();
 		GameCenterManager.GetInstance().Authenticate();
 		GameCenterManager.GetInstance().ShowsCompletionBanner(true);
 		// Keeping the instance assignment in Awake means Instance is already set when other

@@ -44,6 +44,7 @@ public class Story : MonoBehaviour
             tapFlag = true;
         });
 
+        Singleton<TextManager>.Instance.LoadSaved();
         skip.text = Singleton<TextManager>.Instance.Get("Skip");
     }
 

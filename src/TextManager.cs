@@ -52,6 +52,23 @@ public class TextManager : Singleton<TextManager>
         }
     }
 
+    public void LoadSaved()
+    {
+        // A language saved under "Language" takes priority; -1 means none was saved, and then the
+        // country code is used.
+        Language def;
+        int saved = PlayerPrefs.GetInt("Language", -1);
+        if (saved >= 0)
+        {
+            def = (Language)saved;
+        }
+        else
+        {
+            def = GameCenterManager.GetInstance().GetCountryCode();
+        }
+        Load(def);
+    }
+
     public string Get(string key)
     {
         string value = string.Empty;

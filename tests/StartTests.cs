@@ -13,4 +13,15 @@ public class StartTests
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
+
+	[Fact]
+	public void StoryShowsSkipWhichGoesToTheWelcomePage()
+	{
+		using (Play play = new Play("Story"))
+		{
+			Assert.Contains("Story/Canvas/skip: Skip", play.Do("wait 2", "texts"));
+			Assert.Contains("WelcomePage/Canvas/tap: ", play.Do("click Story/Canvas/skip", "wait 4", "texts"));
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
 }
