@@ -90,7 +90,14 @@ public class PageController : MonoBehaviour
 	IEnumerator StartWelcome(float t)
 	{
 		yield return new WaitForSeconds(t);
-		if(welcomePage)
+		// A level picked in the level list (TempLevels) is played at once with the role in use, as
+		// the map plays it.
+		if(TempLevels.NowLevel > 0)
+		{
+			welcomePage.SetRoleAndFoot();
+			GameControl.Instance.InitLevel(TempLevels.NowLevel);
+		}
+		else if(welcomePage)
 		{
 			welcomePage.BottomToMiddle();
 		}

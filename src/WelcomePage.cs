@@ -1138,7 +1138,7 @@ public class WelcomePage : MonoBehaviour
         });
     }
 
-    void SetRoleAndFoot()
+    public void SetRoleAndFoot()
     {
         Sprite s = Singleton<RoleModelManager>.Instance.GetFootSprite(shopRolesList[currentIndex].ID);
         GameControl.Instance.SetRoleStyle(shopRolesList[currentIndex].role, s);

@@ -81,9 +81,10 @@ public class ToolTests : IDisposable
 	{
 		using (Play play = new Play("TempLevels"))
 		{
-			string texts = play.Do("wait 1", "click TempLevels/PanelLevels/Button(Clone)#23", "wait 3", "texts");
-			Assert.Equal(23, TempLevels.NowLevel);
-			Assert.Contains("WelcomePage/Canvas/tap: ", texts);
+			string texts = play.Do("wait 1", "click TempLevels/PanelLevels/Button(Clone)#2", "wait 6", "texts");
+			Assert.Equal(2, TempLevels.NowLevel);
+			Assert.Contains("GameUIStart/TextLevel: LEVEL 2", texts);
+			Assert.DoesNotContain("WelcomePage/Canvas/tap: ", texts);
 		}
 	}
 }
