@@ -60,6 +60,7 @@ public class PageController : MonoBehaviour
 		StartCoroutine(LoadWelcomePage());
 		StartCoroutine(LoadLevelPage());
 		StartCoroutine(StartWelcome(0.5f));
+		StartCoroutine(User.Register());
 		Singleton<PanelManager>.Instance.Load();
 		if(!InAppPurchase.Instance)
 		{

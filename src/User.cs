@@ -64,6 +64,15 @@ public class User{
         PlayerPrefs.SetInt("TestUserID", ID);
     }
 
+    public static IEnumerator Register()
+    {
+        WWW www = new WWW(GameConfig.URL_Test, GetRegString());
+
+        yield return www;
+
+        SetID(www.text);
+    }
+
     public static int GetID()
     {
         return PlayerPrefs.GetInt("TestUserID");

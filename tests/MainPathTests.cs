@@ -23,7 +23,10 @@ public class MainPathTests
 			Assert.Equal(GameControl.STATE.WIN, GameControl.GameState);
 			string win = play.Do("wait 10", "texts");
 			Assert.Contains("GameUIWin/Title/TextLevel: LEVEL 1", win);
-			Match post = Regex.Match(play.Log, @"POST /test/test/level\.php user=0 level=1 death=0 .*result=1 hp=\d+ star=(\d+) gold=(\d+)");
+			// The fresh save is registered at the start: the win's post carries the id the server gave.
+			int id = User.ID;
+			Assert.True(id > 0);
+			Match post = Regex.Match(play.Log, @"POST /test/test/level\.php user=" + id + @" level=1 death=0 .*result=1 hp=\d+ star=(\d+) gold=(\d+)");
 			Assert.Equal(stars.ToString(), post.Groups[1].Value);
 			// The coins picked up in the round (the post's gold) fly to the coin bar.
 			Assert.Contains("txtCoins: " + post.Groups[2].Value + "\n", win);
@@ -36,6 +39,8 @@ public class MainPathTests
 			play.Restart();
 			play.Do(ToMap);
 			AssertMap(play, stars);
+			Assert.Matches(@"(?m)reg\.php .* id=" + id + "$", play.Log);
+			Assert.Equal(id, User.ID);
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}

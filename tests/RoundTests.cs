@@ -54,7 +54,7 @@ public class RoundTests
 			play.Do("click CoinsPanel/notEnoughPanel/btnClose", "wait 1", "call " + Panels + "/GameUIBuyTool GameUIBuyTool.BuyOne", "wait 2");
 			Assert.Equal(3, SpecialTool.GetNum(SpecialTool.Type.Cannon));
 			Assert.Equal(0, Coins());
-			Assert.Contains("coin.php user=0 level=1 v=100 resion=道具:Cannon", play.Log);
+			Assert.Contains("coin.php user=" + User.ID + " level=1 v=100 resion=道具:Cannon", play.Log);
 
 			// The bought tool is selected: it shows in play, and a tap on an awake monster's tag
 			// fires the cannon at it.
@@ -90,14 +90,14 @@ public class RoundTests
 			Coins(60);
 			play.Do("click " + Panels + "/GameUIRelife/BtnRelifeByGold", "wait 5");
 			Assert.Equal(0, Coins());
-			Assert.Contains("coin.php user=0 level=1 v=60 resion=复活", play.Log);
+			Assert.Contains("coin.php user=" + User.ID + " level=1 v=60 resion=复活", play.Log);
 			Assert.Equal(GameControl.STATE.PLAYING, GameControl.GameState);
 			Assert.True(GameControl.Instance.ground.IsPlaying);
 
 			UntilLifeRunsOut(play);
 			string fail = play.Do("click " + Panels + "/GameUIRelife/BtnClose", "wait 2", "texts");
 			Assert.Contains("GameUIFail/TextLevel: LEVEL 1", fail);
-			Assert.Contains("level.php user=0 level=1 death=2", play.Log);
+			Assert.Contains("level.php user=" + User.ID + " level=1 death=2", play.Log);
 			Assert.Contains("result=0", play.Log);
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
@@ -118,7 +118,7 @@ public class RoundTests
 			play.Do("wait 37");
 			int gold = GameControl.Instance.ground.RoleSys.GetGold();
 			Assert.Equal(gold, Coins());
-			Assert.Contains("coin.php user=0 level=10001 v=" + gold + " resion=special_get", play.Log);
+			Assert.Contains("coin.php user=" + User.ID + " level=10001 v=" + gold + " resion=special_get", play.Log);
 			Assert.True(SaveDataManager<LevelSaveInfoManager>.Instance.GetLevelInfo(20001).IsPass());
 
 			string rate = play.Do("call " + UI + " GameUIControl.BackToLevelsPanelFromSpecial", "wait 2", "texts");

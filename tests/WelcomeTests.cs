@@ -60,7 +60,7 @@ public class WelcomeTests
 			Assert.DoesNotContain("love_countries", play.Log);
 
 			Do(play, MapToRightEdge + "|click FeedbackPanel(Clone)/panel/content/2|click FeedbackPanel(Clone)/panel/content/9|click FeedbackPanel(Clone)/panel/btnOK|wait 1");
-			Assert.Contains("POST /test/test/love_countries.php user=0 info=2_9", play.Log);
+			Assert.Contains("POST /test/test/love_countries.php user=" + User.ID + " info=2_9", play.Log);
 			Assert.Contains("NoticePanel(Clone)/panel/text: Thank you for your feedback!", play.Do("texts"));
 
 			Assert.DoesNotContain("FeedbackPanel", Do(play, "wait 3|" + MapToRightEdge + "|texts"));

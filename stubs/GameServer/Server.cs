@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace GameServer
@@ -13,6 +14,7 @@ namespace GameServer
     {
         private TcpListener listener;
         private string levelsDir;
+        private int lastId;
 
         public int Port { get; private set; }
 
@@ -138,6 +140,12 @@ namespace GameServer
                 else if (body.Length > 0)
                     fields.AddRange(ParseUrlEncoded(Encoding.UTF8.GetString(body)));
                 Console.WriteLine(method + " " + path + (fields.Count > 0 ? " " + string.Join(" ", fields) : ""));
+                // reg.php: a saved id comes back as it is; id 0 gets the next id of this run.
+                if (path == "/test/test/reg.php")
+                {
+                    string id = fields.Find(f => f.StartsWith("id=")).Substring(3);
+                    return Encoding.UTF8.GetBytes(id == "0" ? Interlocked.Increment(ref lastId).ToString() : id);
+                }
                 return new byte[0];
             }
             Console.WriteLine(method + " " + path + " 404");
