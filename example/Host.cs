@@ -55,6 +55,10 @@ public static class Host
 				EngineHost.Mouse(w[1], float.Parse(w[2]), float.Parse(w[3]));
 				EngineHost.Frame();
 				return "";
+			case "focus":
+				EngineHost.Focus(w[1] == "true");
+				EngineHost.Frame();
+				return "";
 			case "type":
 				Find(w[1]).GetComponent<InputField>().text = string.Join(" ", w.Skip(2));
 				EngineHost.Frame();

@@ -1,6 +1,6 @@
 // The console player: starts a scene (default Story) and reads the player's commands, one a line,
 // from standard input: wait SECONDS, click PATH, tap PATH, mouse down|move|up X Y,
-// type PATH TEXT, call PATH COMPONENT.METHOD [ARG], texts, show PATH.
+// type PATH TEXT, focus false|true, call PATH COMPONENT.METHOD [ARG], texts, show PATH.
 using System;
 
 public static class Program

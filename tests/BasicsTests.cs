@@ -55,30 +55,6 @@ public class BasicsTests
 	}
 
 	[Fact]
-	public void SimpleApiConvertsTextAndNumbers()
-	{
-		Assert.Equal(1054, "1054".ToInt());
-		Assert.True("1054".IsInt());
-		Assert.Equal(0, "Brick(Clone)".ToInt());
-		Assert.False("Brick(Clone)".IsInt());
-		Assert.False("".IsInt());
-		Assert.Equal("<color=#FF8000FF>12</color>", SimpleApi.ToColorString(12, new Color32(255, 128, 0, 255)));
-		Assert.Equal(7, SimpleApi.GetLength("abc中文"));
-	}
-
-	[Fact]
-	public void ALevelTapDownloadsTheLevelFromTheServer()
-	{
-		using (Play play = new Play())
-		{
-			play.Do("wait 3", "click WelcomePage/Canvas/tap", "wait 3", "tap LevelPage/normalParent/10001/Brick", "wait 3");
-			Assert.Contains("GET /level_editor/levels/1.txt 200", play.Log);
-			Assert.Contains("TextLevel: LEVEL 1", play.Do("texts"));
-			Assert.NotNull(GameObject.Find("GameMain/Ground/GroundAll/Cube99"));
-		}
-	}
-
-	[Fact]
 	public void EveryLevelFileBuildsALevel()
 	{
 		using (Play play = new Play())

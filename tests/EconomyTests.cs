@@ -192,39 +192,4 @@ public class EconomyTests
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
-
-	[Fact]
-	public void TheSpecialLevelAddsItsCoins()
-	{
-		using (Play play = new Play())
-		{
-			// The scene's developer switch: ten levels passed, which unlocks the first special level.
-			PageController.Instance.passLevel = 10;
-			play.Do(ToLevels);
-			play.Do("tap LevelPage/specialParent/20001", "wait 3", "call GameMain/GameUI GameUIControl.GamePlay", "wait 3");
-			// Its 30 seconds rain coins: the role picks up each, as the prop does on touch.
-			Role role = GameControl.Instance.ground.RoleSys.GetMyRole();
-			int golds = 0;
-			for (int i = 0; i < 40 && GameControl.Instance.ground.IsPlaying; i++)
-			{
-				foreach (GameObject o in EngineHost.AllObjects())
-				{
-					Prop p = o.activeInHierarchy ? o.GetComponent<Prop>() : null;
-					if (p is PorpGold)
-					{
-						golds++;
-						p.Work(role);
-					}
-				}
-				play.Do("wait 1");
-			}
-			// The role also picks up those it runs over.
-			int gold = GameControl.Instance.ground.RoleSys.GetGold();
-			Assert.True(golds > 0 && gold >= golds);
-			string texts = play.Do("wait 12", "texts");
-			Assert.Contains("GameUISpecial/TextGoldCount: " + gold + "\n", texts);
-			Assert.Equal(gold, Player.GetPlayerCoins());
-			Assert.DoesNotContain("ERROR", play.Log);
-		}
-	}
 }

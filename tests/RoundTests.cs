@@ -74,6 +74,28 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void ComingBackToTheGamePausesTheRoundWhoseMenuContinuesOrGoesBackToTheMap()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(EnterLevel("normalParent/10001"));
+			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
+			Assert.Contains("GameUIStop/TextLevel: LEVEL 1", play.Do("focus false", "focus true", "wait 2", "texts"));
+			Assert.False(GameControl.Instance.ground.IsPlaying);
+
+			play.Do("call " + UI + " GameUIControl.GameContinue", "wait 2");
+			Assert.True(GameControl.Instance.ground.IsPlaying);
+			Assert.Null(GameObject.Find(Panels + "/GameUIStop"));
+
+			play.Do("focus false", "focus true", "wait 2", "call " + UI + " GameUIControl.BackToLevelsPanelFromStop", "wait 1");
+			play.Do("click " + UI + "/GameUIConfirm/BtnConfirm", "wait 4");
+			Assert.True(GameObject.Find("LevelPage").activeInHierarchy);
+			Assert.False(GameControl.Instance.ground.IsPlaying);
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
 	public void RevivalCostsSixtyCoinsElseTheLevelFails()
 	{
 		using (Play play = new Play())
