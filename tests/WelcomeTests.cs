@@ -5,7 +5,7 @@ using Xunit;
 public class WelcomeTests
 {
 	const string ToMap = "mouse down 640 150|mouse up 640 150|wait 4";
-	const string MapToRightEdge = "mouse down 1000 360|mouse move 800 360|mouse move 600 360|mouse up 600 360|wait 4";
+	const string MapToRightEdge = "mouse down 1000 360|mouse move 800 360|mouse move 600 360|mouse move 400 360|mouse move 200 360|mouse up 200 360|wait 4";
 
 	static string Do(Play play, string lines)
 	{
