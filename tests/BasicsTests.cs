@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -83,10 +85,10 @@ public class BasicsTests
 	{
 		using (Play play = new Play())
 		{
-			foreach (int level in new[] { 1, 2, 3, 10001 })
+			foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "LevelData", "levels")))
 			{
 				play.Restart();
-				play.Do("call GameMain GameControl.InitLevel " + level, "wait 2");
+				play.Do("call GameMain GameControl.InitLevel " + Path.GetFileNameWithoutExtension(file), "wait 2");
 				Assert.Equal(2, play.Find<GroundEffect>("GameMain/Ground").ListOfDoors.Count);
 				Assert.NotNull(GameObject.Find("GameMain/Ground/GroundAll/Cube99"));
 			}
