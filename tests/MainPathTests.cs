@@ -52,6 +52,8 @@ public class MainPathTests
 		{
 			play.Do(ToMap);
 			Assert.DoesNotContain("LEVEL", play.Do("tap LevelPage/normalParent/10002", "wait 6", "texts"));
+			// The end lies past the screen's right edge: the map is dragged left to it first.
+			play.Do("mouse down 1000 360", "mouse move 800 360", "mouse move 600 360", "mouse up 600 360", "wait 4");
 			Assert.Contains("GameUIConfirm/TextNotice: More levels coming soon!", play.Do("tap LevelPage/brickParent/99999", "wait 2", "texts"));
 		}
 	}
