@@ -785,6 +785,7 @@ public class GameUIControl : MonoBehaviour
            {
                TagUsed[AbleToDestoryList[i]].transform.position = EndPosition[i] * (1 - t) + fromPosition[i] * t;
                TagUsed[AbleToDestoryList[i]].transform.localScale = Vector3.one * (1.5f - 0.5f * t);
+               TagUsed[AbleToDestoryList[i]].BtnSelectToDestory.gameObject.SetActive(false);
            }
        }).SetCallBack(
         () =>

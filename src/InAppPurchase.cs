@@ -180,7 +180,7 @@ public class InAppPurchase : MonoBehaviour
 
 	private void AndroidShareEnd()
 	{
-		AndroidShareCallBack((DateTime.Now - WaitTime).Seconds > 2);
+		AndroidShareCallBack((DateTime.Now - WaitTime).TotalSeconds > 2);
 	}
 
 	private void AndroidBuy(string skuInfo)

@@ -974,15 +974,16 @@ public class Role : MonoBehaviour {
     public void setRoleCube(GameObject obj, Sprite foot,bool IsFriend=false)
     {
 
-        // Each foot sprite gets its own pool key, and the old pool is cleared before the new base
-        // effect is registered.
+        // Each foot sprite gets its own pool key. Only the player's role clears the old pool before
+        // the new base effect is registered: a friend shares a pool other roles' footprints may use.
         RoleTrail = "RoleTrail_" + foot.name;
 
         Trail.GetComponent<SpriteRenderer>().sprite = foot;
         Trail.SetActive(false);
 
 
-        EffectManager.GetCtrl().ClearPool(RoleTrail);
+        if (!IsFriend)
+            EffectManager.GetCtrl().ClearPool(RoleTrail);
         EffectManager.GetCtrl().AddBaseEffect(RoleTrail, Trail);
 
         

@@ -55,21 +55,28 @@ public class RoundTests
 			Assert.Equal(3, SpecialTool.GetNum(SpecialTool.Type.Cannon));
 			Assert.Equal(0, Coins());
 			Assert.Contains("coin.php user=0 level=1 v=100 resion=道具:Cannon", play.Log);
+			Coins(100);
+			play.Do("click " + StartTools + "/Friend", "wait 1", "call " + Panels + "/GameUIBuyTool GameUIBuyTool.BuyOne", "wait 2");
+			Assert.Equal(3, SpecialTool.GetNum(SpecialTool.Type.Friend));
 
-			// The bought tool is selected: it shows in play, and a tap on an awake monster's tag
-			// fires the cannon at it.
+			// The bought tools are selected: they show in play. The friend lands beside the role,
+			// whose footprints are still out; a tap on an awake monster's tag fires the cannon at it.
 			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
 			Assert.NotNull(GameObject.Find(UI + "/Tools/BtnCannon"));
+			play.Do("call " + UI + " GameUIControl.DoSupportThree", "wait 3");
+			Assert.Equal(2, SpecialTool.GetNum(SpecialTool.Type.Friend));
 			play.Do("call " + UI + " GameUIControl.DoSupportOne", "wait 1");
 			UITarget tag = play.Find<UITarget>(UI + "/PanelTarget/Tags/TagBase(Clone)");
 			Monster monster = tag.Monster;
 			play.Do("call " + UI + "/PanelTarget/Tags/TagBase(Clone) UITarget.ButtonAction", "wait 5");
 			Assert.Equal(2, SpecialTool.GetNum(SpecialTool.Type.Cannon));
+			Assert.DoesNotContain(GameObject.Find(UI + "/PanelTarget/Tags").GetComponentsInChildren<UITarget>(), t => t.BtnSelectToDestory.gameObject.activeSelf);
 			Assert.False(tag.IsAbleToDestory());
 			Assert.Equal(0, monster.Life);
 			Assert.True(monster == null);
 			Assert.Null(GameObject.Find(UI + "/Tools/BtnCannon"));
 			Assert.DoesNotContain("ERROR", play.Log);
+			Assert.DoesNotContain("Exception", play.Log);
 		}
 	}
 
