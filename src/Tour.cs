@@ -324,7 +324,12 @@ public class Tour : MonoBehaviour
 
         for (int i = 0; i < ListOfMonster.Count; i++)
         {
-            Destroy(ListOfMonster[i].transform.FindChild("ice").gameObject);
+            // A monster that came out or moved down after the cubes were laid has none.
+            Transform ice = ListOfMonster[i].transform.FindChild("ice");
+            if (ice != null)
+            {
+                Destroy(ice.gameObject);
+            }
         }
     }
 

@@ -1,9 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs in a round (issue 12): tools bought on the start screen and spent in play, revival, the
-/// special level's end.
+/// Jobs in a round (issue 12): tools bought on the start screen and spent in play, the ice's end,
+/// revival, the special level's end.
 /// </summary>
 public class RoundTests
 {
@@ -99,6 +100,29 @@ public class RoundTests
 			Assert.True(GameObject.Find("LevelPage").activeInHierarchy);
 			Assert.False(GameControl.Instance.ground.IsPlaying);
 			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void IceEndsOnEveryTowerThoughOneWasBetweenWaves()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(EnterLevel("normalParent/10001"));
+			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
+			Ground ground = GameControl.Instance.ground;
+
+			// The first tower's monster dies; the ice comes before its next wave, which comes out
+			// frozen with no cubes.
+			ground.ListTour[0].MonsterHolder.GetComponentInChildren<Monster>().Die();
+			play.Do("wait 0.1");
+			ground.IceWork();
+			play.Do("wait 3");
+			ground.IceFree();
+			play.Do("wait 1");
+			Assert.DoesNotContain(ground.ListTour, t => t.IsInIceState);
+			Assert.DoesNotContain(ground.ListTour.SelectMany(t => t.MonsterHolder.GetComponentsInChildren<Monster>()), m => m.transform.FindChild("ice"));
+			Assert.DoesNotContain("Exception", play.Log);
 		}
 	}
 
