@@ -12,6 +12,9 @@ public class RoundTests
 	const string Panels = UI + "/PanelGame";
 	const string StartTools = Panels + "/GameUIStart/ImgToolBackground/Tools";
 
+	// Play on the start screen, then the guide is hidden: the round runs.
+	static readonly string[] PlayRound = { "call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide" };
+
 	static string[] EnterLevel(string node)
 	{
 		return new[] { "wait 4", "mouse down 640 100", "mouse up 640 100", "wait 3", "tap LevelPage/" + node, "wait 5" };
@@ -62,7 +65,8 @@ public class RoundTests
 
 			// The bought tools are selected: they show in play. The friend lands beside the role,
 			// whose footprints are still out; a tap on an awake monster's tag fires the cannon at it.
-			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
+			play.Do(PlayRound);
+			play.Do("wait 3");
 			Assert.NotNull(GameObject.Find(UI + "/Tools/BtnCannon"));
 			play.Do("call " + UI + " GameUIControl.DoSupportThree", "wait 3");
 			Assert.Equal(2, SpecialTool.GetNum(SpecialTool.Type.Friend));
@@ -87,7 +91,8 @@ public class RoundTests
 		using (Play play = new Play())
 		{
 			play.Do(EnterLevel("normalParent/10001"));
-			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
+			play.Do(PlayRound);
+			play.Do("wait 3");
 			Assert.Contains("GameUIStop/TextLevel: LEVEL 1", play.Do("focus false", "focus true", "wait 2", "texts"));
 			Assert.False(GameControl.Instance.ground.IsPlaying);
 
@@ -109,7 +114,8 @@ public class RoundTests
 		using (Play play = new Play())
 		{
 			play.Do(EnterLevel("normalParent/10001"));
-			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide", "wait 3");
+			play.Do(PlayRound);
+			play.Do("wait 3");
 			Ground ground = GameControl.Instance.ground;
 
 			// The first tower's monster dies; the ice comes before its next wave, which comes out
@@ -132,7 +138,7 @@ public class RoundTests
 		using (Play play = new Play())
 		{
 			play.Do(EnterLevel("normalParent/10001"));
-			play.Do("call " + UI + " GameUIControl.GamePlay", "wait 1", "call " + Panels + "/GameUIGuide GameUIGuide.Hide");
+			play.Do(PlayRound);
 			Assert.Contains("GameUIRelife/BtnRelifeByGold/TextPrice: 60", UntilLifeRunsOut(play));
 
 			string poor = play.Do("click " + Panels + "/GameUIRelife/BtnRelifeByGold", "wait 1", "texts");
