@@ -54,11 +54,11 @@ public class Brick : MonoBehaviour {
 
 
     /// <summary>
-    /// Shatters only when a touch callback has been set; without one, a trigger hit disables the
-    /// collider and nothing else happens.
+    /// Shatters only when a touch callback has been set and the brick is not already ending;
+    /// otherwise a trigger hit disables the collider and nothing else happens.
     /// </summary>
     public void Work() {
-        if(OnTouch != null) {
+        if(OnTouch != null && !IsWorkingEnd) {
             OnTouch.Invoke();
             BreakOff();
         }

@@ -191,8 +191,7 @@ public class GameUIBuyTool : MonoBehaviour {
             });
         },
             () => {
-            // The retry checks the single-tool price, while this purchase costs 80.
-            if (SaveDataManager<PlayerDataManager>.Instance.GetPlayerCoins() >= price){
+            if (SaveDataManager<PlayerDataManager>.Instance.GetPlayerCoins() >= new SafeInt(80).Num){
                 BuyThree();
             }else{
                 Tween.ShowPanel(ImgBackground, 0.4f, delegate() {

@@ -836,8 +836,8 @@ public class GameUIControl : MonoBehaviour
     public void DoSupportOne()
     {
         // Ignored unless play is running, so a tool can't be used while paused or while another
-        // tool is in progress.
-        if (!GameControl.Instance.ground.IsPlaying)
+        // tool is in progress; the Cannon also needs a monster tag that it can pick.
+        if (!GameControl.Instance.ground.IsPlaying || !TagUsed.Exists(tag => tag.IsAbleToDestory()))
             return;
         SupportStop();
         ShowAllowTag();

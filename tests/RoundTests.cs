@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs in a round (issue 12): tools bought on the start screen and spent in play, the ice's end,
-/// revival, the special level's end.
+/// Jobs in a round (issues 12 and 31): tools bought on the start screen and spent in play, a brick's
+/// end, the ice's end, revival, the special level's end.
 /// </summary>
 public class RoundTests
 {
@@ -81,6 +81,68 @@ public class RoundTests
 			Assert.True(monster == null);
 			Assert.Null(GameObject.Find(UI + "/Tools/BtnCannon"));
 			Assert.DoesNotContain("ERROR", play.Log);
+			Assert.DoesNotContain("Exception", play.Log);
+		}
+	}
+
+	[Fact]
+	public void TheBundleIsBoughtOnceATopUpCoversItAndACannonWithNoTagToPickLeavesPlayRunning()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(EnterLevel("normalParent/10001"));
+			// The bundle's button shows from level 19 on; its handler is the same on any level.
+			play.Do("click " + StartTools + "/Cannon", "wait 1", "call " + Panels + "/GameUIBuyTool GameUIBuyTool.BuyThree", "wait 1",
+				"click CoinsPanel/notEnoughPanel/btnOK", "wait 1");
+			Coins(90);
+			play.Do("click CoinsBuyPanel/canvas/btnClose", "wait 3");
+			Assert.Equal(10, Coins());
+			Assert.Equal(1, SpecialTool.GetNum(SpecialTool.Type.Cannon));
+			Assert.Equal(1, SpecialTool.GetNum(SpecialTool.Type.UFO));
+			Assert.Contains("v=80 resion=道具大礼包", play.Log);
+
+			// The awake monsters die to the bricks' touches; before the next wave no tag can be
+			// picked, so the Cannon is not fired and play runs on.
+			play.Do(PlayRound);
+			play.Do("wait 3");
+			foreach (UITarget tag in GameObject.Find(UI + "/PanelTarget/Tags").GetComponentsInChildren<UITarget>().Where(t => t.IsAbleToDestory()))
+			{
+				while (tag.Monster.Life > 0)
+				{
+					tag.Monster.BeenHurt();
+				}
+			}
+			play.Do("wait 0.5", "call " + UI + " GameUIControl.DoSupportOne", "wait 2");
+			Assert.True(GameControl.Instance.ground.IsPlaying);
+			Assert.NotNull(GameObject.Find(UI + "/BtnGameStop"));
+			Assert.Equal(1, SpecialTool.GetNum(SpecialTool.Type.Cannon));
+			Assert.DoesNotContain("ERROR", play.Log);
+		}
+	}
+
+	[Fact]
+	public void ABrickTouchedAsItsLifetimeEndsGoesOnceAndHurtsNoMonster()
+	{
+		using (Play play = new Play())
+		{
+			play.Do(EnterLevel("normalParent/10001"));
+			play.Do(PlayRound);
+			play.Do("wait 3");
+			Ground ground = GameControl.Instance.ground;
+			Monster[] monsters = ground.ListTour.SelectMany(t => t.MonsterHolder.GetComponentsInChildren<Monster>()).ToArray();
+			int lives = monsters.Sum(m => m.Life);
+			int bricks = Ground.BrickCountOnGround;
+
+			// Its lifetime ends as its Update calls Clear; the role's brick collider enters it
+			// while it shrinks.
+			Brick brick = ground.ObjectHolder.GetComponentInChildren<Brick>();
+			brick.Clear();
+			play.Do("wait 0.1");
+			brick.OnTriggerEnter(ground.RoleSys.GetMyRole().transform.FindChild("BrickCrash").GetComponent<Collider>());
+			Assert.Equal(bricks - 1, Ground.BrickCountOnGround);
+			play.Do("wait 1");
+			Assert.True(brick == null);
+			Assert.Equal(lives, monsters.Sum(m => m.Life));
 			Assert.DoesNotContain("Exception", play.Log);
 		}
 	}
