@@ -26,7 +26,7 @@ public class PorpMaker
     private bool IsClear;
     public GroundEffect GroundEffectInfo;
     public GameObject GamePlayOnGroundHolder;
-    private Prop PropObject;
+    private List<Prop> PropObjects = new List<Prop>();
     /// <summary>
     /// Waits TimeStart seconds and then spawns once; Next re-arms the timer when the prop loops.
     /// </summary>
@@ -46,7 +46,7 @@ public class PorpMaker
     private void CreateOneProp(int index)
     {
         Prop p = PropManager.GetCtrl().GetProp(StaticID);
-        PropObject = p;
+        PropObjects.Add(p);
         p.transform.position = GetPosition(index);
         p.gameObject.SetActive(true);
         p.SetFinish(Next);
@@ -170,11 +170,14 @@ public class PorpMaker
     {
         // Setting IsClear first stops a running pop-in and any loop restart.
         IsClear = true;
-        if (null == PropObject)
+        for (int i = 0; i < PropObjects.Count; i++)
         {
-            return;
+            if (null == PropObjects[i])
+            {
+                continue;
+            }
+            PropObjects[i].IsTimeOver = true;
+            GameObject.Destroy(PropObjects[i].gameObject);
         }
-        PropObject.IsTimeOver = true;
-        GameObject.Destroy(PropObject.gameObject);
     }
 }

@@ -152,8 +152,9 @@ public class Spider : Bullet
             Height = (int)((transform.position.y - 1) * 2);
             transform.position += new Vector3(0, -fallDis, 0);
         }
-        else
+        else if (fallDis > 0)
         {
+            // Only the frame that ends a fall lands the spider, so the squash plays once.
             fallDis = 0;
             if (IsMoveing)
             {
