@@ -64,8 +64,10 @@ public class MonsterSpider : Monster
                       Tween twFallDown = new Tween();
                       twFallDown.SetPlanTime(0.5f).SetMiniUpdate((time) =>
                       {
-                          // Unlike the landmine version there is no null check, so a spider
-                          // destroyed elsewhere makes this update touch a destroyed object.
+                          if (null == obj)
+                          {
+                              return;
+                          }
                           obj.transform.localScale = obj.transform.localScale * (1f - time);
                       }).SetCallBack(() =>
                       {

@@ -115,8 +115,7 @@ public class Prop : MonoBehaviour
             tweenTimeWait = new Tween();
             tweenTimeWait.SetPlanTime(time - 10f).SetMiniUpdate((t) =>
             {
-                // This holds twWait, not the pre-countdown timer itself.
-                twWait.IsHolding = !GameControl.Instance.ground.IsPlaying;
+                tweenTimeWait.IsHolding = !GameControl.Instance.ground.IsPlaying;
             }).SetCallBack(() =>
             {
                 ShowTimeCount(10f);
@@ -139,6 +138,10 @@ public class Prop : MonoBehaviour
         twTime.SetPlanTime(time).SetMiniUpdate((t) =>
         {
             twTime.IsHolding = !GameControl.Instance.ground.IsPlaying;
+            if (null == TimeCountImg)
+            {
+                return;
+            }
             // The ring empties from full to zero over the time given.
             TimeCountImg.fillAmount = 1f - t;
         }).SetCallBack(() =>

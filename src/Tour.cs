@@ -247,7 +247,7 @@ public class Tour : MonoBehaviour
 
         }
 
-        Tween.Wait(ListOfMonster.Count * 0.055f, () =>
+        Tween.Wait(ListOfMonster.Count * 0.055f + 0.5f, () =>
         {
             --OnDestoryCount;
         });
