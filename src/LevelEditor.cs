@@ -827,8 +827,8 @@ public class LevelSaveInfoManager : SaveDataManager<LevelSaveInfoManager> {
         if (saveInfo.Count > 1) {
             saveInfo.Sort((a, b) => {
                 // Entries of the same kind compare by id. Mixed kinds compare by page, so 20001 on
-                // page 1 sorts before 10011 on page 2. A mysterious and a normal level on the same
-                // page compare equal, and List.Sort does not keep input order for equal items.
+                // page 1 sorts before 10011 on page 2. On the same page the mysterious level sorts
+                // after the normal ones, as it is played after them.
                 if ((a.IsMysteriousLevel() && b.IsMysteriousLevel())
                     || (!a.IsMysteriousLevel() && !b.IsMysteriousLevel())) {
                     if (a.id > b.id) {
@@ -843,7 +843,7 @@ public class LevelSaveInfoManager : SaveDataManager<LevelSaveInfoManager> {
                     if (a.GetLevelPageNum() > b.GetLevelPageNum()) {
                         return 1;
                     } else if (a.GetLevelPageNum() == b.GetLevelPageNum()) {
-                        return 0;
+                        return 1;
                     } else {
                         return -1;
                     }
@@ -851,7 +851,7 @@ public class LevelSaveInfoManager : SaveDataManager<LevelSaveInfoManager> {
                 if (a.GetLevelPageNum() > b.GetLevelPageNum()) {
                     return 1;
                 } else if (a.GetLevelPageNum() == b.GetLevelPageNum()) {
-                    return 0;
+                    return -1;
                 } else {
                     return -1;
                 }
