@@ -101,6 +101,9 @@ public class NewLevelPage : MonoBehaviour
 			if(tf == ornamentParent) continue;
 			Destroy(tf.gameObject);
 		}
+		levelList.Clear();
+		specialLevelList.Clear();
+		posMax = 0;
 		levelInfo.Clear();
 		levelInfo = info;
 		LoadLevel();

@@ -43,10 +43,14 @@ public class ToolTests : IDisposable
 
 			play.Restart("LevelEditor");
 			Assert.Contains("Grid/55/Tag/Text: 99999", play.Do("wait 1", "texts"));
+			play.Do(g + "95", "type " + p + "normalLevelNum 2", "click " + p + "normalLevel");
 			string shown = play.Do("click LevelEditor/editorUI/Tools/preview", "show PreviewLevel");
 			Assert.Contains("PreviewLevel/normalParent/10001 (1.0, 2.0, 0.0)", shown);
 			Assert.Contains("PreviewLevel/specialParent/20001 (3.0, 3.0, 0.0)", shown);
 			Assert.Contains("PreviewLevel/ornamentParent/40071(Clone) (4.0, 4.0, 0.0)", shown);
+			// The preview scrolls over its own layout only: flung right, it stops at level 2's x less 3.
+			play.Do("mouse down 900 360", "mouse move 800 360", "mouse move 700 360", "mouse up 700 360", "wait 3");
+			Assert.Equal(6f, UnityEngine.GameObject.Find("PreviewLevel/cam").transform.position.x, 2);
 			play.Do("click LevelEditor/btnBack", "wait 1");
 			Assert.Null(UnityEngine.GameObject.Find("PreviewLevel"));
 			Assert.DoesNotContain("ERROR", play.Log);
