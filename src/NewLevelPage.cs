@@ -363,6 +363,7 @@ public class NewLevelPage : MonoBehaviour
 			{
 				downX = Input.mousePosition.x;
 				dragging = true;
+				t = 0;
 			}
 			downPos = Input.mousePosition;
 		}

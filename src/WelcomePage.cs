@@ -562,8 +562,9 @@ public class WelcomePage : MonoBehaviour
             }
             shopRolesList[i].NewUnlock = SaveDataManager<PlayerDataManager>.Instance.GetRoleNewUnlock(shopRolesList[i].ID);
         }
-        posLeft = -shopRolesList[shopRolesList.Count - 1].transform.localPosition.x;
-        posRight = -shopRolesList[0].transform.localPosition.x;
+        // The walls are the first and last roles' places once their moves above end.
+        posLeft = -(shopRolesList.Count - 1 - currentIndex) * widthSpace;
+        posRight = currentIndex * widthSpace;
     }
 
     void BackToWelcome()
@@ -892,7 +893,7 @@ public class WelcomePage : MonoBehaviour
 
     void UpdateMoveEvent()
     {
-        if (!moveEnable || isBtn || Input.mousePosition.y > Screen.height * 0.8f || Input.mousePosition.y < Screen.height * 0.2f) return;
+        if (!moveEnable || isBtn || !dragging && (Input.mousePosition.y > Screen.height * 0.8f || Input.mousePosition.y < Screen.height * 0.2f)) return;
         if (Input.GetMouseButtonDown(0))
         {
             if (Input.mousePosition.y < Screen.height * 0.8f)
@@ -1022,6 +1023,7 @@ public class WelcomePage : MonoBehaviour
                 {
                     moving = false;
                     sampleModel.localPosition = new Vector3(posLeft, sampleModel.localPosition.y, sampleModel.localPosition.z);
+                    currentIndex = shopRolesList.Count - 1;
                     SetCurrentRoleInfo(()=>{
                         moveEnable = true;
                         clickEnabled = true;
@@ -1036,6 +1038,7 @@ public class WelcomePage : MonoBehaviour
                 {
                     moving = false;
                     sampleModel.localPosition = new Vector3(posRight, sampleModel.localPosition.y, sampleModel.localPosition.z);
+                    currentIndex = 0;
                     SetCurrentRoleInfo(()=>{
                         moveEnable = true;
                         clickEnabled = true;

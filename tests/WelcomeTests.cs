@@ -38,6 +38,37 @@ public class WelcomeTests
 		}
 	}
 
+	// A drag's end: the shop's carousel stops on a role and shows that role; the map's glide after
+	// a drag is as long as any other.
+	[Fact]
+	public void ShopCarouselShowsTheRoleItStopsOnAndEveryMapGlideIsWhole()
+	{
+		using (Play play = new Play())
+		{
+			// Dragged slowly past the first role, then flicked back a little: it stops on that role.
+			string drag = "mouse down 300 360|wait 0.3";
+			for (int x = 350; x <= 1150; x += 50)
+			{
+				drag += "|mouse move " + x + " 360|wait 0.3";
+			}
+			Do(play, "wait 4|click WelcomePage/Canvas/btnShop|wait 3|" + drag + "|mouse move 1120 360|mouse up 1120 360|wait 3");
+			Assert.Equal(10f, GameObject.Find("WelcomePage/stage/sampleModel").transform.localPosition.x, 2);
+			Assert.Contains("txtName: Messenger", play.Do("texts"));
+
+			// Two flings the same: the second starts while the one before still glides.
+			string fling = "mouse down 900 360|mouse move 895 360|mouse move 890 360|mouse up 890 360|";
+			Do(play, "click WelcomePage/Canvas/shopUI/btnBack|wait 3|" + ToMap);
+			Transform cam = GameObject.Find("LevelPage/cam").transform;
+			float x0 = cam.position.x;
+			Do(play, fling + "wait 2");
+			float whole = cam.position.x - x0;
+			Do(play, fling + "wait 0.5");
+			x0 = cam.position.x;
+			Do(play, fling + "wait 2");
+			Assert.Equal(whole, cam.position.x - x0, 1);
+		}
+	}
+
 	[Fact]
 	public void ChosenLanguageChangesTheTextsAndIsKeptAfterARestart()
 	{
