@@ -32,9 +32,8 @@ public class NoticePanel : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		// An empty text notice or a non-positive coin notice keeps its prefab size and never fades
-		// or destroys itself.
-		if ((!isCoins && string.IsNullOrEmpty(content)) || (isCoins && coins <= 0))	return;
+		// An empty text notice or a non-positive coin notice has nothing to show, so it goes at once.
+		if ((!isCoins && string.IsNullOrEmpty(content)) || (isCoins && coins <= 0))	{ Destroy(gameObject); return; }
 
 		float width;
 		float height;

@@ -327,7 +327,7 @@ public class ShopPage : MonoBehaviour {
 	}
 	// Update dragging fields by mouse position
 	void Update() {
-		if (!moveEnable || isBtn || Input.mousePosition.y > Screen.height * 0.8f) {
+		if (!moveEnable || isBtn || !dragFlag && Input.mousePosition.y > Screen.height * 0.8f) {
 			if (isBtn && Input.GetMouseButtonUp(0)) {
 				isBtn = false;
 			}
