@@ -101,6 +101,9 @@ public class NewLevelPage : MonoBehaviour
 			if(tf == ornamentParent) continue;
 			Destroy(tf.gameObject);
 		}
+		levelList.Clear();
+		specialLevelList.Clear();
+		posMax = 0;
 		levelInfo.Clear();
 		levelInfo = info;
 		LoadLevel();
@@ -360,6 +363,7 @@ public class NewLevelPage : MonoBehaviour
 			{
 				downX = Input.mousePosition.x;
 				dragging = true;
+				t = 0;
 			}
 			downPos = Input.mousePosition;
 		}
