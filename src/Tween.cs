@@ -339,7 +339,7 @@ public class Tween
     }
     public static void ShowPanel(GameObject panel, float Time = 0.4f, CallBack call = null)
     {
-        MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>();
+        MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>(true);
 
         for (int i = 0; i < imgs.Length; ++i)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class EconomyTests
@@ -117,6 +118,10 @@ public class EconomyTests
 			Assert.Contains("item.01: unpaid", play.Log);
 			Assert.Contains("CoinsBuyPanel/canvas/txtTitle: Coin Shop", texts);
 			Assert.Equal(0, Player.GetPlayerCoins());
+			// Refused again, the notice that faded out as it closed fades back in.
+			play.Do("click CoinsBuyPanel/canvas/btnClose", "wait 1.5", "click EnergyBuyPanel/canvas/btnBuy0", "wait 1.5");
+			Assert.InRange(play.Find<Text>("CoinsPanel/notEnoughPanel/txtNotEnough").color.a, 0.99f, 1f);
+			play.Do("click CoinsPanel/notEnoughPanel/btnOK", "wait 1.5");
 
 			AndroidActivity.AnswerPaid = true;
 			texts = play.Do("click CoinsBuyPanel/canvas/btnBuy0", "wait 3", "texts");

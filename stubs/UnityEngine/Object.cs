@@ -141,13 +141,14 @@ namespace UnityEngine
 			return list;
 		}
 		// Without includeInactive, inactive children are skipped; the object asked is searched even while
-		// inactive (the role's model is set up while the role is hidden, Role.cs:1032).
+		// inactive (the role's model is set up while the role is hidden, Role.cs:1032), but not its
+		// children while it is inactive in the hierarchy, as in Unity.
 		static void Collect<T>(GameObject go, List<T> list, bool includeInactive, bool deep, bool root = false)
 		{
 			if (!includeInactive && !root && !go.activeSelf) return;
 			foreach (Component c in go.components)
 				if (!c.destroyed && c is T t) list.Add(t);
-			if (!deep) return;
+			if (!deep || !includeInactive && !go.activeInHierarchy) return;
 			foreach (Transform child in go.tr.children.ToArray())
 				Collect(child.go, list, includeInactive, true);
 		}
