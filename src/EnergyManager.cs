@@ -30,7 +30,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
                 recovering = true;
                 lastTimestamp = DateTime.Now.Ticks;
                 timestamp = lastTimestamp + recoverTime;
-                nextEnergyTime = (int)(lastTimestamp / CONVER_UNIT) + 1800;
+                nextEnergyTime = (int)(recoverTime / CONVER_UNIT % 1800);
             }
             else if (DateTime.Now.Ticks < timestamp)
             {
@@ -198,6 +198,12 @@ public class EnergyManager : SaveDataManager<EnergyManager>
         if (IsFull())
         {
             recovering = false;
+            recoverTime = 0;
+        }
+        else
+        {
+            recoverTime -= num * interval;
+            timestamp -= num * interval;
         }
         SaveEnergy();
         DoCallback();
@@ -225,6 +231,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
                 recoverTime = (variableMax - currentEnergy) * interval;
                 timestamp = DateTime.Now.Ticks + recoverTime;
                 nextEnergyTime = 1800;
+                SaveEnergy();
             }
         }
     }

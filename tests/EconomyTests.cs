@@ -51,6 +51,14 @@ public class EconomyTests
 			texts = play.Do("wait 1", "texts");
 			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/5\n", texts);
 			Assert.DoesNotContain("txtTime", texts);
+
+			// An energy given while the rest comes back is kept by the next frame and the next start.
+			Energy.Cost(3);
+			Energy.ForceAdd();
+			play.Do("wait 1");
+			Assert.Equal(3, Energy.GetCurrentEnergy());
+			play.Restart();
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 3/5\n", play.Do(ToLevels) + play.Do("texts"));
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
