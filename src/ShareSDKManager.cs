@@ -110,6 +110,7 @@ public class ShareSDKManager : MonoBehaviour {
         pic.Apply();
 
         byte[] imgBytes = pic.EncodeToJPG();
+        Destroy(pic);
         // The same file name is used every time, so each capture overwrites the previous one.
         string path = System.IO.Path.Combine(Application.persistentDataPath, "img.jpg");
         System.IO.File.WriteAllBytes(path, imgBytes);
@@ -145,6 +146,8 @@ public class ShareSDKManager : MonoBehaviour {
             AndroidJavaClass androidnative = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = androidnative.GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("ShareMsg",title,content,path);
+            activity.Dispose();
+            androidnative.Dispose();
         }
 		else
 		{

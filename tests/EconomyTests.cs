@@ -158,8 +158,13 @@ public class EconomyTests
 			play.Do("call GameMain GameControl.RoleWin", "wait 8");
 			Assert.True(Player.FindRole(ConstSaveData.STAR_ROLE_ID));
 			Assert.False(Player.FindRole(ConstSaveData.SHARE_ROLE_ID));
+			// The user comes back from the share a minute and a second after it opened.
 			play.Do("call GameMain/GameUI/PanelGame/GameUIGetRole GameUIGetRole.Close", "wait 2",
-				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
+				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare");
+			for (int i = 0; i < 300 && !play.Log.Contains("Android ShareMsg"); i++) play.Do("wait 0.01");
+			FieldInfo opened = typeof(InAppPurchase).GetField("WaitTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			opened.SetValue(InAppPurchase.Instance, ((DateTime)opened.GetValue(InAppPurchase.Instance)).AddSeconds(-58));
+			play.Do("wait 6");
 			int coins = Player.GetPlayerCoins();
 			Assert.InRange(coins, 3, 7);
 			Assert.True(Player.FindRole(ConstSaveData.SHARE_ROLE_ID));

@@ -3,12 +3,14 @@ using System;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		public virtual void Call(string methodName, params object[] args)
 		{
 			Debug.LogWarning("AndroidJavaObject.Call " + methodName + " has no stand-in");
 		}
+
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
