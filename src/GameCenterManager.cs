@@ -132,7 +132,7 @@ public class GameCenterManager
 			if (num > 0.0)
 			{
 				listener.reportProgress = callback;
-				IosReportProgress(achievementId, progress);
+				IosReportProgress(achievementId, num);
 			}
 		}
 	}

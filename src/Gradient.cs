@@ -42,12 +42,11 @@ public class Gradient : BaseMeshEffect {
             }
         }
 
-        // When all vertices share one y, height is zero and the division below gives NaN for every
-        // vertex.
+        // When all vertices share one y, height is zero and every vertex takes bottomColor.
         Single height = maxY - minY;
         for (Int32 i = 0; i < count; i++) {
             UIVertex vertex = vertexList[i];
-            Color32 color = Color32.Lerp(bottomColor, topColor, (vertex.position.y - minY) / height);
+            Color32 color = Color32.Lerp(bottomColor, topColor, height > 0 ? (vertex.position.y - minY) / height : 0);
             vertex.color = color;
             vh.SetUIVertex(vertex, i);
         }

@@ -110,8 +110,9 @@ public class Tween
                 {
                     miniUpdate(tweenPoint);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Debug.Log(e);
                     return true;
                 }
                 // OverPart holds the last progress applied successfully; the incremental movers
