@@ -110,8 +110,9 @@ public class Tween
                 {
                     miniUpdate(tweenPoint);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Debug.Log(e);
                     return true;
                 }
                 // OverPart holds the last progress applied successfully; the incremental movers
@@ -339,7 +340,7 @@ public class Tween
     }
     public static void ShowPanel(GameObject panel, float Time = 0.4f, CallBack call = null)
     {
-        MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>();
+        MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>(true);
 
         for (int i = 0; i < imgs.Length; ++i)
         {

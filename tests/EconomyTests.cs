@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class EconomyTests
@@ -50,6 +51,14 @@ public class EconomyTests
 			texts = play.Do("wait 1", "texts");
 			Assert.Contains("CoinsPanel/parent/txtEnergy: 5/5\n", texts);
 			Assert.DoesNotContain("txtTime", texts);
+
+			// An energy given while the rest comes back is kept by the next frame and the next start.
+			Energy.Cost(3);
+			Energy.ForceAdd();
+			play.Do("wait 1");
+			Assert.Equal(3, Energy.GetCurrentEnergy());
+			play.Restart();
+			Assert.Contains("CoinsPanel/parent/txtEnergy: 3/5\n", play.Do(ToLevels) + play.Do("texts"));
 			Assert.DoesNotContain("ERROR", play.Log);
 		}
 	}
@@ -117,6 +126,10 @@ public class EconomyTests
 			Assert.Contains("item.01: unpaid", play.Log);
 			Assert.Contains("CoinsBuyPanel/canvas/txtTitle: Coin Shop", texts);
 			Assert.Equal(0, Player.GetPlayerCoins());
+			// Refused again, the notice that faded out as it closed fades back in.
+			play.Do("click CoinsBuyPanel/canvas/btnClose", "wait 1.5", "click EnergyBuyPanel/canvas/btnBuy0", "wait 1.5");
+			Assert.InRange(play.Find<Text>("CoinsPanel/notEnoughPanel/txtNotEnough").color.a, 0.99f, 1f);
+			play.Do("click CoinsPanel/notEnoughPanel/btnOK", "wait 1.5");
 
 			AndroidActivity.AnswerPaid = true;
 			texts = play.Do("click CoinsBuyPanel/canvas/btnBuy0", "wait 3", "texts");
@@ -145,8 +158,13 @@ public class EconomyTests
 			play.Do("call GameMain GameControl.RoleWin", "wait 8");
 			Assert.True(Player.FindRole(ConstSaveData.STAR_ROLE_ID));
 			Assert.False(Player.FindRole(ConstSaveData.SHARE_ROLE_ID));
+			// The user comes back from the share a minute and a second after it opened.
 			play.Do("call GameMain/GameUI/PanelGame/GameUIGetRole GameUIGetRole.Close", "wait 2",
-				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare", "wait 6");
+				"call GameMain/GameUI/PanelGame/GameUIWin GameUIWin.DoShare");
+			for (int i = 0; i < 300 && !play.Log.Contains("Android ShareMsg"); i++) play.Do("wait 0.01");
+			FieldInfo opened = typeof(InAppPurchase).GetField("WaitTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			opened.SetValue(InAppPurchase.Instance, ((DateTime)opened.GetValue(InAppPurchase.Instance)).AddSeconds(-58));
+			play.Do("wait 6");
 			int coins = Player.GetPlayerCoins();
 			Assert.InRange(coins, 3, 7);
 			Assert.True(Player.FindRole(ConstSaveData.SHARE_ROLE_ID));
