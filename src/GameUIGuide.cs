@@ -31,7 +31,7 @@ public class GameUIGuide : MonoBehaviour {
 
         // Set true here so Hide returns early during the fade-in; cleared in the tween callback.
         IsHiding = true;
-        MaskableGraphic[] imgs = ImgBorder.GetComponentsInChildren<MaskableGraphic>();
+        MaskableGraphic[] imgs = ImgBorder.GetComponentsInChildren<MaskableGraphic>(true);
         for (int i = 0; i < imgs.Length; i++)
         {
             imgs[i].color = BtnColorEnd;
