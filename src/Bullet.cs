@@ -10,7 +10,7 @@ public class Bullet : MonoBehaviour
     void Start()
     {
     }
-    protected bool IsShotting = false;
+    protected bool IsShooting = false;
     public GameObject Cube;
     public float Speed = 0.5f;
 
@@ -25,13 +25,13 @@ public class Bullet : MonoBehaviour
 
     public virtual void Fire(Role role)
     {
-        IsShotting = true;
+        IsShooting = true;
 
         Vector3 From = this.transform.position;
         Vector3 End = role.transform.position + new Vector3(0F, 0.3f, 0);
         // The control point is the midpoint pushed by random integer offsets, x in -5..4 and y in
         // 0..4, so every arc differs.
-        Vector3 Middle = (this.transform.position + role.transform.position) * 0.5f + new Vector3(UnityEngine.Random.Range(-5, 5), (float)UnityEngine.Random.Range(0, 5), 0);
+        Vector3 Middle = (this.transform.position + role.transform.position) * 0.5f + new Vector3(UnityEngine.Random.Range(-5, 5), UnityEngine.Random.Range(0, 5), 0);
 
         Tween MyTween = new Tween();
         // Flight time is distance over Speed, e.g. 10 units at 0.5 takes 20 s, so the apparent
@@ -64,7 +64,7 @@ public class Bullet : MonoBehaviour
     }
 
 
-    public void Deatory()
+    public void DestroySelf()
     {
         Destroy(this.gameObject);
     }
@@ -127,24 +127,24 @@ public class Bullet : MonoBehaviour
     }
 
     /// <summary>
-    /// A red burst when p is true; otherwise a half-size burst in the bullet's own colour. It is
-    /// placed halfway to the role and faces it.
+    /// A red burst when hitRole is true; otherwise a half-size burst in the bullet's own colour.
+    /// It is placed halfway to the role and faces it.
     /// </summary>
-    public virtual void Bomb(Role role, bool p)
+    public virtual void Bomb(Role role, bool hitRole)
     {
         IsOver = true;
 
         DoAtBomb();
 
         GameObject bombs = new GameObject("bomb");
-        Color temp;
-        if (p)
+        Color color;
+        if (hitRole)
         {
-            temp = new Color(1f, 0.1f, 0.1f, 1.0f);
+            color = new Color(1f, 0.1f, 0.1f, 1.0f);
         }
         else
         {
-            temp = Cube.GetComponent<MeshRenderer>().material.color;
+            color = Cube.GetComponent<MeshRenderer>().material.color;
         }
 
         Effect[] ef = new Effect[10];
@@ -152,7 +152,7 @@ public class Bullet : MonoBehaviour
         {
             ef[i] = EffectManager.GetCtrl().GetEffect(cubePath, true);
             ef[i].SetParent(bombs.transform);
-            ef[i].EffectObject.GetComponent<MeshRenderer>().material.color = temp;
+            ef[i].EffectObject.GetComponent<MeshRenderer>().material.color = color;
             ef[i].Size = new Vector3(0, 0, 0);
         }
 
@@ -162,7 +162,7 @@ public class Bullet : MonoBehaviour
 
         bombs.transform.LookAt(role.transform);
 
-        if (!p)
+        if (!hitRole)
         {
             BulletPartSize = BulletPartSize * 0.5F;
         }
@@ -198,9 +198,9 @@ public class Bullet : MonoBehaviour
         DoAtBomb();
 
         GameObject bombs = new GameObject("bomb");
-        Color temp;
+        Color color;
 
-        temp = Cube.GetComponent<MeshRenderer>().material.color;
+        color = Cube.GetComponent<MeshRenderer>().material.color;
 
 
         Effect[] ef = new Effect[10];
@@ -208,7 +208,7 @@ public class Bullet : MonoBehaviour
         {
             ef[i] = EffectManager.GetCtrl().GetEffect(cubePath, true);
             ef[i].SetParent(bombs.transform);
-            ef[i].EffectObject.GetComponent<MeshRenderer>().material.color = temp;
+            ef[i].EffectObject.GetComponent<MeshRenderer>().material.color = color;
             ef[i].Size = new Vector3(0, 0, 0);
         }
 

@@ -6,7 +6,7 @@ public class BulletFlame : Bullet
     public override void Fire(Role role)
     {
         this.role = role;
-        IsShotting = true;
+        IsShooting = true;
 
         Vector3 From = this.transform.position;
         Vector3 End = role.transform.position + new Vector3(0F, -0.25f, 0);
@@ -29,22 +29,22 @@ public class BulletFlame : Bullet
 
     public override void DoAfterMove()
     {
-        GroundEffect.Info birck = GameControl.Instance.ground.RoleSys.GroundEffectInfo.GetInfo(transform.position);
+        GroundEffect.Info cell = GameControl.Instance.ground.RoleSys.GroundEffectInfo.GetInfo(transform.position);
 
 		// Zones are made only on NORMAL or LANDMINE ground; any other effect already there blocks
 		// a new one.
-		if (birck.Effect != GroundEffect.EFFECT.NORMAL && birck.Effect != GroundEffect.EFFECT.LANDMINE) {
+		if (cell.Effect != GroundEffect.EFFECT.NORMAL && cell.Effect != GroundEffect.EFFECT.LANDMINE) {
 			return;
 		}
 
-        Effect ee = EffectManager.GetCtrl().GetEffect("Prefab/FlameArea");
-        AreaFlame newArea = ee.EffectObject.GetComponent<AreaFlame>();
+        Effect effect = EffectManager.GetCtrl().GetEffect("Prefab/FlameArea");
+        AreaFlame newArea = effect.EffectObject.GetComponent<AreaFlame>();
         // The zone starts at SizeBase so DoAreaComeOut grows it from the same scale.
         newArea.transform.localScale = Area.SizeBase;
         newArea.transform.position = this.transform.position;
         newArea.gameObject.SetActive(true);
 
-        newArea.DoAreaComeOut(birck);
+        newArea.DoAreaComeOut(cell);
         GameControl.Instance.ground.RoleSys.AddAreaFlame(newArea);
         
         // The fire zone stays 3 s, then fades for 0.5 s before it is unregistered and pooled.
@@ -53,7 +53,7 @@ public class BulletFlame : Bullet
             newArea.HideArea(() =>
             {
                 GameControl.Instance.ground.RoleSys.RemoveAreaFlame();
-                ee.Free();
+                effect.Free();
             });
         });
     }

@@ -5,7 +5,7 @@ public class BulletFollow : Bullet
 {
     public override void Fire(Role role)
     {
-        IsShotting = true;
+        IsShooting = true;
         DoFire(role);
     }
 

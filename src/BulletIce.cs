@@ -8,7 +8,7 @@ public class BulletIce : Bullet
     public override void Fire(Role role)
     {
         this.role = role;
-        IsShotting = true;
+        IsShooting = true;
 
         Vector3 From = this.transform.position;
         Vector3 End = role.transform.position + new Vector3(0F, -0.25f, 0);
@@ -31,23 +31,23 @@ public class BulletIce : Bullet
 
     public override void DoAfterMove()
     {
-		GroundEffect.Info birck = GameControl.Instance.ground.RoleSys.GroundEffectInfo.GetInfo(transform.position);
+		GroundEffect.Info cell = GameControl.Instance.ground.RoleSys.GroundEffectInfo.GetInfo(transform.position);
 
 		// Zones are made only on NORMAL or LANDMINE ground; any other effect already there blocks
 		// a new one.
-		if (birck.Effect != GroundEffect.EFFECT.NORMAL && birck.Effect != GroundEffect.EFFECT.LANDMINE) {
+		if (cell.Effect != GroundEffect.EFFECT.NORMAL && cell.Effect != GroundEffect.EFFECT.LANDMINE) {
 			return;
 		}
 
 
-        Effect ee = EffectManager.GetCtrl().GetEffect("Prefab/IceArea");
-        AreaIce newArea = ee.EffectObject.GetComponent<AreaIce>();
+        Effect effect = EffectManager.GetCtrl().GetEffect("Prefab/IceArea");
+        AreaIce newArea = effect.EffectObject.GetComponent<AreaIce>();
         // The zone starts at SizeBase so DoAreaComeOut grows it from the same scale.
         newArea.transform.localScale = Area.SizeBase;
         newArea.transform.position = this.transform.position;
         newArea.gameObject.SetActive(true);
 
-        newArea.DoAreaComeOut(birck);
+        newArea.DoAreaComeOut(cell);
         GameControl.Instance.ground.RoleSys.AddAreaIce(newArea);
 
         // The ice zone lasts 5 s, longer than fire's 3 s, before fading and being pooled.
@@ -56,7 +56,7 @@ public class BulletIce : Bullet
             newArea.HideArea(() =>
             {
                 GameControl.Instance.ground.RoleSys.RemoveAreaIce();
-                ee.Free();
+                effect.Free();
             });
         });
     }

@@ -47,26 +47,26 @@ public class BulletLandmine : Bullet
 
     public void CreateLandmine()
     {
-        Landmine ee = Instantiate(LandmineBase);
+        Landmine landmine = Instantiate(LandmineBase);
 
         // DoSetLandmine must be assigned before this call.
-        DoSetLandmine(ee);
+        DoSetLandmine(landmine);
 
-        ee.transform.position = this.transform.position;
-        ee.gameObject.SetActive(true);
-        ee.transform.SetParent(GameControl.Instance.ground.ObjectHolder.transform);
+        landmine.transform.position = this.transform.position;
+        landmine.gameObject.SetActive(true);
+        landmine.transform.SetParent(GameControl.Instance.ground.ObjectHolder.transform);
 
         Vector3 TempNow = this.transform.position;
-        Vector3 TempSize = ee.transform.localScale;
+        Vector3 TempSize = landmine.transform.localScale;
         Tween MyTween = new Tween();
         // Y puts the mine on top of the ground column, at 0.5 plus half its height.
-        ee.transform.position = new Vector3(TempNow.x, 0.5F, TempNow.z) + 
+        landmine.transform.position = new Vector3(TempNow.x, 0.5F, TempNow.z) + 
             Vector3.up * (0.5F * GameControl.Instance.ground.RoleSys.GroundEffectInfo.GetPositionHeight(TempNow));
 		MyTween.SetPlanTime(0.5F).SetMiniUpdate((t) =>
 		{
 			// Scale is sin + t, reaching 2 times the base at t = 1, so the mine pops up to double
 			// size.
-			ee.transform.localScale = TempSize * (Tween.GetSinValue(t) + t);
+			landmine.transform.localScale = TempSize * (Tween.GetSinValue(t) + t);
 		}).Do();
     }
 }

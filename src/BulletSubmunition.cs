@@ -8,7 +8,7 @@ public class BulletSubmunition : Bullet
     {
         this.role = role;
 
-        IsShotting = true;
+        IsShooting = true;
 
         Vector3 From, End, Middle; //Bezier Variables
 

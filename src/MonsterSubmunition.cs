@@ -48,7 +48,7 @@ public class MonsterSubmunition : Monster
                     // Sub-bullets are spawned at the burst point before the carrier bullet is
                     // removed.
                     DoFire(b.gameObject);
-                    b.Deatory();
+                    b.DestroySelf();
                 }).Do();
             }).Do();
             MusicManager.GetManager().Play("Monster/Submunition_Fire", transform.position);
