@@ -20,7 +20,7 @@ public class Area : MonoBehaviour
     /// Slides the area from its drop point onto the target cell's top face while growing it from
     /// SizeBase to Size, then records its final bounds.
     /// </summary>
-    public void DoAreaComeOut(GroundEffect.Info birck)
+    public void DoAreaComeOut(GroundEffect.Info cell)
     {
 
 
@@ -30,13 +30,13 @@ public class Area : MonoBehaviour
         ImgEffectColor = new Color(EffectImg.color.r, EffectImg.color.g, EffectImg.color.b, 1.0f);
         EffectImg.color = ImgEffectColor;
 
-        Height = birck.Height;
+        Height = cell.Height;
 
         // Y is half the cell height plus a small lift, so the area sits on top of stacked cells;
         // it starts 0.1 higher than it lands.
-        Vector3 From = new Vector3(transform.position.x, ((float)Height * 0.5F + 0.6f), transform.position.z);
+        Vector3 From = new Vector3(transform.position.x, (Height * 0.5F + 0.6f), transform.position.z);
 
-        Vector3 To = new Vector3(birck.Cube.transform.position.x, ((float)Height * 0.5F + 0.5f), birck.Cube.transform.position.z);
+        Vector3 To = new Vector3(cell.Cube.transform.position.x, (Height * 0.5F + 0.5f), cell.Cube.transform.position.z);
 
         Tween MyTween = new Tween();
 
@@ -98,14 +98,14 @@ public class Area : MonoBehaviour
     public void OpenEffect()
     {
         IsEffectPlaying = true;
-        PlayEfect();
+        PlayEffect();
     }
 
     /// <summary>
     /// Spawns one expanding, fading ring every 0.5 s until HideArea clears IsEffectPlaying; each
     /// ring lives 2.5 s, so about five overlap.
     /// </summary>
-    void PlayEfect()
+    void PlayEffect()
     {
         if (!IsEffectPlaying)
         {
@@ -113,9 +113,9 @@ public class Area : MonoBehaviour
         }
         Tween MyTween = new Tween();
 
-        Effect ee =GetImg();
-        ee.EffectObject.SetActive(true);
-        Image img = ee.EffectObject.GetComponent<Image>();
+        Effect effect =GetImg();
+        effect.EffectObject.SetActive(true);
+        Image img = effect.EffectObject.GetComponent<Image>();
         img.transform.SetParent(EffectImg.transform.parent);
         img.transform.localPosition = EffectImg.transform.localPosition;
         img.transform.localRotation = EffectImg.transform.localRotation;
@@ -130,9 +130,9 @@ public class Area : MonoBehaviour
             img.rectTransform.sizeDelta = Vector2.one * SinValue;
             // Ring alpha is scaled by Alfa, so rings already in flight fade along with HideArea.
             img.color = new Color(BaseColor.r, BaseColor.g, BaseColor.b, Alfa*(1 - t)) ;
-        }).SetCallBack(() => { ee.Free(); }).Do();
+        }).SetCallBack(() => { effect.Free(); }).Do();
 
-        Tween.Wait(0.5F, PlayEfect);
+        Tween.Wait(0.5F, PlayEffect);
     }
     /// <summary>
     /// A role counts as inside only on the same height level and strictly within the square; points

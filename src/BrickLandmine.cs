@@ -118,13 +118,13 @@ public class Brick : MonoBehaviour {
 }
 
 public class BrickLandmine : Brick {
-    Color b = new Color(0.15f, 0.15f, 0.15f, 1.0f);
-    Color w = new Color(1.0f, 0.95f, 0.8f, 1.0f);
+    Color DarkColor = new Color(0.15f, 0.15f, 0.15f, 1.0f);
+    Color LightColor = new Color(1.0f, 0.95f, 0.8f, 1.0f);
     public override void InitBreakCubes() {
         base.InitBreakCubes();
         for(int i = 0; i < 9; i++) {
             // Alternates dark and light debris cubes by index.
-            BreakCubes[i].GetComponent<Renderer>().material.color = i % 2 ==0? b:w;
+            BreakCubes[i].GetComponent<Renderer>().material.color = i % 2 ==0? DarkColor:LightColor;
         }
     }
 }
