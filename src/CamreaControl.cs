@@ -10,7 +10,7 @@ public class CamreaControl : MonoBehaviour
 
     private Vector3 Position = new Vector3(0, 15, -55);      //其他场景中使用的镜头位置
     private Vector3 WinPosition = new Vector3(0f, -7.55f, 16.7f); //竖屏 
-    private Vector3 PlayLocaPosition = new Vector3(0f, 8f, -20.9f);  //Local Position to Role
+    private Vector3 PlayLocalPosition = new Vector3(0f, 8f, -20.9f);  //Local Position to Role
     private float DirForView = 28f; //Angle
 
     private Vector3 FollowDis; //The distance between Camera and Role while Following
@@ -24,7 +24,7 @@ public class CamreaControl : MonoBehaviour
 
     public void DisFix(Vector3 v)
     {
-        PlayLocaPosition += v;
+        PlayLocalPosition += v;
         WinPosition -= v;
     }
 
@@ -79,7 +79,7 @@ public class CamreaControl : MonoBehaviour
             .Do();
     }
 
-    public void FowardToPlay()
+    public void ForwardToPlay()
     {
         Tween tween = new Tween();
         tween
@@ -92,7 +92,7 @@ public class CamreaControl : MonoBehaviour
             .Do();
     }
 
-    public void CameraBackToReday(Tween.CallBack call = null)
+    public void CameraBackToReady(Tween.CallBack call = null)
     {
         FollowClose();
 
@@ -102,15 +102,15 @@ public class CamreaControl : MonoBehaviour
         Quaternion qEnd = new Quaternion();
         qEnd = Quaternion.AngleAxis(DirForView, Vector3.right);
         Quaternion qBegin = GameCamera.transform.rotation;
-        Vector3 NowLoca = GameCamera.transform.localPosition;
-        Vector3 LocaDis = PlayLocaPosition - NowLoca;
+        Vector3 NowLocal = GameCamera.transform.localPosition;
+        Vector3 LocalDis = PlayLocalPosition - NowLocal;
         float FieldNow = GameCamera.fieldOfView;
         float Size = 60 - FieldNow;
         tween
             .SetPlanTime(0.8f)
             .SetMiniUpdate((float t) =>
             {
-                GameCamera.transform.localPosition = NowLoca + LocaDis * t;
+                GameCamera.transform.localPosition = NowLocal + LocalDis * t;
                 GameCamera.transform.rotation = Quaternion.Lerp(qBegin, qEnd, t);
                 transform.position = Now + Dis * t;
                 GameCamera.fieldOfView = FieldNow + Size * t;
@@ -121,7 +121,7 @@ public class CamreaControl : MonoBehaviour
 
     public void DoAtBegin()
     {
-        GameCamera.transform.localPosition = PlayLocaPosition;
+        GameCamera.transform.localPosition = PlayLocalPosition;
         GameCamera.transform.rotation = Quaternion.AngleAxis(DirForView, Vector3.right);
         GameCamera.fieldOfView = 60f;
     }
@@ -152,8 +152,8 @@ public class CamreaControl : MonoBehaviour
         Quaternion qEnd = new Quaternion();
         qEnd = Quaternion.AngleAxis(27, Vector3.right);
         Quaternion qBegin = GameCamera.transform.rotation;
-        Vector3 NowLoca = GameCamera.transform.localPosition;
-        Vector3 LocaDis = new Vector3(0f, 13f, -26f) - NowLoca;
+        Vector3 NowLocal = GameCamera.transform.localPosition;
+        Vector3 LocalDis = new Vector3(0f, 13f, -26f) - NowLocal;
         Tween tween = new Tween();
         float Size = 45 - GameCamera.fieldOfView;
         float FieldNow = GameCamera.fieldOfView;
@@ -162,7 +162,7 @@ public class CamreaControl : MonoBehaviour
             .SetPlanTime(0.6f)
             .SetMiniUpdate((float t) =>
             {
-                GameCamera.transform.localPosition = NowLoca + LocaDis * t;
+                GameCamera.transform.localPosition = NowLocal + LocalDis * t;
                 GameCamera.transform.rotation = Quaternion.Lerp(qBegin, qEnd, t);
                 transform.position = Now + Dis * t;
                 GameCamera.fieldOfView = FieldNow + Size * t;

@@ -20,7 +20,7 @@ public class GameControl : MonoBehaviour
 	private static int NowSelectLevel;
 	private JsonData JsonDataForThisLevel ;
 	private JsonData JsonDataForWelcome ;
-    private bool IsLevelWating = true;
+    private bool IsLevelWaiting = true;
     public static GameControl Instance;
     private Dictionary<int,int> DictionaryGameTarget = new Dictionary<int,int>();
     public static bool IsJumpAtLeft;
@@ -141,7 +141,7 @@ public class GameControl : MonoBehaviour
     /// </summary>
     public void ReInitLevel(){
         CreateLevelByInfo(JsonDataForThisLevel, true);
-        MyGameCameraControl.CameraBackToReday();
+        MyGameCameraControl.CameraBackToReady();
     }
     
     IEnumerator GetLevelInfo2(Tween.CallBack call)
@@ -173,7 +173,7 @@ public class GameControl : MonoBehaviour
         });
     }
     
-    public void ReadyFroReplay(Tween.CallBack call){
+    public void ReadyForReplay(Tween.CallBack call){
        ground.ToursAndRoleComeCout(call);
     }
     
@@ -220,9 +220,9 @@ public class GameControl : MonoBehaviour
     private void SetLevelPassTimes(){
         // The key is the LevelPass prefix plus the level number, so each level keeps its own
         // counter; a missing key reads as 0.
-        int t = PlayerPrefs.GetInt(PorpMaker.LevelPass + NowSelectLevel);
-        t++;
-        PlayerPrefs.SetInt(PorpMaker.LevelPass + NowSelectLevel, t);
+        int passTimes = PlayerPrefs.GetInt(PorpMaker.LevelPass + NowSelectLevel);
+        passTimes++;
+        PlayerPrefs.SetInt(PorpMaker.LevelPass + NowSelectLevel, passTimes);
     }
     
     public void RoleFail(){
@@ -240,11 +240,11 @@ public class GameControl : MonoBehaviour
         ground.IsPlaying = false;
         ground.RoleSys.GameStop();
         
-        MyGameCameraControl.CameraBackToReday(MyGameUIControl.ShowSpecialEnd);
+        MyGameCameraControl.CameraBackToReady(MyGameUIControl.ShowSpecialEnd);
         
     }
     
-    #region ciriticalMethods
+    #region criticalMethods
     
     /// <summary>
     /// Following is switched off before the role is cleared, so the camera does not track a removed
@@ -288,8 +288,8 @@ public class GameControl : MonoBehaviour
         // Dis is reset to a fixed upward offset of the start height, so the camera rises by that
         // amount from wherever it is, not to a fixed point.
         Dis = new Vector3(0, CameraControlBeginHeight, 0);
-        Tween test = new Tween();
-        test.SetPlanTime(time).SetMiniUpdate(delegate(float t) {
+        Tween tween = new Tween();
+        tween.SetPlanTime(time).SetMiniUpdate(delegate(float t) {
             MyGameCameraControl.transform.position = begin + Dis * Tween.GetSinAreaPart(t);
         }).SetCallBack(delegate() {
             call();
@@ -311,8 +311,8 @@ public class GameControl : MonoBehaviour
         MyGameCameraControl.transform.position = new Vector3(ground.RolePosition.x, CameraControlBeginHeight, ground.RolePosition.z + 11);
         Vector3 begin = MyGameCameraControl.transform.position;
         Vector3 Dis = new Vector3(0f, 0 - CameraControlBeginHeight, 0f);
-        Tween test = new Tween();
-        test.SetPlanTime(time).SetMiniUpdate(delegate(float t) {
+        Tween tween = new Tween();
+        tween.SetPlanTime(time).SetMiniUpdate(delegate(float t) {
             MyGameCameraControl.transform.position = begin + Dis * Tween.GetSinAreaPart(t);
         }).SetCallBack(call).Do();
     }
@@ -330,11 +330,11 @@ public class GameControl : MonoBehaviour
             MyGameCameraControl.DoAtBegin();
             MyGameCameraControl.transform.position = new Vector3(ground.RolePosition.x, 50f, ground.RolePosition.z + 11);
             Tween t2 = new Tween();
-            Vector3 PostionNow = MyGameCameraControl.transform.position;
+            Vector3 PositionNow = MyGameCameraControl.transform.position;
             t2.SetPlanTime(0.8f).SetMiniUpdate(delegate(float t) {
                 // GetSinValue(t*.5) runs over a quarter sine wave, easing the camera down 50 units
                 // to finish near height 0.
-                MyGameCameraControl.transform.position = PostionNow+Tween.GetSinValue(t*.5f) * Vector3.down *50f;
+                MyGameCameraControl.transform.position = PositionNow+Tween.GetSinValue(t*.5f) * Vector3.down *50f;
             }).SetCallBack(delegate() {
                 ground.ToursAndRoleComeCout(MyGameUIControl.GameBeReady);
             }).Do();
@@ -362,9 +362,9 @@ public class GameControl : MonoBehaviour
                 MyGameCameraControl.DoAtBegin();
                 MyGameCameraControl.transform.position = new Vector3(ground.RolePosition.x, 50f, ground.RolePosition.z + 11);
                 Tween t2 = new Tween();
-                Vector3 PostionNow = MyGameCameraControl.transform.position;
+                Vector3 PositionNow = MyGameCameraControl.transform.position;
                 t2.SetPlanTime(0.8f).SetMiniUpdate(delegate(float t) {
-                    MyGameCameraControl.transform.position = PostionNow+Tween.GetSinValue(t*.5f) * Vector3.down *50f;
+                    MyGameCameraControl.transform.position = PositionNow+Tween.GetSinValue(t*.5f) * Vector3.down *50f;
                 }).SetCallBack(delegate() {
                     ground.ToursAndRoleComeCout(MyGameUIControl.GameBeReady);
                 }).Do();
@@ -386,7 +386,7 @@ public class GameControl : MonoBehaviour
     }
     
     public void Relife(){
-        MyGameCameraControl.FowardToPlay();
+        MyGameCameraControl.ForwardToPlay();
         ground.RoleSys.Relife(delegate() {
             ground.IsPlaying = true;
             // Play resumes and the state returns to PLAYING only once the revive animation has
@@ -401,7 +401,7 @@ public class GameControl : MonoBehaviour
         return MyGameUIControl.AddMonsterTag(MonsterStaticID);
         
     }
-    public void Destory(Monster monster, Tween.CallBack call){
+    public void DestroyMonster(Monster monster, Tween.CallBack call){
         ground.RoleSys.DestoryMonster(monster, call);
         // Destroying a monster ends a tool's turn, so the state goes back to PLAYING.
         GameState = STATE.PLAYING;

@@ -477,11 +477,11 @@ public class GameUIControl : MonoBehaviour
         // If tools can be chosen, the start panel is shown again; otherwise play begins directly.
         if (PanelGameStart.HasToolSelect())
         {
-            MyGameControl.ReadyFroReplay(PanelGameStart.Show);
+            MyGameControl.ReadyForReplay(PanelGameStart.Show);
         }
         else
         {
-            MyGameControl.ReadyFroReplay(this.Play);
+            MyGameControl.ReadyForReplay(this.Play);
         }
     }
 
@@ -759,7 +759,7 @@ public class GameUIControl : MonoBehaviour
                        // Friend.
                        this.BtnsForSpecialTool.Remove(this.BtnSpecialToolBase[0]);
                        MoveSpecialButton();
-                       GameControl.Instance.Destory(tag.Monster, SupportContinue);
+                       GameControl.Instance.DestroyMonster(tag.Monster, SupportContinue);
                    });
                };
                tag.BtnSelectToDestory.gameObject.SetActive(true);
