@@ -38,7 +38,7 @@ public class GameUIControl : MonoBehaviour
 
     #region Constant
     private Dictionary<int, Sprite> TargetSprite = new Dictionary<int, Sprite>();
-    private int DathTimes;
+    private int DeathTimes;
     private int ReplayTimes;
     private int TagCount;
     private float TimeCount;
@@ -47,7 +47,7 @@ public class GameUIControl : MonoBehaviour
     private List<Button> BtnsForSpecialTool = new List<Button>();
     private string U = "U:";
     private string F = ",F:";
-    private List<int> AbleToDestoryList = new List<int>();
+    private List<int> AbleToDestroyList = new List<int>();
     private List<Vector3> fromPosition = new List<Vector3>();
     private List<Vector3> EndPosition = new List<Vector3>();
 
@@ -108,7 +108,7 @@ public class GameUIControl : MonoBehaviour
     public void ShowGameWin()
     {
         // The play time is rounded to the nearest whole second.
-        User.GameWin((int)(TimeCount + 0.5f), DathTimes);
+        User.GameWin((int)(TimeCount + 0.5f), DeathTimes);
         PanelGame.SetActive(true);
         SaveDataManager<LevelSaveInfoManager>.Instance.SavePass(MyGameControl.NowWinLevel, MyGameControl.ground.RoleSys.GetStar());
         this.PanelGameWin.Show();
@@ -120,11 +120,9 @@ public class GameUIControl : MonoBehaviour
 
     private void DoStarFollow()
     {
-        var Now = new Tween();
+        var tween = new Tween();
 
-        List<Vector3> DisList = new List<Vector3>();
-
-        Now.SetPlanTime(0.15f).SetMiniUpdate((float t) => 
+        tween.SetPlanTime(0.15f).SetMiniUpdate((float t) => 
         {
         }).SetCallBack(this.DoStarFollow).Do();
     }
@@ -139,7 +137,7 @@ public class GameUIControl : MonoBehaviour
     public void NoticeRelife()
     {
         // Every offer to revive counts as a death, whether the player revives or not.
-        DathTimes++;
+        DeathTimes++;
         PanelGame.SetActive(true);
         PanelGameRelife.Show(
             () =>
@@ -151,7 +149,7 @@ public class GameUIControl : MonoBehaviour
              {
                  Tween.HidePanel(PanelTarget, 0.5f, ClearTags);
                 PanelGameFail.Show();
-                User.GameFail((int)(TimeCount + 0.5f), DathTimes);
+                User.GameFail((int)(TimeCount + 0.5f), DeathTimes);
              });
     }
 
@@ -161,7 +159,7 @@ public class GameUIControl : MonoBehaviour
     private void DoGameStart()
     {
         TimeCount = 0;
-        DathTimes = 0;
+        DeathTimes = 0;
         MyGameControl.GameStart();
         PanelGameUI.SetActive(true);
 
@@ -592,7 +590,7 @@ public class GameUIControl : MonoBehaviour
         ShowingBlock.transform.SetParent(TextLifeNowBase.transform.parent);
         ShowingBlock.gameObject.SetActive(true);
 
-        var YaoFadeOut = new Tween();
+        var FadeOut = new Tween();
         if (lifeChange > 0)
         {
             ShowingBlock.text = "+" + lifeChange;
@@ -606,7 +604,7 @@ public class GameUIControl : MonoBehaviour
             colorbegin = new Color(1, 0, 0, 0xff / 0xff);
             colorend = new Color(1, 0, 0, 0);
         }
-        YaoFadeOut.SetPlanTime(0.8f).SetMiniUpdate((float time) =>
+        FadeOut.SetPlanTime(0.8f).SetMiniUpdate((float time) =>
         {
             // The number rises from 30 to 60 units above tf while it fades out over 0.8 s.
             ShowingBlock.transform.position = tf.position + Vector3.up * 30 * (1 + time);
@@ -621,7 +619,7 @@ public class GameUIControl : MonoBehaviour
         DoWhenDone.SetPlanTime(0.2f).SetMiniUpdate((float tt) => 
         {
             ShowingBlock.transform.localScale = Vector3.one * (Tween.GetSinValue(tt) * 0.5f + tt);
-        }).SetCallBack(YaoFadeOut.Do).Do();
+        }).SetCallBack(FadeOut.Do).Do();
 
     }
 
@@ -671,7 +669,6 @@ public class GameUIControl : MonoBehaviour
 
     private void SetPanelTarget()
     {
-        RectTransform ui;
     }
 
     /// <summary>
@@ -716,37 +713,37 @@ public class GameUIControl : MonoBehaviour
         {
             if (TagUsed[i].IsAbleToDestory())
             {
-                AbleToDestoryList.Add(i);
+                AbleToDestroyList.Add(i);
                 fromPosition.Add(TagUsed[i].transform.position);
             }
         }
 
-        var Now = new Tween();
+        var tween = new Tween();
         // This is integer division on the screen width. For a width of 1080 and 4 tags, Per is 180
         // and the tags land at x = 270, 450, 630 and 810.
-        var Per = Screen.width / (AbleToDestoryList.Count + 2);
-        for (var i = 0; i < AbleToDestoryList.Count; i++)
+        var Per = Screen.width / (AbleToDestroyList.Count + 2);
+        for (var i = 0; i < AbleToDestroyList.Count; i++)
         {
             var endP = new Vector3(Per * (i + 1.5f), Screen.height * 0.6f, 0);
             EndPosition.Add(endP);
         }
-        Now.SetPlanTime(0.5f).SetMiniUpdate((float t) =>
+        tween.SetPlanTime(0.5f).SetMiniUpdate((float t) =>
         {
 
             // The scale ends at 1.5, which AllTagBack scales back down to 1.
-            var ss = Vector3.one * (1 + Tween.GetSinValue(t) * 0.5f + t * 0.5f);
-            for (var i = 0; i < this.AbleToDestoryList.Count; i++)
+            var scale = Vector3.one * (1 + Tween.GetSinValue(t) * 0.5f + t * 0.5f);
+            for (var i = 0; i < this.AbleToDestroyList.Count; i++)
             {
-                // Index i pairs AbleToDestoryList, fromPosition and EndPosition; all three are
+                // Index i pairs AbleToDestroyList, fromPosition and EndPosition; all three are
                 // filled together and cleared together in ClearSupportList.
-                TagUsed[AbleToDestoryList[i]].transform.position = fromPosition[i] * (1 - t) + EndPosition[i] * t;
-                TagUsed[AbleToDestoryList[i]].transform.localScale = ss;
+                TagUsed[AbleToDestroyList[i]].transform.position = fromPosition[i] * (1 - t) + EndPosition[i] * t;
+                TagUsed[AbleToDestroyList[i]].transform.localScale = scale;
             }
         }).SetCallBack(() =>
         {
-           for (var i = 0; i < this.AbleToDestoryList.Count; ++i)
+           for (var i = 0; i < this.AbleToDestroyList.Count; ++i)
            {
-               var tag = TagUsed[AbleToDestoryList[i]];
+               var tag = TagUsed[AbleToDestroyList[i]];
                // Picking any one tag uses up the Cannon tool and destroys that tag's monster; play
                // resumes through SupportContinue.
                tag.DoForButton = () =>
@@ -770,7 +767,7 @@ public class GameUIControl : MonoBehaviour
 
     private void ClearSupportList()
     {
-        AbleToDestoryList.Clear();
+        AbleToDestroyList.Clear();
         fromPosition.Clear();
         EndPosition.Clear();
     }
@@ -778,14 +775,14 @@ public class GameUIControl : MonoBehaviour
 
     private void AllTagBack(Tween.CallBack call)
     {
-        var Now = new Tween();
-        Now.SetPlanTime(0.5f).SetMiniUpdate((float t) =>
+        var tween = new Tween();
+        tween.SetPlanTime(0.5f).SetMiniUpdate((float t) =>
        {
-           for (var i = 0; i < this.AbleToDestoryList.Count; i++)
+           for (var i = 0; i < this.AbleToDestroyList.Count; i++)
            {
-               TagUsed[AbleToDestoryList[i]].transform.position = EndPosition[i] * (1 - t) + fromPosition[i] * t;
-               TagUsed[AbleToDestoryList[i]].transform.localScale = Vector3.one * (1.5f - 0.5f * t);
-               TagUsed[AbleToDestoryList[i]].BtnSelectToDestory.gameObject.SetActive(false);
+               TagUsed[AbleToDestroyList[i]].transform.position = EndPosition[i] * (1 - t) + fromPosition[i] * t;
+               TagUsed[AbleToDestroyList[i]].transform.localScale = Vector3.one * (1.5f - 0.5f * t);
+               TagUsed[AbleToDestroyList[i]].BtnSelectToDestory.gameObject.SetActive(false);
            }
        }).SetCallBack(
         () =>
@@ -914,13 +911,13 @@ public class GameUIControl : MonoBehaviour
     {
         var vOne = new Vector2(0, 115);
 
-        var vPostion = BtnToolPositionObj.GetComponent<RectTransform>().anchoredPosition;
+        var vPosition = BtnToolPositionObj.GetComponent<RectTransform>().anchoredPosition;
 
         for (var i = 0; i < BtnsForSpecialTool.Count; i++)
         {
             // This is the offset from the button's current position to its slot, so the stack is
             // centred on BtnToolPositionObj. For 3 buttons the slots are +115, 0 and -115.
-            var move = vPostion - vOne * i + vOne * (BtnsForSpecialTool.Count - 1) /2 -
+            var move = vPosition - vOne * i + vOne * (BtnsForSpecialTool.Count - 1) /2 -
                        BtnsForSpecialTool[i].GetComponent<RectTransform>().anchoredPosition;
             Tween.MoveUI(BtnsForSpecialTool[i].gameObject, move, 0.5f);
         }
