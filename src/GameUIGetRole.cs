@@ -30,11 +30,11 @@ public class GameUIGetRole : MonoBehaviour {
 	    // Cosine phases differ by 0.5, so x and y stretch out of step for the breathing effect.
 	    sx = Tween.GetCosValueRound(t) * 0.02f + 1;
         sy = Tween.GetCosValueRound(t+0.5f) * 0.02f + 1;
-        Vector3 scal = new Vector3(sx, sy, 0);
+        Vector3 scale = new Vector3(sx, sy, 0);
         if(IsBreathing)
         {
-            ImgNum.transform.localScale = scal;
-            ImgRole.transform.localScale = scal;
+            ImgNum.transform.localScale = scale;
+            ImgRole.transform.localScale = scale;
             BackGround.transform.Rotate(0, 0, 1);
         }
         

@@ -60,8 +60,8 @@ public class GameUISpecial : MonoBehaviour {
             {
                 Tween.HideUI(TextTimeUp, 0.2f, () =>
                 {
-                    Tween t = new Tween();
-                    t.SetPlanTime(0.4f).SetMiniUpdate((p)=> {
+                    Tween tween = new Tween();
+                    tween.SetPlanTime(0.4f).SetMiniUpdate((p)=> {
                         BackGroundImage.color = Color.Lerp(ColorBackGroundEnd, ColorBackGroundBegin, p);
  
                     }).SetCallBack(null).Do();
@@ -121,8 +121,8 @@ public class GameUISpecial : MonoBehaviour {
         MusicManager.GetManager().Play("btn_click");
         IsHiding = true;
         Tween.HideButton(BtnNext, 0.5f, () => {
-            Tween t = new Tween();
-            t.SetPlanTime(0.5f).SetMiniUpdate((p) => {
+            Tween tween = new Tween();
+            tween.SetPlanTime(0.5f).SetMiniUpdate((p) => {
                 Color c = Color.Lerp(BtnColorBegin, BtnColorEnd, p);
                 ImgGold.color = c;
                 TextGoldCount.color = c;

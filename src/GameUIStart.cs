@@ -96,16 +96,16 @@ public class GameUIStart : MonoBehaviour {
 
     void ShowStart()
     {
-        IntiToolBtns(GameControl.Instance.GetToolAbleToUse());
-        Image i = gameObject.GetComponent<Image>();
-        i.color = new Color(0,0,0,0);
+        InitToolBtns(GameControl.Instance.GetToolAbleToUse());
+        Image img = gameObject.GetComponent<Image>();
+        img.color = new Color(0,0,0,0);
         Tween t = new Tween();
         // Levels above 10000 show a localized special-level title instead of a number.
         TextLevel.text = (GameControl.Instance.NowWinLevel > 10000) ? Singleton<TextManager>.Instance.Get("Teshuguan") : "LEVEL " + GameControl.Instance.NowWinLevel;
         TextSelectToolTitle.text = Singleton<TextManager>.Instance.Get("SelectHelp");
         t.SetPlanTime(0.35f).SetMiniUpdate((p) => {
             // Dims to at most 0.3 alpha.
-            i.color = new Color(0, 0, 0, p * 0.3f);
+            img.color = new Color(0, 0, 0, p * 0.3f);
         }).Do();
         
         // Tool background appears only when at least one tool is offered.
@@ -177,10 +177,10 @@ public class GameUIStart : MonoBehaviour {
         {
             Tween.HidePanel(ImgToolBackground.gameObject, 0.3f);
         }
-        Image i = gameObject.GetComponent<Image>();
+        Image img = gameObject.GetComponent<Image>();
         Tween t = new Tween();
         t.SetPlanTime(0.3f).SetMiniUpdate((p) => {
-            i.color = new Color(0, 0, 0, (1-p) * 0.3f);
+            img.color = new Color(0, 0, 0, (1-p) * 0.3f);
         }).Do();
         // 0.35 s outlasts the 0.3 s fades but may finish alongside the 0.25 s Play shrink.
         Tween.Wait(0.35f, () => {
@@ -193,7 +193,7 @@ public class GameUIStart : MonoBehaviour {
     /// ToolBtns is indexed by the SpecialTool.Type value, so it must hold one button per type in
     /// enum order.
     /// </summary>
-    void IntiToolBtns(List<SpecialTool.Type> types)
+    void InitToolBtns(List<SpecialTool.Type> types)
     {
         ShowToolBtns.Clear();
         for (int i = 0; i < ToolBtns.Length; i++)

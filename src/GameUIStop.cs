@@ -101,7 +101,7 @@ public class GameUIStop : MonoBehaviour {
 
         // Hiding while the settings row is sliding would close it from a half-moved position, so
         // the request is dropped and the flag reset so a later Hide can run.
-        if (IsMoveing)//避免按钮移动影响
+        if (IsMoving)//避免按钮移动影响
         {
             IsHiding = false;
             return;
@@ -215,18 +215,18 @@ public class GameUIStop : MonoBehaviour {
 
     }
 
-    private bool IsMoveing = false;
+    private bool IsMoving = false;
     /// <summary>
-    /// IsMoveing locks out clicks until the slide tween's callback clears it, so open and close
+    /// IsMoving locks out clicks until the slide tween's callback clears it, so open and close
     /// never overlap.
     /// </summary>
     public void ClickSetting()
     {
-        if (IsMoveing) {
+        if (IsMoving) {
             return;
         }
         MusicManager.GetManager().Play("btn_click");
-        IsMoveing = true;
+        IsMoving = true;
         if (ObjBGM.activeSelf)
         {//收起
             CloseSetting(null);
@@ -240,14 +240,14 @@ public class GameUIStop : MonoBehaviour {
     {
         // These hold the inverse of the saved setting: true means the sound is off, so the "close"
         // button is the one that shows.
-        bool isMusicOn = !SaveDataManager<PlayerDataManager>.Instance.GetMusicOn();
-        bool isSoundOn = !SaveDataManager<PlayerDataManager>.Instance.GetSoundOn();
+        bool isMusicOff = !SaveDataManager<PlayerDataManager>.Instance.GetMusicOn();
+        bool isSoundOff = !SaveDataManager<PlayerDataManager>.Instance.GetSoundOn();
 
 
-        BtnOpenBGM.gameObject.SetActive(!isMusicOn);
-        BtnCloseBGM.gameObject.SetActive(isMusicOn);
-        BtnOpenMusic.gameObject.SetActive(!isSoundOn);
-        BtnCloseMusic.gameObject.SetActive(isSoundOn);
+        BtnOpenBGM.gameObject.SetActive(!isMusicOff);
+        BtnCloseBGM.gameObject.SetActive(isMusicOff);
+        BtnOpenMusic.gameObject.SetActive(!isSoundOff);
+        BtnCloseMusic.gameObject.SetActive(isSoundOff);
 
         ObjBGM.SetActive(true);
         ObjMusic.SetActive(true);
@@ -272,7 +272,7 @@ public class GameUIStop : MonoBehaviour {
                 rtfqa.anchoredPosition = ff + Vector2.left * 120.0f * 3 * t1;
             })
             .SetCallBack(()=> {
-                IsMoveing = false;
+                IsMoving = false;
             }).Do();
         
 
@@ -287,8 +287,8 @@ public class GameUIStop : MonoBehaviour {
         Vector2 fm = rtmus.anchoredPosition;
         Vector2 ff = rtfqa.anchoredPosition;
 
-        Tween tweenOpenSetting = new Tween();
-        tweenOpenSetting.SetPlanTime(0.3f)
+        Tween tweenCloseSetting = new Tween();
+        tweenCloseSetting.SetPlanTime(0.3f)
             .SetMiniUpdate((t) => {
                 // Close moves linearly by the same 120/240/360 to the right, undoing the open
                 // offsets.
@@ -302,7 +302,7 @@ public class GameUIStop : MonoBehaviour {
                 ObjBGM.gameObject.SetActive(false);
                 ObjMusic.gameObject.SetActive(false);
                 BtnFAQ.gameObject.SetActive(false);
-                IsMoveing = false;
+                IsMoving = false;
                 // ClickSetting passes null; Hide passes a continuation.
                 if (call != null)
                 {

@@ -29,10 +29,10 @@ public class GameUIWin : MonoBehaviour
     /// <summary>
     /// Time fed to the sine pulse on the share notice; it only advances until a share succeeds.
     /// </summary>
-    private float s = 0;
+    private float PulseTime = 0;
     public void Start()
     {
-        s = 0;
+        PulseTime = 0;
         
         ImgTakePhoto.gameObject.SetActive(false);
         GameObjPhoto.gameObject.SetActive(false);
@@ -42,7 +42,7 @@ public class GameUIWin : MonoBehaviour
         if (!HadShared)
         {
             // Scale pulses around 0.95 with 0.1 amplitude while the level is unshared.
-            ImgShareNotice.transform.localScale = Vector3.one * (Tween.GetSinValue(s += Time.deltaTime) * 0.1f + 0.95f);
+            ImgShareNotice.transform.localScale = Vector3.one * (Tween.GetSinValue(PulseTime += Time.deltaTime) * 0.1f + 0.95f);
         }
     }
 
@@ -108,7 +108,7 @@ public class GameUIWin : MonoBehaviour
         Tween.Wait(0.4f, () =>         {
             // The notice shows only for levels not yet in the shared list, and the pulse runs only
             // while HadShared is false.
-            if (!IsSharedsave())
+            if (!IsShareSaved())
             {
                 Tween.ShowUI(ImgShareNotice, 0.2f, () =>
                 {
@@ -256,10 +256,10 @@ public class GameUIWin : MonoBehaviour
     private void SetShareResult()
     {
         // Random reward of 3 to 7 coins; Range with ints excludes the upper bound.
-        int cost = UnityEngine.Random.Range(3, 8);
-        Singleton<PanelManager>.Instance.AddCoins(cost);
-        Singleton<PanelManager>.Instance.ShowCoinsNotice(cost);
-        User.CostCoin(cost, "分享");
+        int reward = UnityEngine.Random.Range(3, 8);
+        Singleton<PanelManager>.Instance.AddCoins(reward);
+        Singleton<PanelManager>.Instance.ShowCoinsNotice(reward);
+        User.CostCoin(reward, "分享");
         SaveShare();
         HadShared = true;
         ImgShareNotice.gameObject.SetActive(false);
@@ -300,7 +300,7 @@ public class GameUIWin : MonoBehaviour
         PlayerPrefs.SetString(GameStr.SharedLevels, sharedLevels);
 
     }
-    private bool IsSharedsave()
+    private bool IsShareSaved()
     {
         return (PlayerPrefs.GetString(GameStr.SharedLevels).Contains("_"+GameControl.Instance.NowWinLevel+"_"));
     }
