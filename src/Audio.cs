@@ -86,7 +86,7 @@ public class Audio : MonoBehaviour
     void LoadBgm()
     {
         // Clips under Music/Bgm are keyed by clip name. A duplicate name throws on Add.
-        AudioClip[] bgmTemp = Resources.LoadAll<AudioClip>("Music/Bgm");
+        AudioClip[] bgmClips = Resources.LoadAll<AudioClip>("Music/Bgm");
         GameObject bgmObj = new GameObject("Bgm");
         bgmObj.transform.SetParent(transform);
         // One looping source at half volume is shared by all tracks. PlayBgm swaps its clip.
@@ -94,7 +94,7 @@ public class Audio : MonoBehaviour
         bgm.loop = true;
         bgm.volume = 0.5f;
 
-        foreach (var bgmClip in bgmTemp)
+        foreach (var bgmClip in bgmClips)
         {
             bgmDic.Add(bgmClip.name, bgmClip);
         }
@@ -102,19 +102,19 @@ public class Audio : MonoBehaviour
 
     void LoadSound()
     {
-        AudioClip[] soundClip = Resources.LoadAll<AudioClip>("Music/Sound");
+        AudioClip[] soundClips = Resources.LoadAll<AudioClip>("Music/Sound");
         GameObject soundObj = new GameObject("Sound");
         soundObj.transform.SetParent(transform);
-        for (int i = 0; i < soundClip.Length; i++)
+        for (int i = 0; i < soundClips.Length; i++)
         {
-            GameObject soundTempObj = new GameObject(soundClip[i].name);
+            GameObject soundTempObj = new GameObject(soundClips[i].name);
             soundTempObj.transform.SetParent(soundObj.transform);
             // One source per sound, so replaying a name restarts it, while different sounds can
             // overlap.
             AudioSource soundTemp = soundTempObj.AddComponent<AudioSource>();
-            soundTemp.clip = soundClip[i];
+            soundTemp.clip = soundClips[i];
             soundTemp.loop = false;
-            soundDic.Add(soundClip[i].name, soundTemp);
+            soundDic.Add(soundClips[i].name, soundTemp);
         }
     }
 }
