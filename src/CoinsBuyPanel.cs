@@ -46,14 +46,14 @@ public class CoinsBuyPanel : Panel
 
     void ProductPriceCallback(string str)
     {
-        string[] sx = str.Split('=');
+        string[] parts = str.Split('=');
 
         for (int i = 0; i < productsId.Length; i++)
         {
-            if (sx[0] == productsId[i])
+            if (parts[0] == productsId[i])
             {
                
-                btnBuy[i].transform.Find("Text").GetComponent<Text>().text = sx[1] ;
+                btnBuy[i].transform.Find("Text").GetComponent<Text>().text = parts[1] ;
             }
         }
     }

@@ -198,8 +198,8 @@ public class CoinsPanel : MonoBehaviour
         parent.gameObject.SetActive(true);
         tw.SetPlanTime(0.4f).SetMiniUpdate(t =>
         {
-            float a = from + (to - from) * Tween.GetSinAreaPart(t);
-            parent.position = new Vector3(parent.position.x, a, parent.position.z);
+            float y = from + (to - from) * Tween.GetSinAreaPart(t);
+            parent.position = new Vector3(parent.position.x, y, parent.position.z);
         }).SetCallBack(() =>
         {
             clickEnable = true;
@@ -213,8 +213,8 @@ public class CoinsPanel : MonoBehaviour
         Tween tw = new Tween();
         tw.SetPlanTime(0.4f).SetMiniUpdate(t =>
         {
-            float a = from + 150.0f * Tween.GetSinAreaPart(t);
-            parent.position = new Vector3(parent.position.x, a, parent.position.z);
+            float y = from + 150.0f * Tween.GetSinAreaPart(t);
+            parent.position = new Vector3(parent.position.x, y, parent.position.z);
         }).SetCallBack(() =>
         {
             showing = false;
@@ -310,8 +310,8 @@ public class CoinsPanel : MonoBehaviour
         Tween tw = new Tween();
         tw.SetPlanTime(0.7f).SetMiniUpdate(t =>
         {
-            int a = (int)Mathf.Lerp(begin, end, t);
-            txtCoins.text = a.ToString();
+            int shown = (int)Mathf.Lerp(begin, end, t);
+            txtCoins.text = shown.ToString();
             if (cost)
             {
                 imgCoinsCost.transform.localScale = Vector3.one * t;
