@@ -53,9 +53,9 @@ public class DataManager
         get { return mGameGold; }
     }
 
-    public bool IsGoldEnough(int NeedGold)
+    public bool IsGoldEnough(int needGold)
     {
-        return mGameGold >= NeedGold;
+        return mGameGold >= needGold;
     }
 
     public bool IsEnergyEnough()
@@ -63,9 +63,9 @@ public class DataManager
         return mGameEnergy > 0;
     }
 
-    public void CostGold(int CostGold)
+    public void CostGold(int gold)
     {
-        mGameGold -= CostGold;
+        mGameGold -= gold;
     }
 
     public void CostEnergy()
@@ -76,21 +76,21 @@ public class DataManager
     #endregion
 
     #region Repaired Data
-    private int mStartCount = 0;
+    private int mStarCount = 0;
 
     public int Star
     {
-        get { return mStartCount; }
+        get { return mStarCount; }
     }
 
     public void SetGameStarAtBegin()
     {
-        mStartCount = 0;
+        mStarCount = 0;
     }
 
-    public void GetNewStart()
+    public void GetNewStar()
     {
-        mStartCount++;
+        mStarCount++;
     }
     #endregion
     #endregion
@@ -147,10 +147,10 @@ public class DataManager
                 byte[] bytes = Encoding.UTF8.GetBytes(sourceString);
                 try
                 {
-                    using (CryptoStream stream2 = new CryptoStream(stream, provider.CreateEncryptor(rgbKey, iv), CryptoStreamMode.Write))
+                    using (CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateEncryptor(rgbKey, iv), CryptoStreamMode.Write))
                     {
-                        stream2.Write(bytes, 0, bytes.Length);
-                        stream2.FlushFinalBlock();
+                        cryptoStream.Write(bytes, 0, bytes.Length);
+                        cryptoStream.FlushFinalBlock();
                     }
                     return Convert.ToBase64String(stream.ToArray()).Replace("+", "_");
                 }
@@ -180,11 +180,11 @@ public class DataManager
         {
             try
             {
-                byte[] buffer2 = Convert.FromBase64String(encryptedString);
-                using (CryptoStream stream2 = new CryptoStream(stream, provider.CreateDecryptor(rgbKey, iv), CryptoStreamMode.Write))
+                byte[] encryptedBytes = Convert.FromBase64String(encryptedString);
+                using (CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateDecryptor(rgbKey, iv), CryptoStreamMode.Write))
                 {
-                    stream2.Write(buffer2, 0, buffer2.Length);
-                    stream2.FlushFinalBlock();
+                    cryptoStream.Write(encryptedBytes, 0, encryptedBytes.Length);
+                    cryptoStream.FlushFinalBlock();
                 }
                 return Encoding.UTF8.GetString(stream.ToArray());
             }
