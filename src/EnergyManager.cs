@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class EnergyManager : SaveDataManager<EnergyManager>
 {
-    private const long CONVER_UNIT = 10000000;
+    private const long CONVERT_UNIT = 10000000;
 
     public Action callback;
 
@@ -20,7 +20,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
     protected override void Init()
     {
         Singleton<NotificationManager>.Instance.Register();
-        interval = 1800 * CONVER_UNIT;
+        interval = ConstSaveData.ENERGY_INTERVAL * CONVERT_UNIT;
         InitEnergyMax();
         InitEnergy();
         if (!IsFull())
@@ -30,13 +30,13 @@ public class EnergyManager : SaveDataManager<EnergyManager>
                 recovering = true;
                 lastTimestamp = DateTime.Now.Ticks;
                 timestamp = lastTimestamp + recoverTime;
-                nextEnergyTime = (int)(recoverTime / CONVER_UNIT % 1800);
+                nextEnergyTime = (int)(recoverTime / CONVERT_UNIT % ConstSaveData.ENERGY_INTERVAL);
             }
             else if (DateTime.Now.Ticks < timestamp)
             {
                 recoverTime = timestamp - DateTime.Now.Ticks;
                 currentEnergy = variableMax - (int)(recoverTime / interval) - 1;
-                nextEnergyTime = (int)(recoverTime / CONVER_UNIT % 1800);
+                nextEnergyTime = (int)(recoverTime / CONVERT_UNIT % ConstSaveData.ENERGY_INTERVAL);
                 recovering = true;
             }
             else
@@ -52,7 +52,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
         var max = Get("EnergyMax");
         if (max == string.Empty)
         {
-            variableMax = 5;
+            variableMax = ConstSaveData.ENERGY_MAX;
             SaveMax();
         }
         else
@@ -94,10 +94,10 @@ public class EnergyManager : SaveDataManager<EnergyManager>
     {
         string info = string.Format("{0},{1},{2}", currentEnergy, DateTime.Now.Ticks, recoverTime);
         Save("EnergySaveInfo", info);
-        int t =(int)(recoverTime / CONVER_UNIT);
+        int seconds =(int)(recoverTime / CONVERT_UNIT);
         const string key = "EnergyFullNotice";
         string des = Singleton<TextManager>.Instance.Get(key);
-        Singleton<NotificationManager>.Instance.Add(t, des, key);
+        Singleton<NotificationManager>.Instance.Add(seconds, des, key);
     }
 
     public void SaveMax()
@@ -123,7 +123,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
             return;
         }
 		recoverTime = timestamp - DateTime.Now.Ticks;
-        if (recoverTime <= CONVER_UNIT - 1)
+        if (recoverTime <= CONVERT_UNIT - 1)
         {
             nextEnergyTime = 0;
             currentEnergy = variableMax;
@@ -131,8 +131,8 @@ public class EnergyManager : SaveDataManager<EnergyManager>
         }
         else
         {
-            nextEnergyTime = (int)(recoverTime / CONVER_UNIT % 1800);
-            int target = variableMax - (int)((recoverTime - CONVER_UNIT) / interval) - 1;
+            nextEnergyTime = (int)(recoverTime / CONVERT_UNIT % ConstSaveData.ENERGY_INTERVAL);
+            int target = variableMax - (int)((recoverTime - CONVERT_UNIT) / interval) - 1;
             if (target != currentEnergy)
             {
                 currentEnergy = target;
@@ -143,7 +143,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
 
     public void Cost(int num = 1)
     {
-        int save = currentEnergy;
+        int spent = currentEnergy;
         currentEnergy -= num;
         if (currentEnergy < 0)
         {
@@ -151,7 +151,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
         }
         else
         {
-            save = num;
+            spent = num;
         }
 
         if (!recovering && !IsFull())
@@ -159,12 +159,12 @@ public class EnergyManager : SaveDataManager<EnergyManager>
             recovering = true;
             recoverTime = (variableMax - currentEnergy) * interval;
             timestamp = DateTime.Now.Ticks + recoverTime;
-            nextEnergyTime = 1800;
+            nextEnergyTime = ConstSaveData.ENERGY_INTERVAL;
         }
         else if (recovering)
         {
-            recoverTime += save * interval;
-            timestamp += save * interval;
+            recoverTime += spent * interval;
+            timestamp += spent * interval;
         }
         SaveEnergy();
     }
@@ -230,7 +230,7 @@ public class EnergyManager : SaveDataManager<EnergyManager>
                 recovering = true;
                 recoverTime = (variableMax - currentEnergy) * interval;
                 timestamp = DateTime.Now.Ticks + recoverTime;
-                nextEnergyTime = 1800;
+                nextEnergyTime = ConstSaveData.ENERGY_INTERVAL;
                 SaveEnergy();
             }
         }
@@ -248,8 +248,8 @@ public class EnergyManager : SaveDataManager<EnergyManager>
 
     public int GetRecoverTime()
     {
-        int t = (int)(recoverTime / CONVER_UNIT);
-        return t > 0 ? t : 0;
+        int seconds = (int)(recoverTime / CONVERT_UNIT);
+        return seconds > 0 ? seconds : 0;
     }
 
     public int GetNextEnergyTime()
