@@ -8,18 +8,18 @@ public class FadeManager : Singleton<FadeManager>
 	protected override void Init()
 	{
 		base.Init();
-		GameObject gameObject = GameObject.Find("Fade");
-		if (!gameObject)
+		GameObject fadeObject = GameObject.Find("Fade");
+		if (!fadeObject)
 		{
-			gameObject = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Fade")) as GameObject);
-			gameObject.name = "Fade";
+			fadeObject = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Fade")) as GameObject);
+			fadeObject.name = "Fade";
 		}
-		fade = gameObject.GetComponent<FadeEffect>();
+		fade = fadeObject.GetComponent<FadeEffect>();
 	}
 
 	public void SetSpeed(float speed)
 	{
-		if ((bool)fade)
+		if (fade)
 		{
 			fade.speed = speed;
 		}
@@ -27,7 +27,7 @@ public class FadeManager : Singleton<FadeManager>
 
 	public void FadeIn(Action cb)
 	{
-		if ((bool)fade)
+		if (fade)
 		{
 			fade.FadeIn(cb);
 		}
@@ -35,7 +35,7 @@ public class FadeManager : Singleton<FadeManager>
 
 	public void FadeOut(Action cb)
 	{
-		if ((bool)fade)
+		if (fade)
 		{
 			fade.FadeOut(cb);
 		}

@@ -42,7 +42,7 @@ public class FeedbackPanel : MonoBehaviour
 
 	private Action closeCallback;
 
-	private Dictionary<GameObject, ContryInfo> contriesDic = new Dictionary<GameObject, ContryInfo>();
+	private Dictionary<GameObject, ContryInfo> countriesDic = new Dictionary<GameObject, ContryInfo>();
 
 	public void Show(Action callback)
 	{
@@ -78,28 +78,28 @@ public class FeedbackPanel : MonoBehaviour
 
 	private void Send()
 	{
-		if (contriesDic.Count == 0)
+		if (countriesDic.Count == 0)
 		{
 			return;
 		}
-		List<int> list = new List<int>();
-		foreach (GameObject key in contriesDic.Keys)
+		List<int> idList = new List<int>();
+		foreach (GameObject key in countriesDic.Keys)
 		{
 			if (GetIsOn(key))
 			{
-				list.Add(SimpleApi.ToInt(key.name));
+				idList.Add(SimpleApi.ToInt(key.name));
 			}
 		}
-		if (list.Count <= 0)
+		if (idList.Count <= 0)
 		{
 			return;
 		}
-		int[] array = new int[list.Count];
-		for (int i = 0; i < list.Count; i++)
+		int[] ids = new int[idList.Count];
+		for (int i = 0; i < idList.Count; i++)
 		{
-			array[i] = list[i];
+			ids[i] = idList[i];
 		}
-		User.SetLoveCountries(array);
+		User.SetLoveCountries(ids);
 		SaveDataManager<PlayerDataManager>.Instance.SetFeedbackState(b: true);
 		Singleton<PanelManager>.Instance.ShowNotice(Singleton<TextManager>.Instance.Get("GanXieNinDeFanKui"));
 	}
@@ -122,13 +122,13 @@ public class FeedbackPanel : MonoBehaviour
 
 	private void Start()
 	{
-		LoadContries();
+		LoadCountries();
 		ButtonEvent.AddListener(base.gameObject, OnClick, ButtonType.Button);
 		panel.transform.localScale = Vector3.zero;
 		base.gameObject.SetActive(value: false);
 	}
 
-	private void LoadContries()
+	private void LoadCountries()
 	{
 		string data = Resources.Load("Xml/Contries").ToString();
 		XmlDocument xmlDocument = new XmlDocument();
@@ -136,37 +136,37 @@ public class FeedbackPanel : MonoBehaviour
 		XmlNodeList childNodes = xmlDocument.SelectSingleNode("RECORDS").ChildNodes;
 		foreach (XmlElement item in childNodes)
 		{
-			int num = SimpleApi.ToInt(item.GetAttribute("id"));
+			int id = SimpleApi.ToInt(item.GetAttribute("id"));
 			string cn = item.GetAttribute("cn");
 			string en = item.GetAttribute("en");
-			ContryInfo value = new ContryInfo(num, cn, en);
-			Sprite sprite = Resources.Load<Sprite>("Contries/" + num);
-			GameObject gameObject = UnityEngine.Object.Instantiate(sample);
-			gameObject.name = num.ToString();
-			gameObject.transform.SetParent(sample.transform.parent);
-			gameObject.transform.localScale = Vector3.one;
+			ContryInfo info = new ContryInfo(id, cn, en);
+			Sprite sprite = Resources.Load<Sprite>("Contries/" + id);
+			GameObject countryObj = UnityEngine.Object.Instantiate(sample);
+			countryObj.name = id.ToString();
+			countryObj.transform.SetParent(sample.transform.parent);
+			countryObj.transform.localScale = Vector3.one;
 			if (Singleton<TextManager>.Instance.GetLanguage() == Language.Chinese)
 			{
-				GetContryNameText(gameObject).text = cn;
+				GetCountryNameText(countryObj).text = cn;
 			}
 			else
 			{
-				GetContryNameText(gameObject).text = en;
+				GetCountryNameText(countryObj).text = en;
 			}
-			Image contryImage = GetContryImage(gameObject);
-			contryImage.sprite = sprite;
-			contryImage.SetNativeSize();
-			gameObject.SetActive(value: true);
-			contriesDic.Add(gameObject, value);
+			Image countryImage = GetCountryImage(countryObj);
+			countryImage.sprite = sprite;
+			countryImage.SetNativeSize();
+			countryObj.SetActive(value: true);
+			countriesDic.Add(countryObj, info);
 		}
 	}
 
-	private Text GetContryNameText(GameObject go)
+	private Text GetCountryNameText(GameObject go)
 	{
 		return go.transform.Find("Label").GetComponent<Text>();
 	}
 
-	private Image GetContryImage(GameObject go)
+	private Image GetCountryImage(GameObject go)
 	{
 		return go.transform.Find("Image").GetComponent<Image>();
 	}
