@@ -38,8 +38,8 @@ public class GameCenterManager
 				instance = new GameCenterManager();
 				if (!listener)
 				{
-					GameObject target = new GameObject("GameCenterListener");
-					listener = target.AddComponent<GameCenterListener>();
+					GameObject listenerObject = new GameObject(listenerObjectName);
+					listener = listenerObject.AddComponent<GameCenterListener>();
 					UnityEngine.Object.DontDestroyOnLoad(listener);
 				}
 			}
@@ -58,37 +58,37 @@ public class GameCenterManager
 		{
 			return GetLanguageByIOS();
 		}
-		return GetLanguageByUntiy();
+		return GetLanguageByUnity();
 	}
 
 	private Language GetLanguageByIOS()
 	{
-		string text = IosGetCountryCode();
+		string countryCode = IosGetCountryCode();
 		Language result = Language.English;
-		if (text.StartsWith("zh"))
+		if (countryCode.StartsWith("zh"))
 		{
 			result = Language.Chinese;
 		}
-		else if (text.StartsWith("ja"))
+		else if (countryCode.StartsWith("ja"))
 		{
 			result = Language.Japanese;
 		}
-		else if (text.StartsWith("fr"))
+		else if (countryCode.StartsWith("fr"))
 		{
 			result = Language.French;
 		}
-		else if (text.StartsWith("es"))
+		else if (countryCode.StartsWith("es"))
 		{
 			result = Language.Spanish;
 		}
-		else if (text.StartsWith("pt"))
+		else if (countryCode.StartsWith("pt"))
 		{
 			result = Language.Portuguese;
 		}
 		return result;
 	}
 
-	private Language GetLanguageByUntiy()
+	private Language GetLanguageByUnity()
 	{
 		switch (Application.systemLanguage)
 		{
@@ -128,11 +128,11 @@ public class GameCenterManager
 	{
 		if (IsIOS() && IsAuthenticated())
 		{
-			double num = (progress > 100.0) ? 100.0 : progress;
-			if (num > 0.0)
+			double clampedProgress = (progress > 100.0) ? 100.0 : progress;
+			if (clampedProgress > 0.0)
 			{
 				listener.reportProgress = callback;
-				IosReportProgress(achievementId, num);
+				IosReportProgress(achievementId, clampedProgress);
 			}
 		}
 	}
