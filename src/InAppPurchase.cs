@@ -136,15 +136,14 @@ public class InAppPurchase : MonoBehaviour
 
 	private void ProductsPriceCallback(string str)
 	{
-		string[] array = str.Split(';');
+		string[] products = str.Split(';');
 		Debug.Log(str);
-		string[] array2 = array;
-		foreach (string text in array2)
+		foreach (string product in products)
 		{
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(product))
 			{
-				string[] array3 = text.Split('=');
-				productsDic[array3[0]] = array3[1];
+				string[] pair = product.Split('=');
+				productsDic[pair[0]] = pair[1];
 			}
 		}
 	}
@@ -225,7 +224,7 @@ public class InAppPurchase : MonoBehaviour
 
 	private void AndroidSetLocaPrice(string skuInfo)
 	{
-		string[] array = skuInfo.Split('_');
-		productsDic[array[0]] = array[1];
+		string[] pair = skuInfo.Split('_');
+		productsDic[pair[0]] = pair[1];
 	}
 }
