@@ -52,11 +52,11 @@ public class Level : MonoBehaviour
 		{
 			if (!buildFlag)
 			{
-				GameObject gameObject = LevelNumManager.GetInstance().Get(id);
-				gameObject.transform.SetParent(numParent);
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.layer = base.gameObject.layer;
+				GameObject numObject = LevelNumManager.GetInstance().Get(id);
+				numObject.transform.SetParent(numParent);
+				numObject.transform.localScale = Vector3.one;
+				numObject.transform.localPosition = Vector3.zero;
+				numObject.layer = base.gameObject.layer;
 			}
 			if (star == 0)
 			{
@@ -67,13 +67,13 @@ public class Level : MonoBehaviour
 				numParent.localPosition = new Vector3(0f, numParent.localPosition.y, 0.14f);
 				for (int i = 0; i < star; i++)
 				{
-					float x = (float)i * 0.3f + 0.15f - (float)star * 0.15f;
+					float x = i * 0.3f + 0.15f - star * 0.15f;
 					starArray[i].transform.localPosition = new Vector3(x, starArray[i].transform.localPosition.y, starArray[i].transform.localPosition.z);
 					starArray[i].transform.localScale = Vector3.one;
 				}
 			}
 		}
-		if ((bool)starEffect)
+		if (starEffect)
 		{
 			starEffect.SetActive(value: false);
 		}
@@ -93,7 +93,7 @@ public class Level : MonoBehaviour
 			SetMaterialGrey(1f - t);
 		}).SetCallBack(delegate
 		{
-			if ((bool)starEffect)
+			if (starEffect)
 			{
 				starEffect.SetActive(value: true);
 			}
@@ -133,10 +133,9 @@ public class Level : MonoBehaviour
 
 	public void HideStar()
 	{
-		GameObject[] array = starArray;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject starObject in starArray)
 		{
-			gameObject.transform.localScale = Vector3.zero;
+			starObject.transform.localScale = Vector3.zero;
 		}
 	}
 
@@ -145,16 +144,16 @@ public class Level : MonoBehaviour
 		float delay = 0.2f;
 		for (int i = 0; i < star; i++)
 		{
-			float x = (float)i * 0.3f + 0.15f - (float)star * 0.15f;
+			float x = i * 0.3f + 0.15f - star * 0.15f;
 			starArray[i].transform.localPosition = new Vector3(x, starArray[i].transform.localPosition.y, starArray[i].transform.localPosition.z);
 			int index = i;
-			Tween.Wait((float)i * delay, delegate
+			Tween.Wait(i * delay, delegate
 			{
 				Tween.ShowPanel(starArray[index], 0.3f, null);
 				MusicManager.GetManager().Play("target");
 			});
 		}
-		Tween.Wait(delay * (float)star + 0.2f, delegate
+		Tween.Wait(delay * star + 0.2f, delegate
 		{
 			DoCallback(callback);
 		});
@@ -181,8 +180,7 @@ public class Level : MonoBehaviour
 
 	private void SetMaterialGrey(float alpha)
 	{
-		MeshRenderer[] array = brickMesh;
-		foreach (MeshRenderer meshRenderer in array)
+		foreach (MeshRenderer meshRenderer in brickMesh)
 		{
 			meshRenderer.material.SetFloat("_LuminosityAmount", Mathf.Clamp(alpha, 0f, 1f));
 		}
