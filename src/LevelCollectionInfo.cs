@@ -37,7 +37,7 @@ public class LevelCollectionInfo
 
 	public bool IsMysterious()
 	{
-		return LevelData.IsMyterious(value);
+		return LevelData.IsMysterious(value);
 	}
 
 	public bool IsOrnament()

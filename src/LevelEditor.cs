@@ -590,7 +590,7 @@ public class LevelData {
         return value > NORMAL && value < MYSTERY;
     }
 
-    public static bool IsMyterious(int value) {
+    public static bool IsMysterious(int value) {
         return value > MYSTERY && value < BRICK;
     }
 
@@ -614,7 +614,7 @@ public class LevelData {
     /// 30001 gives 20001.
     /// </summary>
     public static int GetRealLevel(int value) {
-        if (IsMyterious(value)) {
+        if (IsMysterious(value)) {
             return value - MYSTERY;
         } else {
             return value - NORMAL;
@@ -645,11 +645,11 @@ public class LevelSaveInfo {
     }
 
     public bool IsMysteriousLevel() {
-        return LevelData.IsMyterious(id);
+        return LevelData.IsMysterious(id);
     }
 
     public static bool IsMysteriousLevel(int i) {
-        return LevelData.IsMyterious(i);
+        return LevelData.IsMysterious(i);
     }
 
     public int GetLevelPageNum() {

@@ -855,7 +855,7 @@ public class NewLevelPage : MonoBehaviour
 				//过关后更新currentLevel使解锁的页面在本页定位
 				currentLevel = nextId;
 				//通过判断，主题关卡开启不出现界面
-				if(currentLevel % 10 == 1 && !LevelData.IsMyterious(currentLevel))
+				if(currentLevel % 10 == 1 && !LevelData.IsMysterious(currentLevel))
 				{
 					//通关卡开启提示
 					Singleton<PanelManager>.Instance.ShowNotice(Singleton<TextManager>.Instance.Get("RoleUnLock"));
@@ -999,7 +999,7 @@ public class NewLevelPage : MonoBehaviour
 	#region 点击普通关卡后进入战斗
 	void Fight()
 	{
-		if (LevelData.IsMyterious (currentLevel))
+		if (LevelData.IsMysterious (currentLevel))
 			GameControl.Instance.InitLevel (
 				LevelData.GetRealLevel(currentLevel) + 10000);
 		else
