@@ -52,6 +52,6 @@ public class LevelCollectionInfo
 
 	public int GetLevelShowNum()
 	{
-		return value - 10000;
+		return value - LevelData.NORMAL;
 	}
 }

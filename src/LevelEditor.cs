@@ -114,7 +114,7 @@ public class LevelEditor : MonoBehaviour {
         // The sample cell itself is cell 0. Each page adds 100 cells and 500 units of width.
         gridList.Add(sample);
         for (int i = 1; i < size * 100; i++) {
-            GameObject obj = Instantiate(sample) as GameObject;
+            GameObject obj = Instantiate(sample);
             obj.name = i.ToString();
             obj.transform.SetParent(sample.transform.parent);
             gridList.Add(obj);
@@ -233,7 +233,7 @@ public class LevelEditor : MonoBehaviour {
             return;
         }
         if (go == preview) {
-            Preveiw();
+            Preview();
             return;
         }
         if (go == clear) {
@@ -253,9 +253,9 @@ public class LevelEditor : MonoBehaviour {
             return;
         }
         if (go == btnBack) {
-            GameObject gp = GameObject.Find("PreviewLevel");
-            if (gp) {
-                Destroy(gp);
+            GameObject previewLevel = GameObject.Find("PreviewLevel");
+            if (previewLevel) {
+                Destroy(previewLevel);
             }
             editorUI.SetActive(true);
             btnBack.SetActive(false);
@@ -337,7 +337,7 @@ public class LevelEditor : MonoBehaviour {
         obj.name = TAG;
         obj.transform.SetParent(gridList[index].transform);
         obj.transform.localPosition = Vector3.zero;
-        // The Text child holds the full encoded value, such as 40012, which Save and Preveiw read
+        // The Text child holds the full encoded value, such as 40012, which Save and Preview read
         // back. Id only shows a label.
         obj.transform.Find("Text").GetComponent<Text>().text = value.ToString();
         obj.SetActive(true);
@@ -373,7 +373,7 @@ public class LevelEditor : MonoBehaviour {
         }
     }
 
-    private void Preveiw() {
+    private void Preview() {
         List<LevelCollectionInfo> collection = new List<LevelCollectionInfo>();
         for (int i = 0; i < gridList.Count; i++) {
             Transform t = FindTag(i);
@@ -403,7 +403,7 @@ public class LevelEditor : MonoBehaviour {
         // equal.
         int index = SimpleApi.ToInt(gridList[gridList.Count - 1].name);
         for (int i = 0; i < 100; i++) {
-            GameObject obj = Instantiate(sample) as GameObject;
+            GameObject obj = Instantiate(sample);
             obj.name = (index + i + 1).ToString();
             obj.transform.SetParent(sample.transform.parent);
             gridList.Add(obj);
@@ -538,10 +538,10 @@ public class LevelNumManager {
         for (int i = 0; i < count; i++) {
             // Every character must be a digit, so num must not be negative.
             int n = int.Parse(numStr[i].ToString());
-            GameObject obj = GameObject.Instantiate(nums[n]) as GameObject;
+            GameObject obj = GameObject.Instantiate(nums[n]);
             // Digits are centred on the parent. With 3 digits and width 0.3 they sit at x = -0.3,
             // 0 and 0.3.
-            float posx = (float)(-totalWidth/2 + width/2 + i * width);
+            float posx = -totalWidth/2 + width/2 + i * width;
             obj.transform.localPosition = new Vector3(posx, 0 ,0);
             obj.transform.parent = ret.transform;
             obj.name = n.ToString();
@@ -648,8 +648,8 @@ public class LevelSaveInfo {
         return LevelData.IsMysterious(id);
     }
 
-    public static bool IsMysteriousLevel(int i) {
-        return LevelData.IsMysterious(i);
+    public static bool IsMysteriousLevel(int levelId) {
+        return LevelData.IsMysterious(levelId);
     }
 
     public int GetLevelPageNum() {
@@ -664,18 +664,18 @@ public class LevelSaveInfo {
         return page;
     }
 
-    public static int GetLevelPageNum(int i) {
+    public static int GetLevelPageNum(int levelId) {
         int page;
-        if (IsMysteriousLevel(i)) {
-            page = i - LevelData.MYSTERY;
+        if (IsMysteriousLevel(levelId)) {
+            page = levelId - LevelData.MYSTERY;
         } else {
-            page = (i - LevelData.NORMAL - 1)/ 10 + 1;
+            page = (levelId - LevelData.NORMAL - 1)/ 10 + 1;
         }
         return page;
     }
 
-    public static bool IsLastLevel(int i) {
-        return i == LevelData.lastLevelId;
+    public static bool IsLastLevel(int levelId) {
+        return levelId == LevelData.lastLevelId;
     }
 
     public bool IsLastLevel() {
@@ -686,14 +686,14 @@ public class LevelSaveInfo {
     /// Play order runs 10001 to 10010, then 20001, then 10011. A page's last level leads to its
     /// mysterious level, which leads to the next page's first level.
     /// </summary>
-    public static int GetNextLevelId(int i) {
+    public static int GetNextLevelId(int levelId) {
         int ret = 0;
-        if (IsMysteriousLevel(i)) {
-            ret = LevelData.NORMAL + GetLevelPageNum(i) * 10 + 1;
-        } else if (i % 10 == 0) {
-            ret = LevelData.MYSTERY + GetLevelPageNum(i);
+        if (IsMysteriousLevel(levelId)) {
+            ret = LevelData.NORMAL + GetLevelPageNum(levelId) * 10 + 1;
+        } else if (levelId % 10 == 0) {
+            ret = LevelData.MYSTERY + GetLevelPageNum(levelId);
         } else {
-            ret = i + 1;
+            ret = levelId + 1;
         }
         return ret;
     }
@@ -869,8 +869,8 @@ public class LevelSaveInfoManager : SaveDataManager<LevelSaveInfoManager> {
         } else if (id / LevelData.MYSTERY == 1) {
             // This branch covers ids 20000 to 39999. For example, 20001 reports achievement003.
             int index = (id % LevelData.MYSTERY) + 2;
-            string an = "achievement" + index.ToString("D3");
-            ReportProgress(an, total);
+            string achievementId = "achievement" + index.ToString("D3");
+            ReportProgress(achievementId, total);
         }
     }
 
