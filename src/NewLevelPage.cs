@@ -48,8 +48,8 @@ public class NewLevelPage : MonoBehaviour
 		SaveDataManager<LevelSaveInfoManager>.Instance.LoadLevelSaveInfo();
 
 		//获取底层存档，有的话继续默认滑到玩家下一关，否则滑到第一关
-		LevelSaveInfo latestLevelNum = SaveDataManager<LevelSaveInfoManager>.Instance.GetLatestLevel();
-		currentLevel = latestLevelNum.id;
+		LevelSaveInfo latestLevel = SaveDataManager<LevelSaveInfoManager>.Instance.GetLatestLevel();
+		currentLevel = latestLevel.id;
 		
 		// The back button starts hidden, and ShowUI scales it in later.
 		btnBack.transform.localScale = Vector3.zero;
@@ -186,7 +186,7 @@ public class NewLevelPage : MonoBehaviour
 		int selfLevelIndex = currentLevel;
 
 		//获取战斗胜利的结果，得到的关卡ID更新
-		int id = lv + 10000;
+		int id = lv + LevelData.NORMAL;
 		// A level only becomes current when lv is positive. The next-level lookup always uses lv +
 		// 10000.
 		if (lv > 0)
@@ -315,7 +315,7 @@ public class NewLevelPage : MonoBehaviour
 			if(level.normal)
 			{
 				// Normal levels keep their display number in id. Saves use that number plus 10000.
-				idInLevelList += 10000;
+				idInLevelList += LevelData.NORMAL;
 			}
 			//重新构建时获取存档信息，已经有的情况下更新一定的信息即可
 			LevelSaveInfo savedLevelInfo = SaveDataManager<LevelSaveInfoManager>.Instance.GetLevelInfo(idInLevelList);
@@ -424,7 +424,7 @@ public class NewLevelPage : MonoBehaviour
 
 							// A marker named 99999 opens the coming-soon confirm instead of a
 							// battle.
-							if(id == 99999)
+							if(id == LevelData.END)
 							{
 								Singleton<PanelManager>.Instance.HideCoins();
 								HideUI(() =>
@@ -676,7 +676,7 @@ public class NewLevelPage : MonoBehaviour
 	//创建普通关卡
 	void SetNormalLevel(LevelCollectionInfo info)
 	{
-		GameObject go = Instantiate(normal) as GameObject;
+		GameObject go = Instantiate(normal);
 		// GetLevel finds levels by their object name, so the name must be the integer value the
 		// saves use. level.id holds only the display number.
 		go.name = info.value.ToString();
@@ -712,7 +712,7 @@ public class NewLevelPage : MonoBehaviour
 	//创建神秘关卡
 	void SetSpecialLevel(LevelCollectionInfo info)
 	{
-		GameObject go = Instantiate(special) as GameObject;
+		GameObject go = Instantiate(special);
 		go.name = info.value.ToString();
 		go.transform.SetParent(specialParent);
 		go.transform.position = GetPosition(info.index);
@@ -746,7 +746,7 @@ public class NewLevelPage : MonoBehaviour
 	}
 	void SetBrick(LevelCollectionInfo info)
 	{
-		GameObject go = Instantiate(brick) as GameObject;
+		GameObject go = Instantiate(brick);
 		go.transform.SetParent(brickParent);
 		go.transform.position = GetPosition(info.index);
 	}
@@ -755,29 +755,29 @@ public class NewLevelPage : MonoBehaviour
 		GameObject go = Resources.Load("Prefabs/Ornament/" + info.value) as GameObject;
 		if (go)
 		{
-			GameObject instance = Instantiate(go) as GameObject;
+			GameObject instance = Instantiate(go);
 			instance.transform.SetParent(ornamentParent);
 			instance.transform.position = GetPosition(info.index);
 			MeshRenderer[] mr = instance.GetComponentsInChildren<MeshRenderer>();
 			if (mr == null || mr.Length == 0)
 			{
 				SkinnedMeshRenderer[] smr = instance.GetComponentsInChildren<SkinnedMeshRenderer>();
-				foreach(SkinnedMeshRenderer j in smr)
+				foreach(SkinnedMeshRenderer skinned in smr)
 				{
-					Shader hahh = Shader.Find("Custom/ImageEffect");
-					Material m = j.material;
-					j.material.shader = hahh;
-					j.material.SetTexture("_MainTex", m.mainTexture);
-					j.material.SetFloat("_LuminosityAmount", 0);
+					Shader shader = Shader.Find("Custom/ImageEffect");
+					Material mat = skinned.material;
+					skinned.material.shader = shader;
+					skinned.material.SetTexture("_MainTex", mat.mainTexture);
+					skinned.material.SetFloat("_LuminosityAmount", 0);
 				}
 			}
 			else
 			{
 				foreach (MeshRenderer m in mr)
 				{
-					Shader hahh = Shader.Find("Custom/ImageEffect");
+					Shader shader = Shader.Find("Custom/ImageEffect");
 					Material mat = m.material;
-					m.material.shader = hahh;
+					m.material.shader = shader;
 					m.material.SetTexture("_MainTex", mat.mainTexture);
 					m.material.SetFloat("_LuminosityAmount", 0);
 				}
@@ -786,7 +786,7 @@ public class NewLevelPage : MonoBehaviour
 	}
 	void SetEnd(LevelCollectionInfo info)
 	{
-		GameObject go = Instantiate(end) as GameObject;
+		GameObject go = Instantiate(end);
 		go.transform.SetParent(brickParent);
 		go.name = info.value.ToString();
 		go.transform.position = GetPosition(info.index);
