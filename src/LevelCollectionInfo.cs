@@ -37,7 +37,7 @@ public class LevelCollectionInfo
 
 	public bool IsMysterious()
 	{
-		return LevelData.IsMyterious(value);
+		return LevelData.IsMysterious(value);
 	}
 
 	public bool IsOrnament()
@@ -52,6 +52,6 @@ public class LevelCollectionInfo
 
 	public int GetLevelShowNum()
 	{
-		return value - 10000;
+		return value - LevelData.NORMAL;
 	}
 }
