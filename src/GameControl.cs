@@ -169,12 +169,12 @@ public class GameControl : MonoBehaviour
     
     public void GroundUp(){
         CameraMoveDown(1.2f, delegate() {
-            ground.ToursAndRoleComeCout(MyGameUIControl.GameBeReady);
+            ground.ToursAndRoleComeOut(MyGameUIControl.GameBeReady);
         });
     }
     
     public void ReadyFroReplay(Tween.CallBack call){
-       ground.ToursAndRoleComeCout(call);
+       ground.ToursAndRoleComeOut(call);
     }
     
     private void CreateLevelByInfo(JsonData jd, bool IsReplay = false){        
@@ -336,7 +336,7 @@ public class GameControl : MonoBehaviour
                 // to finish near height 0.
                 MyGameCameraControl.transform.position = PostionNow+Tween.GetSinValue(t*.5f) * Vector3.down *50f;
             }).SetCallBack(delegate() {
-                ground.ToursAndRoleComeCout(MyGameUIControl.GameBeReady);
+                ground.ToursAndRoleComeOut(MyGameUIControl.GameBeReady);
             }).Do();
             
             
@@ -366,7 +366,7 @@ public class GameControl : MonoBehaviour
                 t2.SetPlanTime(0.8f).SetMiniUpdate(delegate(float t) {
                     MyGameCameraControl.transform.position = PostionNow+Tween.GetSinValue(t*.5f) * Vector3.down *50f;
                 }).SetCallBack(delegate() {
-                    ground.ToursAndRoleComeCout(MyGameUIControl.GameBeReady);
+                    ground.ToursAndRoleComeOut(MyGameUIControl.GameBeReady);
                 }).Do();
                 
                 

@@ -98,13 +98,13 @@ public class Ground : MonoBehaviour {
         // {"x":3,"z":-2} puts the role at (3, 18, -2).
         if (jd.Dictionary.Contains("role"))
         {
-            float DieX = float.Parse(jd["role"]["x"].ToString());
-            float DieZ = float.Parse(jd["role"]["z"].ToString());
-            RolePosition = new Vector3(DieX, ((float)RoleHeight) , DieZ);
+            float roleX = float.Parse(jd["role"]["x"].ToString());
+            float roleZ = float.Parse(jd["role"]["z"].ToString());
+            RolePosition = new Vector3(roleX, RoleHeight, roleZ);
         }
         else
         {
-            RolePosition = new Vector3(0, ((float)RoleHeight), 0);
+            RolePosition = new Vector3(0, RoleHeight, 0);
         }
         if (jd.Dictionary.Contains("support"))
         {
@@ -147,7 +147,7 @@ public class Ground : MonoBehaviour {
     /// Only the last tower's ComeOut receives the callback, so the call fires after every tower has
     /// appeared; on special levels it fires one second after the role appears.
     /// </summary>
-    public void ToursAndRoleComeCout(Tween.CallBack call)
+    public void ToursAndRoleComeOut(Tween.CallBack call)
     {
         IsPlaying = false;
         RoleSys.ShowMyRole(true);
@@ -234,7 +234,7 @@ public class Ground : MonoBehaviour {
 
         for (int i = 0; i < jd.Count; i++)
         {
-            Tour t = (Tour)Object.Instantiate(TourBase);
+            Tour t = Object.Instantiate(TourBase);
             t.SetRole(RoleSys);
             t.transform.SetParent(gameObject.transform); // 这里生成好炮塔
             t.gameObject.SetActive(true);
