@@ -17,11 +17,11 @@ public class Tour : MonoBehaviour
     public bool IsDestorying;
 
     public GroundEffect GroundEffectInfo;
-    int OnDestoryCount = 0;
+    int OnDestroyCount = 0;
     /// <summary>
     /// Base height for the next monster in the stack. ComeOut resets it to 1.2.
     /// </summary>
-    float Hight = 1.2f;
+    float StackHeight = 1.2f;
     float Dis = 0.08f;
 
     List<Monster> ListOfMonster=new List<Monster>();
@@ -91,15 +91,15 @@ public class Tour : MonoBehaviour
 		for (int i = 0; i < jd.Count; i++)
         {
 			if(jd[i]["ids"].Count==0)continue;
-			MonsterList m = new MonsterList();
-			m.Monsters=new List<PairOfMonsterAndUI>();
+			MonsterList wave = new MonsterList();
+			wave.Monsters=new List<PairOfMonsterAndUI>();
 			//一波怪
 			for(int j=0;j<jd[i]["ids"].Count;j++){
 				int id=int.Parse(jd[i]["ids"][j].ToString());
-				m.Monsters.Add(new PairOfMonsterAndUI(id));
+				wave.Monsters.Add(new PairOfMonsterAndUI(id));
 			}
 
-            MonsterData.Add(m);
+            MonsterData.Add(wave);
         }
     }
 
@@ -113,15 +113,15 @@ public class Tour : MonoBehaviour
 
         for (int i = 0; i < MonsterData[NowMonsterList].Monsters.Count; i++)
         {
-			int m=MonsterData[NowMonsterList].Monsters[i].MonsterStaticID;
-            Monster mtemp = MonsterManager.GetCtrl().GetMonster(m);
-			mtemp.SetRole(GameControl.Instance.ground.RoleSys);
-            mtemp.Index = i;
-            mtemp.MonsterInTour = this;
-            AddMonster(mtemp);
+			int staticId=MonsterData[NowMonsterList].Monsters[i].MonsterStaticID;
+            Monster monster = MonsterManager.GetCtrl().GetMonster(staticId);
+			monster.SetRole(GameControl.Instance.ground.RoleSys);
+            monster.Index = i;
+            monster.MonsterInTour = this;
+            AddMonster(monster);
 
-            mtemp.gameObject.SetActive(false);
-			mtemp.SetUI (MonsterData [NowMonsterList].Monsters[i].ui, mtemp);
+            monster.gameObject.SetActive(false);
+			monster.SetUI (MonsterData [NowMonsterList].Monsters[i].ui, monster);
         }
         NowMonsterList++;
     }
@@ -157,7 +157,7 @@ public class Tour : MonoBehaviour
 
         // Bricks are made only when no removal drop is pending. With none on the ground, the
         // bottom monster is forced to drop one.
-        if (OnDestoryCount == 0)
+        if (OnDestroyCount == 0)
         {
             for (int i = 0; i < ListOfMonster.Count; i++)
             {
@@ -180,16 +180,16 @@ public class Tour : MonoBehaviour
         }
         for (int i = 0; i < ListOfMonster.Count; i++)
         {
-            ListOfMonster[i].DoUpdate(OnDestoryCount == 0);
+            ListOfMonster[i].DoUpdate(OnDestroyCount == 0);
         }
     }
 
     public void AddMonster(Monster m)
     {
         // Example: first monster of height 1.5 gives y = base+1.2+0.75+0.08-0.6 = base+1.43, and
-        // Hight then becomes 2.78.
+        // StackHeight then becomes 2.78.
         m.transform.position = new Vector3(transform.position.x,
-            transform.position.y + Hight + m.Height * 0.5f + Dis -0.6f,
+            transform.position.y + StackHeight + m.Height * 0.5f + Dis -0.6f,
             transform.position.z);
 
         ListOfMonster.Add(m);
@@ -202,7 +202,7 @@ public class Tour : MonoBehaviour
 
         m.transform.SetParent(MonsterHolder.transform);
 
-        Hight += m.Height + Dis;
+        StackHeight += m.Height + Dis;
     }
 
 
@@ -218,7 +218,7 @@ public class Tour : MonoBehaviour
     public void RemoveDieMonster(int Index)
     {
         // The counter blocks brick creation until the monsters above finish settling.
-        OnDestoryCount++;
+        OnDestroyCount++;
 
         float cutHeight = ListOfMonster[Index].Height + Dis;
 
@@ -249,7 +249,7 @@ public class Tour : MonoBehaviour
 
         Tween.Wait(ListOfMonster.Count * 0.055f + 0.5f, () =>
         {
-            --OnDestoryCount;
+            --OnDestroyCount;
         });
 
         if (ListOfMonster.Count == 0)
@@ -285,26 +285,26 @@ public class Tour : MonoBehaviour
             for (int i = 0; i < ListOfMonster.Count; i++)
             {
                 Tween tween = new Tween();
-                int temp = i;
+                int index = i;
                 tween.SetPlanTime(0.05f * i)
                     .SetCallBack(() =>
                     {
-                        if (temp >= ListOfMonster.Count)
+                        if (index >= ListOfMonster.Count)
                         {
                             return;
                         }
-                        if (null == ListOfMonster[temp].transform)
+                        if (null == ListOfMonster[index].transform)
                         {
                             return;
                         }
-                        GameObject CubeTemp = Instantiate(CubeIce);
-                        CubeTemp.SetActive(true);
-                        CubeTemp.name = "ice";
-                        CubeTemp.transform.SetParent(ListOfMonster[temp].transform);
-                        CubeTemp.transform.localPosition = Vector3.zero;
-                        CubeTemp.transform.localRotation = new Quaternion();
+                        GameObject iceCube = Instantiate(CubeIce);
+                        iceCube.SetActive(true);
+                        iceCube.name = "ice";
+                        iceCube.transform.SetParent(ListOfMonster[index].transform);
+                        iceCube.transform.localPosition = Vector3.zero;
+                        iceCube.transform.localRotation = new Quaternion();
                         // Ice height is the monster height over 1.5, plus 5% on every axis.
-                        CubeTemp.transform.localScale = new Vector3(1.05f, ListOfMonster[temp].Height / 1.5f * 1.05f, 1.05f);
+                        iceCube.transform.localScale = new Vector3(1.05f, ListOfMonster[index].Height / 1.5f * 1.05f, 1.05f);
                     }).Do();
             }
 
@@ -335,31 +335,31 @@ public class Tour : MonoBehaviour
 
     public void ComeOut(Tween.CallBack call = null)
     {
-        // Hight is reset so the new wave stacks from the base.
-        Hight = 1.2f;
+        // StackHeight is reset so the new wave stacks from the base.
+        StackHeight = 1.2f;
 
         Active();
 
         for (int i = 0; i < ListOfMonster.Count; i++)
         {
             Tween tween = new Tween();
-            int temp = i;
+            int index = i;
             tween.SetPlanTime(0.2f * i)
                 .SetCallBack(() =>
                 {
 					MusicManager.GetManager().Play(StrMusicKey);
-                    ListOfMonster[temp].gameObject.SetActive(true);
-                    ListOfMonster[temp].ComeOut();
+                    ListOfMonster[index].gameObject.SetActive(true);
+                    ListOfMonster[index].ComeOut();
 
                     Tween tween2 = new Tween();
-                    Vector3 Size=ListOfMonster[temp].transform.localScale;
+                    Vector3 Size=ListOfMonster[index].transform.localScale;
                     tween2.SetPlanTime(0.25f)
                     .SetMiniUpdate((float t) =>
                     {
-                        float sizeZ = 1 + Tween.GetSinValue(t) * 0.5f;
+                        float bulge = 1 + Tween.GetSinValue(t) * 0.5f;
                         // Size is captured before scaling. Height grows from 0 to full while width
                         // bulges.
-                        ListOfMonster[temp].transform.localScale = new Vector3(Size.x*sizeZ, Size.y * t, Size.z * sizeZ);
+                        ListOfMonster[index].transform.localScale = new Vector3(Size.x*bulge, Size.y * t, Size.z * bulge);
 
                     }).Do();
                 }).Do();
