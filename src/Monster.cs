@@ -8,7 +8,7 @@ public class Monster : MonoBehaviour {
     const string cubePath = "Prefab/CubeBase";
     const int BreakCubeCount = 12;
     RoleSystem roles;
-    System.Collections.Generic.List<Bullet> mListOfBullet = new System.Collections.Generic.List<Bullet>();
+    List<Bullet> mListOfBullet = new List<Bullet>();
     public int StaticID;
     public int BulletID;
     public float TimeWait;
@@ -96,7 +96,7 @@ public class Monster : MonoBehaviour {
     {
         do {
             this.Life--;
-            ui.SetLIfe(Life, LifeAll);
+            ui.SetLife(Life, LifeAll);
         } while (Life > 0);
         Die();
     }
@@ -114,7 +114,7 @@ public class Monster : MonoBehaviour {
             int nowLife = Life;
             ui.BeenHurt(() =>
             {
-                ui.SetLIfe(nowLife, LifeAll);
+                ui.SetLife(nowLife, LifeAll);
             });
         }
         Vector3 Size = Vector3.one * 1.5f;
@@ -147,15 +147,15 @@ public class Monster : MonoBehaviour {
     public virtual void Die()
     {
         // Twelve fragments, 30 degrees apart, matching BreakCubeCount.
-        float Dir = Mathf.PI * 2 / 12;
+        float angleStep = Mathf.PI * 2 / BreakCubeCount;
         Effect[] objs = new Effect[BreakCubeCount];
-        Color[] Cs = GetColor();
+        Color[] colors = GetColor();
         Vector3 size = new Vector3(1, 1, 1) * Height * 0.5f;
         Vector3 middle = transform.position;
         for (int i = 0; i < BreakCubeCount; i++)
         {
               objs[i] = EffectManager.GetCtrl().GetEffect(cubePath);
-            objs[i].EffectObject.GetComponent<MeshRenderer>().material.color = Cs[i];
+            objs[i].EffectObject.GetComponent<MeshRenderer>().material.color = colors[i];
             objs[i].Size = size;
             objs[i].SetActive(true);
             objs[i].Position = middle;
@@ -168,7 +168,7 @@ public class Monster : MonoBehaviour {
             for (int i = 0; i < BreakCubeCount; i++)
             {
                 objs[i].Size = size * (1-x); 
-                objs[i].Position = middle + new Vector3(Mathf.Sin(Dir * i)*x*2, -x, Mathf.Cos(Dir * i)*x*2);
+                objs[i].Position = middle + new Vector3(Mathf.Sin(angleStep * i)*x*2, -x, Mathf.Cos(angleStep * i)*x*2);
             }
         }).SetCallBack(()=> {
             for (int i = 0; i < BreakCubeCount; i++)
@@ -196,7 +196,7 @@ public class Monster : MonoBehaviour {
         CreateOneBrick(MonsterInTour.GroundEffectInfo.GetBrickPosition(index));
     }
     void CreateOneBrick(Vector3 position) {
-        Brick brick = (Brick)Instantiate(this.brick);
+        Brick brick = Instantiate(this.brick);
         brick.gameObject.SetActive(true);
         brick.transform.SetParent(GameControl.Instance.ground.ObjectHolder.transform);
         brick.SetLifeTime(BrickTimeWait);
@@ -235,7 +235,7 @@ public class Monster : MonoBehaviour {
         Life = im.Life;
     }
 
-    public void ColorChange(float p) {
+    public void ColorChange(float factor) {
 
         Texture Tex = transform.FindChild("Cube").GetComponent<MeshRenderer>().material.mainTexture;
         var Txtex2D = (Texture2D)Tex;
@@ -245,7 +245,7 @@ public class Monster : MonoBehaviour {
         for (int i = 0; i < Colors.Length; i++) {
             // The texture pixels are changed in place, so the change shows on every renderer using
             // that texture and is not undone here.
-            Colors[i] *= p;
+            Colors[i] *= factor;
         }
         Txtex2D.SetPixels(0, 0, wid, hei, Colors);
         Txtex2D.Apply(false);

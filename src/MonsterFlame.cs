@@ -22,21 +22,21 @@ public class MonsterFlame : Monster
                 transform.localScale = Size + sizeOffSet * Mathf.Cos(x * Mathf.PI * 0.5f);
             }).SetCallBack(() =>
             {
-                Bullet obj = CreateBullet();
+                Bullet bullet = CreateBullet();
                 // The bullet is placed one unit ahead in local space, then moved to the shared
                 // holder so it does not follow the monster.
-                obj.transform.SetParent(transform);
-                obj.transform.localPosition = new Vector3(0, 0, 1);
-                obj.gameObject.SetActive(true);
-                obj.transform.SetParent(BulletManager.GetCtrl().HolderTransform);
-                obj.Fire(role);
+                bullet.transform.SetParent(transform);
+                bullet.transform.localPosition = new Vector3(0, 0, 1);
+                bullet.gameObject.SetActive(true);
+                bullet.transform.SetParent(BulletManager.GetCtrl().HolderTransform);
+                bullet.Fire(role);
             }).Do();
         });
     }
     /// <summary>
-    /// Four pulses, 0.2, 0.45, 0.7 and 0.95 s long with 0.05 s between them, before tc runs.
+    /// Four pulses, 0.2, 0.45, 0.7 and 0.95 s long with 0.05 s between them, before onDone runs.
     /// </summary>
-    void BeBig(int count, Tween.CallBack tc)
+    void BeBig(int count, Tween.CallBack onDone)
     {
         Vector3 sizeNow = transform.localScale;
         Tween th = new Tween();
@@ -56,13 +56,13 @@ public class MonsterFlame : Monster
             count++;
             if (count == 4)
             {
-                tc();
+                onDone();
             }
             else
             {
                 Tween.Wait(0.05f, () =>
                 {
-                    BeBig(count, tc);
+                    BeBig(count, onDone);
                 });
             }
 

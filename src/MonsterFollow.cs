@@ -3,7 +3,7 @@ using UnityEngine;
 public class MonsterFollow : Monster
 {
     Vector3 size;
-    Vector3[] position = new Vector3[2] { new Vector3(-1.5f, 0, 0), new Vector3(1.5f, 0, 0) };
+    Vector3[] BulletOffsets = new Vector3[2] { new Vector3(-1.5f, 0, 0), new Vector3(1.5f, 0, 0) };
     Vector3 NormalSize = Vector3.one;
     protected override void Shot(Role role)
     {
@@ -24,13 +24,13 @@ public class MonsterFollow : Monster
 
         for (int i = 0; i < 2; i++)
         {
-            Bullet obj = CreateBullet();
-            obj.transform.SetParent(transform);
-            obj.transform.localPosition = position[i];
-            obj.gameObject.SetActive(true);
+            Bullet bullet = CreateBullet();
+            bullet.transform.SetParent(transform);
+            bullet.transform.localPosition = BulletOffsets[i];
+            bullet.gameObject.SetActive(true);
             Tween t = new Tween();
             int index = i;
-            obj.Trail();
+            bullet.Trail();
             t.SetPlanTime(1.1f).SetMiniUpdate((x) =>
             {
                 // The two bullets start half a turn apart and circle in opposite directions at
@@ -40,16 +40,16 @@ public class MonsterFollow : Monster
                 float Rx = Tween.GetCosValueRound(v);
                 float Ry = Tween.GetSinValueRound(v);
 
-                obj.transform.localPosition = new Vector3(Rx * 1.5f, 0, Ry * 1.5f);
+                bullet.transform.localPosition = new Vector3(Rx * 1.5f, 0, Ry * 1.5f);
             }).SetCallBack(()=> {
 
                 MusicManager.GetManager().Play("Monster/Follow_fire", transform.position);
 
-                obj.transform.SetParent(BulletManager.GetCtrl().HolderTransform);
-                obj.transform.localScale = NormalSize;
+                bullet.transform.SetParent(BulletManager.GetCtrl().HolderTransform);
+                bullet.transform.localScale = NormalSize;
                 // The bullets are fired at RoleLookAt as it stands when they launch, not at the
                 // role passed to Shot.
-                obj.Fire(RoleLookAt);
+                bullet.Fire(RoleLookAt);
             }).Do();
 
         }
@@ -66,14 +66,14 @@ public class MonsterFollow : Monster
 
     public override void ComeOut()
     {
-        Effect a = EffectManager.GetCtrl().GetEffect("Prefab/Effect/MonsterComeOut");
+        Effect effect = EffectManager.GetCtrl().GetEffect("Prefab/Effect/MonsterComeOut");
 
-        a.Position = transform.position;
+        effect.Position = transform.position;
 
         // The effect prefab must have a ParticleSystem; it is tinted yellow here.
-        ParticleSystem ps = a.EffectObject.GetComponent<ParticleSystem>();
+        ParticleSystem ps = effect.EffectObject.GetComponent<ParticleSystem>();
         ps.startColor = new Color(1, 1, 0);
-        a.SetActive(true);
-        Tween.Wait(1, a.Free);
+        effect.SetActive(true);
+        Tween.Wait(1, effect.Free);
     }
 }

@@ -45,10 +45,10 @@ public class MonsterManager
         ObjBricksHolder = Object.Instantiate(resObj) as GameObject;
         ObjBricksHolder.name = "BricksHolder";
 
-        List<Info> lst = DataManager.GetCtrl().StaticMonster;
-        for (int i = 0; i < lst.Count; i++)
+        List<Info> monsterInfos = DataManager.GetCtrl().StaticMonster;
+        for (int i = 0; i < monsterInfos.Count; i++)
         {
-            InfoMonster im = lst[i] as InfoMonster;
+            InfoMonster im = monsterInfos[i] as InfoMonster;
             // Monster and brick children must be named by their StaticID, otherwise FindChild
             // returns null and this throws.
             GameObject obj = ObjMonstersHolder.transform.FindChild(im.StaticID.ToString()).gameObject;

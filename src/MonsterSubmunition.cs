@@ -4,7 +4,7 @@ using System;
 public class MonsterSubmunition : Monster
 {
     string path = "Prefab/Submunition";
-    Vector3 Szie;
+    Vector3 Size;
     protected override void Shot(Role role)
     {
         Vector3 From = transform.position;
@@ -63,30 +63,30 @@ public class MonsterSubmunition : Monster
             return;
         }
 
-        Bullet[] bs = new Bullet[50];
-        Vector3 v = obj.transform.position;
+        Bullet[] bullets = new Bullet[50];
+        Vector3 burstPosition = obj.transform.position;
         
         for (int i = 0; i < 20; i++)
         {
             // Twenty fire sounds are spread at random over 0.8 s to sound like scattered blasts.
             Tween.Wait(UnityEngine.Random.Range(0f,0.8f), () =>
             {
-                MusicManager.GetManager().Play("Monster/Submunition_Fire", v);
+                MusicManager.GetManager().Play("Monster/Submunition_Fire", burstPosition);
             });
         }
         for (int i = 0; i < 50; i++)
         {
             Effect effect = EffectManager.GetCtrl().GetEffect(path);
-            bs[i] = effect.EffectObject.GetComponent<Bullet>();
-            bs[i].transform.position = obj.transform.position;
-            bs[i].gameObject.SetActive(true);
+            bullets[i] = effect.EffectObject.GetComponent<Bullet>();
+            bullets[i].transform.position = obj.transform.position;
+            bullets[i].gameObject.SetActive(true);
             // Each sub-bullet returns its pooled effect when it is deleted.
-            bs[i].DoOnDelete = () =>
+            bullets[i].DoOnDelete = () =>
             {
                 effect.Free();
                 effect.EffectObject.name = "sub";
             };
-            bs[i].Fire(RoleLookAt);
+            bullets[i].Fire(RoleLookAt);
         }
     }
     private void Back()
@@ -105,9 +105,9 @@ public class MonsterSubmunition : Monster
         Tween twSizeChange = new Tween();
         twSizeChange.SetPlanTime(0.5f).SetMiniUpdate((t) =>
         {
-            // Stretches z between 1x and 3x of Szie and repeats every 0.3 s until Life is 0.
+            // Stretches z between 1x and 3x of Size and repeats every 0.3 s until Life is 0.
             float sz = Tween.GetSinValue(t) * 2 + 1;
-            transform.localScale = new Vector3(Szie.x,Szie.y,Szie.z * sz);
+            transform.localScale = new Vector3(Size.x,Size.y,Size.z * sz);
         }).SetCallBack(() =>
         {
             Tween.Wait(0.3f, SizeChange);

@@ -18,7 +18,7 @@ public class UITarget : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Destroying is allowed only after WakeUP and before SetLIfe reaches index 0.
+	/// Destroying is allowed only after WakeUP and before SetLife reaches index 0.
 	/// </summary>
 	public bool IsAbleToDestory(){
 		return !IsSleep && !IsOver;
@@ -27,13 +27,13 @@ public class UITarget : MonoBehaviour
 	public GameObject HpArea;
 	public Image HpBase;
 
-	public void Init(Sprite s){
+	public void Init(Sprite sprite){
 		Finish.transform.localScale = Vector3.one * 0.8f;
 		Finish.gameObject.SetActive (false);
 		HpArea.SetActive (false);
 
-		ImageBase.sprite = s;
-		BtnSelectToDestory.image.sprite = s;
+		ImageBase.sprite = sprite;
+		BtnSelectToDestory.image.sprite = sprite;
 	}
 
 	List<Image> ListOfHpLines;
@@ -115,7 +115,7 @@ public class UITarget : MonoBehaviour
 	/// now is the index of the line to fade and must be below the count given to WakeUP. Index 0
 	/// marks the target over and reveals Finish.
 	/// </summary>
-	public void SetLIfe(int now,int all){
+	public void SetLife(int now,int all){
 
 		Image img=ListOfHpLines[now].transform.FindChild("hp").GetComponent<Image>();
 		Tween tweenHide = new Tween ();
@@ -153,19 +153,19 @@ public class UITarget : MonoBehaviour
 			}).SetCallBack (call).Do ();
 	}
 
-	public void ShowWin(float p){
+	public void ShowWin(float duration){
 		Tween tween=new Tween ();
 
 		//UI UP
 		Vector3 PosBase=transform.position;
 		Vector3 PosNow=Finish.transform.position;
 
-		// Finish moves halfway toward the icon's position over p seconds.
-		Vector3 dis=(PosBase-PosNow)*0.5f;
-		tween.SetPlanTime (p)
+		// Finish moves halfway toward the icon's position over duration seconds.
+		Vector3 offset=(PosBase-PosNow)*0.5f;
+		tween.SetPlanTime (duration)
 			.SetMiniUpdate((t)=>{
 				Finish.transform.localScale=Vector3.one*(1.0f+Tween.GetSinValue(t)*0.2f-0.2f*t);
-				Finish.transform.position=PosNow+dis*t;
+				Finish.transform.position=PosNow+offset*t;
 
 
 			}).SetCallBack (() => {
@@ -184,8 +184,4 @@ public class UITarget : MonoBehaviour
 	public Image Wait;
 	public Image ImageBase;
 	public Button BtnSelectToDestory;
-
-	static Tween.CallBack pw;
-
-	static Tween.CallBack px;
 }
