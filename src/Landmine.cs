@@ -28,7 +28,7 @@ public class Landmine : Bullet {
         GameObject Middle = new GameObject("bomb");
 
         // Ten cubes, 36 degrees apart, on a unit circle.
-        float Dir = Mathf.PI * 2 / 10;
+        float angleStep = Mathf.PI * 2 / 10;
         GameObject[] objs = new GameObject[10];
         Vector3 DirBomb = role.transform.position - transform.position;
         if (p) {
@@ -36,9 +36,9 @@ public class Landmine : Bullet {
         }
         for (int i = 0; i < 10; i++)
         {
-            objs[i] = (GameObject)Instantiate(Cube);
+            objs[i] = Instantiate(Cube);
             objs[i].transform.SetParent(Middle.transform);
-            objs[i].transform.localPosition = new Vector3(Mathf.Sin(Dir * i), 0, Mathf.Cos(Dir *i));
+            objs[i].transform.localPosition = new Vector3(Mathf.Sin(angleStep * i), 0, Mathf.Cos(angleStep *i));
         }
         Middle.transform.position = (transform.position + role.transform.position) * 0.5f;
         
@@ -49,7 +49,7 @@ public class Landmine : Bullet {
                 // The cube scale rises to 0.25 and falls back to 0 over the 0.5 s, while the ring
                 // widens and lifts.
                 objs[i].transform.localScale = new Vector3(0.25f, 0.25f, 0.25f) * Mathf.Sin(Mathf.PI*m);
-                objs[i].transform.localPosition = new Vector3(Mathf.Sin(Dir * i)*m,m, Mathf.Cos(Dir * i) * m);
+                objs[i].transform.localPosition = new Vector3(Mathf.Sin(angleStep * i)*m,m, Mathf.Cos(angleStep * i) * m);
             }
         }).SetCallBack(()=> {
             Destroy(Middle);

@@ -27,7 +27,7 @@ public class Spider : Bullet
         IsOver = true;
         GameObject obj = new GameObject("bomb");
         // Angle step of 2π/10 (about 0.628 rad, 36°) spaces the 10 cubes evenly on a ring.
-        float Dir = 2 * Mathf.PI / 10;
+        float angleStep = 2 * Mathf.PI / 10;
         GameObject[] objs = new GameObject[10];
         Vector3 dirPos = role.transform.position - transform.position;
         if (p)
@@ -36,20 +36,20 @@ public class Spider : Bullet
         }
         for (int i = 0; i < 10; i++)
         {
-            objs[i] = Instantiate(Cube) as GameObject;
+            objs[i] = Instantiate(Cube);
             objs[i].transform.SetParent(obj.transform);
             objs[i].SetActive(true);
 
 
 
-            objs[i].transform.localPosition = new Vector3(Mathf.Sin(Dir * i), 0, Mathf.Cos(Dir * i));
+            objs[i].transform.localPosition = new Vector3(Mathf.Sin(angleStep * i), 0, Mathf.Cos(angleStep * i));
         }
 
         // The burst is centred midway between the spider and the role.
         obj.transform.position = (transform.position + role.transform.position) / 2;
 
-        Tween T1 = new Tween();
-        T1.SetPlanTime(0.5f)
+        Tween tween = new Tween();
+        tween.SetPlanTime(0.5f)
             .SetMiniUpdate((float t) =>
             {
                 for (int i = 0; i < 10; i++)
@@ -57,7 +57,7 @@ public class Spider : Bullet
                     // Scale follows sin(πt), so it is 0 at t=0 and t=1 and peaks at 0.25 when
                     // t=0.5. Positions spread to radius t and rise to height t.
                     objs[i].transform.localScale = new Vector3(0.25f, 0.25f, 0.25f) * Mathf.Sin(Mathf.PI * t);
-                    objs[i].transform.localPosition = new Vector3(Mathf.Sin(Dir * i) * t, t, Mathf.Cos(Dir * i) * t);
+                    objs[i].transform.localPosition = new Vector3(Mathf.Sin(angleStep * i) * t, t, Mathf.Cos(angleStep * i) * t);
                 }
             })
             .SetCallBack(() =>
@@ -120,13 +120,13 @@ public class Spider : Bullet
         if (GameControl.Instance.ground.IsPlaying)
         {
             Vector3Dir = PointLookAt - transform.position;
-            float NowDis = Vector3.Distance(PointLookAt, transform.position);
+            float distance = Vector3.Distance(PointLookAt, transform.position);
 
             float x = Vector3Dir.x;
             float z = Vector3Dir.z;
             // Dividing by the full 3D distance keeps the horizontal step at most 0.01 per frame.
-            x /= NowDis;
-            z /= NowDis;
+            x /= distance;
+            z /= distance;
 
             MoveDir = new Vector3(0.01f * x, 0, 0.01f * z);
 
@@ -138,10 +138,10 @@ public class Spider : Bullet
             MoveDir = Vector3.zero;
         }
 
-        UpdataFall();
+        UpdateFall();
     }
 
-    void UpdataFall()
+    void UpdateFall()
     {
         // Ground height is in half units: a ground height of 2 gives a resting y of 1.5.
         float y = GameControl.Instance.ground.RoleSys.GroundEffectInfo.GetPositionHeight(transform.position) / 2 + 0.5f;
@@ -173,19 +173,19 @@ public class Spider : Bullet
                             tween.SetTimePast(1);
                             return;
                         }
-                        float z = 0.775f + Tween.GetCosValueRound(t) * 0.225f;
-                        float xy = 1 + Tween.GetSinValue(t) * 0.15f;
-                        transform.localScale = new Vector3(xy,
-                            z, xy);
+                        float h = 0.775f + Tween.GetCosValueRound(t) * 0.225f;
+                        float w = 1 + Tween.GetSinValue(t) * 0.15f;
+                        transform.localScale = new Vector3(w,
+                            h, w);
                     }).Do();
             }
         }
     }
     void CheckMoveOrFollow()
     {
-        float Dis = Vector2.Distance(new Vector2(transform.position.x, transform.position.z),
+        float distance = Vector2.Distance(new Vector2(transform.position.x, transform.position.z),
             new Vector2(role.transform.position.x, role.transform.position.z));
-        if (Dis < 15)
+        if (distance < 15)
         {
             IsFollow = true;
         }
