@@ -130,22 +130,22 @@ public class PorpMaker
     public void SetInfo(JsonData jd)
     {
         int index = 0;
-        int[] array = new int[4];
+        int[] areaValues = new int[4];
         // Expects at least ten '_' separated fields in this order: id, start, hold, wait, loop
         // flag, height and four area values. Fewer fields throw IndexOutOfRangeException.
-        string[] strs = jd.ToString().Split('_');
-        StaticID = int.Parse(strs[index++]);
-        TimeStart = float.Parse(strs[index++]);
-        TimeHold = float.Parse(strs[index++]);
+        string[] fields = jd.ToString().Split('_');
+        StaticID = int.Parse(fields[index++]);
+        TimeStart = float.Parse(fields[index++]);
+        TimeHold = float.Parse(fields[index++]);
         // int.Parse rejects a fractional wait, unlike the float fields above.
-        TimeWait = int.Parse(strs[index++]);
-        IsLoop = strs[index++].Equals(Str_1);
-        Height = int.Parse(strs[index++]);
-        array[0] = int.Parse(strs[index++]);
-        array[1] = int.Parse(strs[index++]);
-        array[2] = int.Parse(strs[index++]);
-        array[3] = int.Parse(strs[index++]);
-        AreaNums = GroundEffect.GetAreaNums(array);
+        TimeWait = int.Parse(fields[index++]);
+        IsLoop = fields[index++].Equals(Str_1);
+        Height = int.Parse(fields[index++]);
+        areaValues[0] = int.Parse(fields[index++]);
+        areaValues[1] = int.Parse(fields[index++]);
+        areaValues[2] = int.Parse(fields[index++]);
+        areaValues[3] = int.Parse(fields[index++]);
+        AreaNums = GroundEffect.GetAreaNums(areaValues);
     }
     private Vector3 GetPosition()
     {

@@ -14,8 +14,7 @@ public class Prop : MonoBehaviour
     protected Tween.CallBack DoAtFinish;
     public bool IsTimeOver = false;
     protected Effect effect;
-    protected PropEffect pe;    
-    private static Tween.CallBack nw;
+    protected PropEffect propEffect;    
     void Start()
     {
         Shake();
@@ -27,7 +26,7 @@ public class Prop : MonoBehaviour
             return;
         }
         float sx, sy;
-        Vector3 s = Obj.transform.localScale;
+        Vector3 baseScale = Obj.transform.localScale;
         Tween twShake = new Tween();
         twShake.SetPlanTime(1.2f).SetMiniUpdate((t) =>
         {
@@ -35,10 +34,10 @@ public class Prop : MonoBehaviour
             // repeat every 3 to 5 s while the prop is live.
             sx = Tween.GetSinValueRound(t * 2) * 0.5f * (1f - t) + 1;
             sy = Tween.GetSinValueRound(t * 2 + 0.5f) * 0.35f * (1f - t) + 1;
-            Obj.transform.localScale = new Vector3(s.x * sx, s.y * sy, s.z * sx);
+            Obj.transform.localScale = new Vector3(baseScale.x * sx, baseScale.y * sy, baseScale.z * sx);
         }).SetCallBack(() =>
         {
-            Obj.transform.localScale = s;
+            Obj.transform.localScale = baseScale;
             Tween.Wait(UnityEngine.Random.Range(3, 6), Shake);
         }).Do();
     }
@@ -52,8 +51,8 @@ public class Prop : MonoBehaviour
         {
             return;
         }
-        Role r = other.gameObject.GetComponent<Role>();
-        if (null != r)
+        Role role = other.gameObject.GetComponent<Role>();
+        if (null != role)
         {
             // IsTimeOver is set first so the hold timer's callback and later triggers skip this
             // prop.
@@ -61,7 +60,7 @@ public class Prop : MonoBehaviour
             Bottom.SetActive(false);
             //效果
             MusicManager.GetManager().Play("prop/" + StaticID, transform.position);
-            Work(r);
+            Work(role);
 
             GetComponent<Collider>().enabled = false;
             // Stops the timer that would show the countdown.
@@ -168,20 +167,20 @@ public class Prop : MonoBehaviour
         }).Do();
 
     }
-    protected void AddEffect(Role role, float Time, string effectPath)
+    protected void AddEffect(Role role, float time, string effectPath)
     {
-        role.AddEffect(this, Time, () =>
+        role.AddEffect(this, time, () =>
         {
             //显示效果
             effect = EffectManager.GetCtrl().GetEffect(effectPath);
             //效果图标
-            pe = effect.EffectObject.GetComponent<PropEffect>();
-            pe.SetRoleAbout(role);
-            pe.SetFreeCall(effect.Free);
-            pe.Open();
+            propEffect = effect.EffectObject.GetComponent<PropEffect>();
+            propEffect.SetRoleAbout(role);
+            propEffect.SetFreeCall(effect.Free);
+            propEffect.Open();
         }, () =>
         {
-            pe.Close();
+            propEffect.Close();
         });
     }
 

@@ -7,9 +7,7 @@ public class PropEffectMagnet : PropEffect
 {
     public GameObject EffectA,EffectB;
 
-    private AudioSource music
-
-        ;
+    private AudioSource music;
 
     #region 系统方法
 
@@ -22,23 +20,23 @@ public class PropEffectMagnet : PropEffect
         GroundObjectTag[] ObjectList = GameControl.Instance.ground.ObjectHolder.GetComponentsInChildren<GroundObjectTag>();
         for (int i = 0; i < ObjectList.Length; i++ )
         {
-            float Dis = Vector3.Distance(ObjectList[i].transform.position, roleAbout.transform.position);
-            if (Dis < 10f)
+            float distance = Vector3.Distance(ObjectList[i].transform.position, roleAbout.transform.position);
+            if (distance < 10f)
             {
-                DoObjMove(ObjectList[i].gameObject, Dis);
+                DoObjMove(ObjectList[i].gameObject, distance);
             }
         }
     }
 
-    void DoObjMove(GameObject obj, float Dis)
+    void DoObjMove(GameObject obj, float distance)
     {
         Destroy(obj.GetComponent<GroundObjectTag>());
         Tween tween = new Tween();
         // Duration is 10s plus distance/10, e.g. 5 units away gives 10.5s.
-        tween.SetPlanTime(Dis / 10 + 10f);
+        tween.SetPlanTime(distance / 10 + 10f);
         tween.SetMiniUpdate(delegate(float value)
         {
-            // Each step closes a fraction v of the remaining gap, so the item follows the role as
+            // Each step closes the fraction value of the remaining gap, so the item follows the role as
             // it moves.
             obj.transform.position += (roleAbout.transform.position - obj.transform.position) * value;
 

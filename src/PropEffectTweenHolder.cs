@@ -39,10 +39,10 @@ public class PropEffectTweenHolder
     }
 
 
-    public void SetHolding(bool p)
+    public void SetHolding(bool holding)
     {
-        TweenHolderByRole.IsHolding = p;
-        tweenHolderByUI.IsHolding = p;
+        TweenHolderByRole.IsHolding = holding;
+        tweenHolderByUI.IsHolding = holding;
     }
 
 }

@@ -8,10 +8,10 @@ public class PropIce : Prop
     {
         // Pooled effect; SetFreeCall lets it return itself to the pool when Free runs.
         effect= EffectManager.GetCtrl().GetEffect(EffectPath);
-        pe = effect.EffectObject.GetComponent<PropEffect>();
-        pe.SetFreeCall(effect.Free);
-        pe.transform.position = transform.position;
-        pe.Open();
+        propEffect = effect.EffectObject.GetComponent<PropEffect>();
+        propEffect.SetFreeCall(effect.Free);
+        propEffect.transform.position = transform.position;
+        propEffect.Open();
 
         // Finish waits 16s plus any time still left on the same effect, one second past the 15s
         // hold.

@@ -37,19 +37,19 @@ public class PropManager
     {
         // Cleared so InitData can run again without duplicate keys from Add.
         StaticPropDictionary.Clear();
-        Object ObjPropTemplent = Resources.Load("Prefab/Prop");
+        Object propTemplate = Resources.Load("Prefab/Prop");
         // A fresh holder is made on each call; earlier ones are left alone.
-        ObjPropsHolder = GameObject.Instantiate(ObjPropTemplent) as GameObject;
+        ObjPropsHolder = GameObject.Instantiate(propTemplate) as GameObject;
         ObjPropsHolder.name = "PropsHolder";
-        System.Collections.Generic.List<Info> iplist;
-        iplist =(System.Collections.Generic.List<Info>) DataManager.GetCtrl().StaticProp;
+        System.Collections.Generic.List<Info> propInfos;
+        propInfos = DataManager.GetCtrl().StaticProp;
         
-        for (int i = 0; i < iplist.Count; i++)
+        for (int i = 0; i < propInfos.Count; i++)
         {
-            InfoProp ip = (InfoProp)iplist[i];
+            InfoProp ip = (InfoProp)propInfos[i];
             // The prefab needs one child named by each StaticID; a missing child throws here.
-            GameObject Objprop = ObjPropsHolder.transform.FindChild(ip.StaticID.ToString()).gameObject;
-            Prop p = Objprop.GetComponent<Prop>();
+            GameObject propObject = ObjPropsHolder.transform.FindChild(ip.StaticID.ToString()).gameObject;
+            Prop p = propObject.GetComponent<Prop>();
             p.InitByInfo(ip);
             // A StaticID appearing twice in the data throws on Add.
             StaticPropDictionary.Add(p.StaticID, p);
@@ -65,8 +65,7 @@ public class PropManager
     public Prop GetProp(int StaticID)
     {
        // Throws KeyNotFoundException for an unknown ID; InitData must run first.
-       Prop ret = GameObject.Instantiate(StaticPropDictionary[StaticID])as Prop;
-        return ret;
+        return GameObject.Instantiate(StaticPropDictionary[StaticID]);
         
     }
     #endregion

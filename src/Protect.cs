@@ -20,7 +20,7 @@ public class Protect : MonoBehaviour
     float TimeCount = -1;
 
     private GameObject Obj;
-    private Material m;
+    private Material material;
     bool IsWorking;
 
     public void OnTriggerEnter(Collider other)
@@ -43,7 +43,7 @@ public class Protect : MonoBehaviour
     public void SetMaterial(GameObject obj)
     {
         Obj = obj;
-        m = obj.GetComponent<MeshRenderer>().material;
+        material = obj.GetComponent<MeshRenderer>().material;
     }
 
     void Open()
@@ -61,7 +61,7 @@ public class Protect : MonoBehaviour
             return ;
         }
         // TimeCount goes from 1 down to 0, so the tint fades from ColorBegin to ColorEnd.
-        m.SetColor (strColor,Color.Lerp(ColorEnd, ColorBegin, TimeCount));
+        material.SetColor (strColor,Color.Lerp(ColorEnd, ColorBegin, TimeCount));
         TimeCount -= Time.deltaTime;
         
         // Once time is up the flash object hides until the next hit.
