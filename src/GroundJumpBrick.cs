@@ -15,13 +15,13 @@ public class GroundJumpBrick : MonoBehaviour {
 	}
     public void OnTriggerEnter(Collider other)
     {
-        Role Box = other.gameObject.GetComponent<Role>();
-        if (null == Box)
+        Role role = other.gameObject.GetComponent<Role>();
+        if (null == role)
         {
             return;
         }
-        if (Box.IsPlaying) {
-            Box.DoJump(null);
+        if (role.IsPlaying) {
+            role.DoJump(null);
             DoPush();
         }
     }

@@ -20,7 +20,7 @@ public class SpecialToolBtn : MonoBehaviour {
 	public Image ImgCircleA;
 	public Image ImgCircleB;
 
-	float t;
+	float phase;
 	float sx;
 	float sy;
 
@@ -29,17 +29,16 @@ public class SpecialToolBtn : MonoBehaviour {
 
 	void Update () {
 		// The two axes are half a period apart so the button breathes with at most 1% stretch each
-		// way; t wraps to stay within 0..2.
-		sx = Tween.GetSinValueRound(t) * 0.01f + 1;
-		sy = Tween.GetSinValueRound(t + 0.5f) * 0.01f + 1;
-		Vector3 scale = new Vector3(sx,sy,0);
+		// way; phase wraps to stay within 0..2.
+		sx = Tween.GetSinValueRound(phase) * 0.01f + 1;
+		sy = Tween.GetSinValueRound(phase + 0.5f) * 0.01f + 1;
 		transform.localScale = new Vector3(sx,sy,0);
 		// Advances per frame, not per second, so the speed follows the frame rate.
-		t += 0.01f;
-		t=t>2?t-2:t;
+		phase += 0.01f;
+		phase=phase>2?phase-2:phase;
 	}
 	public void Init(){
-		int num = SpecialTool.GetNum(Type);
+		int count = SpecialTool.GetNum(Type);
 		IsSelected = false;
 		ImgAdd.transform.localScale = Vector3.one;
 		ImgCheck.transform.localScale = Vector3.one;
@@ -47,16 +46,16 @@ public class SpecialToolBtn : MonoBehaviour {
 		ImgNum.color = Color.white;
 		ImgCircleB.gameObject.SetActive (false);
 		ImgCircleA.gameObject.SetActive (true);
-		if(num == 0){
+		if(count == 0){
 			ImgAdd.gameObject.SetActive(true);
 			ImgNum.gameObject.SetActive(false);
 			IsNumAble = false;
 		}
 		else{
 			// The number sprite shows at most 3; larger counts still display as 3.
-			num = num > 3 ? 3 : num;
+			count = count > 3 ? 3 : count;
 			// A negative stored count would make this index negative and throw.
-			ImgNum.sprite = SpriteForNum[num - 1];
+			ImgNum.sprite = SpriteForNum[count - 1];
 			ImgAdd.gameObject.SetActive(false);
 			ImgNum.gameObject.SetActive(true);
 			IsNumAble = true;

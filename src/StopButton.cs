@@ -15,8 +15,8 @@ public class StopButton : MonoBehaviour
 	/// <summary>
 	/// Regaining focus calls GameStop, so the player always returns to a paused game.
 	/// </summary>
-	void OnApplicationFocus(bool flag){
-		if(flag){
+	void OnApplicationFocus(bool hasFocus){
+		if(hasFocus){
 			GameControl.Instance.MyGameUIControl.GameStop ();
 		}
 	}
