@@ -29,7 +29,7 @@ public class Role : MonoBehaviour {
 
     public GameObject FollowBall;
 	public GameObject Trail;
-	private bool IsTrailIng=false;
+	private bool IsTrailing=false;
 	public Color TrailColor;
 	private float TrailTime;
     public int Height;
@@ -38,7 +38,7 @@ public class Role : MonoBehaviour {
 
     public GameObject DieCube;
     private GameObject[,,] DieCubes = new GameObject[4,4,4];
-    private BoxCollider[,,] DieCubeBoxs = new BoxCollider[4,4,4];
+    private BoxCollider[,,] DieCubeBoxes = new BoxCollider[4,4,4];
 
     public GameObject LifeLove;
 
@@ -58,15 +58,15 @@ public class Role : MonoBehaviour {
     }
 
     public void Init () {
-        IsTrailIng = true;
+        IsTrailing = true;
         TrailColor = Color.white;
-        DoUpdateFall = new Tween.CallBack(UpdataFall);
+        DoUpdateFall = new Tween.CallBack(UpdateFall);
 
         Text UItextAsBase=GameControl.Instance.MyGameUIControl.TextLifeNowBase;
-        Text t1 = GameObject.Instantiate(UItextAsBase);
-        t1.gameObject.SetActive(false);
-        t1.transform.SetParent(UItextAsBase.transform.parent);
-        SetLifeHpText(t1);
+        Text lifeText = GameObject.Instantiate(UItextAsBase);
+        lifeText.gameObject.SetActive(false);
+        lifeText.transform.SetParent(UItextAsBase.transform.parent);
+        SetLifeHpText(lifeText);
 
 	}
 
@@ -94,15 +94,15 @@ public class Role : MonoBehaviour {
                 {
                     // SpeedLost and SpeedPlus are added offsets from effects; both are reset to 0
                     // in Ready.
-                    float Now_Speed = Speed+SpeedLost+ SpeedPlus;
+                    float nowSpeed = Speed+SpeedLost+ SpeedPlus;
                     // Look target sits two units ahead along the stick so the cube faces where it
                     // steers.
                     RoleCubeLookBall.transform.position = transform.position + new Vector3(x * 2f, 0f, y * 2f);
 
-                    float _moveD_x = Now_Speed * x;
-                    float _moveD_z = Now_Speed * y;
+                    float moveX = nowSpeed * x;
+                    float moveZ = nowSpeed * y;
               
-                    MoveDir = new Vector3(_moveD_x, 0f, _moveD_z);
+                    MoveDir = new Vector3(moveX, 0f, moveZ);
                 }
             }
             else
@@ -194,7 +194,7 @@ public class Role : MonoBehaviour {
 
 	public void DoJump(Tween.CallBack call)
 	{
-		IsTrailIng = false;
+		IsTrailing = false;
 
 
 
@@ -244,7 +244,7 @@ public class Role : MonoBehaviour {
 		}
 		if (transform.position.y > RoleAtBrickHeight) {
 			IsFalling = true;
-			DoUpdateFall = new Tween.CallBack (UpdataFall);
+			DoUpdateFall = new Tween.CallBack (UpdateFall);
 		}
 
 
@@ -254,7 +254,7 @@ public class Role : MonoBehaviour {
 
 
 	private float fallDis;
-	private void UpdataFall()
+	private void UpdateFall()
 	{
 		Tween t;
 
@@ -273,7 +273,7 @@ public class Role : MonoBehaviour {
 			t = new Tween ();
 			transform.position=new Vector3(transform.position.x,RoleAtBrickHeight,transform.position.z);
             this.Height = (int)((transform.position.y - 1f) * 2f);
-            IsTrailIng = true;
+            IsTrailing = true;
 
 			t.SetPlanTime (0.2f).SetMiniUpdate (delegate(float arg) {
 				float h=0.775f+ Tween.GetCosValueRound ((arg)) * 0.225f;
@@ -286,7 +286,7 @@ public class Role : MonoBehaviour {
 				IsFalling=false;
 				// After the landing squash the fall step becomes a no-op until CheckHeight arms it
 				// again.
-				DoUpdateFall= new Tween.CallBack (UpdateFallEmpry);
+				DoUpdateFall= new Tween.CallBack (UpdateFallEmpty);
 
 			}).DoFixed();
 			
@@ -295,14 +295,14 @@ public class Role : MonoBehaviour {
 
 	}
 
-	void UpdateFallEmpry()
+	void UpdateFallEmpty()
 	{
 	}
 
 
 	public void SetTrailState(bool b)
 	{
-		IsTrailIng = b;
+		IsTrailing = b;
 	}
 
 
@@ -312,7 +312,7 @@ public class Role : MonoBehaviour {
 	/// </summary>
 	void CreateTrail()
 	{
-		if (!IsTrailIng)
+		if (!IsTrailing)
 			return;
 
 		Tween t=new Tween();
@@ -399,10 +399,10 @@ public class Role : MonoBehaviour {
 
         // Heart scale uses HP clamped to 10: HP 10 gives (13/13)=full size, HP 0 gives 3/13, so a
         // dead role still shows a small heart.
-        int hp_ = HP > 10 ? 10 : HP;
+        int shownHp = HP > 10 ? 10 : HP;
 
-        LifeLove.transform.localScale= new Vector3(1f, 1f, 2f) * (float)(hp_ + 3) / 13f;
-        TextRoleLifeCount.text = (HP).ToString(); ;
+        LifeLove.transform.localScale= new Vector3(1f, 1f, 2f) * (shownHp + 3) / 13f;
+        TextRoleLifeCount.text = HP.ToString();
     }
 
     public void BeenHurt(Bullet b=null)
@@ -447,9 +447,9 @@ public class Role : MonoBehaviour {
             a.SetPlanTime(0.15f).SetMiniUpdate(delegate (float t)
             {
 
-                float _Size = 1f + Tween.GetSinValue(t) * 0.2f;
-                RoleCube.transform.localScale = Vector3.one * _Size;
-                LifeLove.transform.localScale = Vector3.one * _Size;
+                float size = 1f + Tween.GetSinValue(t) * 0.2f;
+                RoleCube.transform.localScale = Vector3.one * size;
+                LifeLove.transform.localScale = Vector3.one * size;
             }).Do();
         }
 
@@ -495,26 +495,26 @@ public class Role : MonoBehaviour {
     /// effectAdd:add effect
     /// effectRemoval: remove effect
     /// </summary>
-    /// <param name="obj"></param>
-    public void AddEffect(Prop obj, float time, Tween.CallBack effectAdd, Tween.CallBack effectReomve)
+    /// <param name="prop"></param>
+    public void AddEffect(Prop prop, float time, Tween.CallBack effectAdd, Tween.CallBack effectRemove)
     {
-        obj.Close();//store effect: clear prop from map effect
-        int staticID = obj.StaticID;
+        prop.Close();//store effect: clear prop from map effect
+        int staticID = prop.StaticID;
          
         //if  own role, add effect,  redundant time restore to type role
         if (staticID == 30004
             || IsSelf)
         {
-            AddEffectBySelf(staticID, time, effectAdd, effectReomve);
+            AddEffectBySelf(staticID, time, effectAdd, effectRemove);
         }
         else//other player's role
         {
-            AddEffectByFriend(time, effectAdd, effectReomve);
+            AddEffectByFriend(time, effectAdd, effectRemove);
         }
         
     }
 
-    void AddEffectBySelf(int staticID, float time, Tween.CallBack effectAdd, Tween.CallBack effectReomve)
+    void AddEffectBySelf(int staticID, float time, Tween.CallBack effectAdd, Tween.CallBack effectRemove)
     {
         // Picking the same prop again only refreshes its holder time; effectAdd is not run a
         // second time, so effects do not stack.
@@ -534,9 +534,9 @@ public class Role : MonoBehaviour {
             Tween t = Tween.Wait(time, delegate ()
             {
 
-                if (effectReomve != null)
+                if (effectRemove != null)
                 {
-                    effectReomve();
+                    effectRemove();
 
                 }
 
@@ -552,7 +552,7 @@ public class Role : MonoBehaviour {
         }
     }
 
-    void AddEffectByFriend(float time, Tween.CallBack effectAdd, Tween.CallBack effectReomve)
+    void AddEffectByFriend(float time, Tween.CallBack effectAdd, Tween.CallBack effectRemove)
     {
         if (effectAdd != null)
         {
@@ -564,9 +564,9 @@ public class Role : MonoBehaviour {
         Tween t = Tween.Wait(time, delegate ()
         {
 
-            if (effectReomve != null)
+            if (effectRemove != null)
             {
-                effectReomve();
+                effectRemove();
 
             }
         });
@@ -585,12 +585,12 @@ public class Role : MonoBehaviour {
     }
 
 
-    public void LittleJump(Vector3 Dis, float p)
+    public void LittleJump(Vector3 push, float lift)
     {
-        // The vertical part is dropped and the horizontal push doubled; the lift comes only from p
+        // The vertical part is dropped and the horizontal push doubled; the rise comes only from lift,
         // through MoveObject2.
-        Dis = new Vector3(Dis.x, 0f, Dis.z)*2f;
-        Tween.MoveObject2(gameObject, new Vector3(0f, p, 0f), 0.15f, null);
+        push = new Vector3(push.x, 0f, push.z)*2f;
+        Tween.MoveObject2(gameObject, new Vector3(0f, lift, 0f), 0.15f, null);
 
         Tween t = new Tween();
 
@@ -598,8 +598,8 @@ public class Role : MonoBehaviour {
 
             // Subtracting OverPart keeps the push on the tween's own progress; the push is reset
             // to zero when the tween ends so it never lingers in FixedUpdate.
-            float Now = arg - t.OverPart;
-            PlusDir = Dis * Now;
+            float progress = arg - t.OverPart;
+            PlusDir = push * progress;
 
         }).SetCallBack(delegate () {
 
@@ -757,18 +757,18 @@ public class Role : MonoBehaviour {
                 {
                     float offset_z = k * 0.25f - 0.375f;
 
-                    DieCubeBoxs[i, j, k].enabled = false;
+                    DieCubeBoxes[i, j, k].enabled = false;
                     DieCubes[i, j, k].GetComponent<Rigidbody>().useGravity = false;
 
 
-                    GameObject Obj = DieCubes[i, j, k];
-                    Obj.GetComponent<Rigidbody>().isKinematic = true;
+                    GameObject cube = DieCubes[i, j, k];
+                    cube.GetComponent<Rigidbody>().isKinematic = true;
                     Transform t = DieCubes[i, j, k].transform;
 
                     // Arc apex: the fragment's offset from the role centre is pushed out 3 or 4
                     // times (integer Range excludes 5) and lifted 10 units, so fragments fly wide
                     // before converging.
-                    Vector3 Millde = transform.position + (t.position - transform.position) * UnityEngine.Random.Range(3,5)
+                    Vector3 middle = transform.position + (t.position - transform.position) * UnityEngine.Random.Range(3,5)
                         + new Vector3(0f, 10f, 0f);
 
                     Vector3 End = RoleCube.transform.position + new Vector3(offset_x, offset_y, offset_z);
@@ -778,7 +778,7 @@ public class Role : MonoBehaviour {
                     Tween.Wait(0.4f - 0.1f * offset_y, delegate ()
                     {
 
-                        Tween.MoveBizer(Obj, t.position, Millde, End, UnityEngine.Random.Range(1f, 2f), delegate ()
+                        Tween.MoveBizer(cube, t.position, middle, End, UnityEngine.Random.Range(1f, 2f), delegate ()
                         {
 
                             t.rotation = RoleCube.transform.rotation;
@@ -806,7 +806,7 @@ public class Role : MonoBehaviour {
                 {
                     HP++;
                     UpdateLifeLove();
-                    TextRoleLifeCount.text = (HP).ToString(); ;
+                    TextRoleLifeCount.text = HP.ToString();
                 });
             }
 
@@ -830,7 +830,7 @@ public class Role : MonoBehaviour {
         Tween.Wait(3f, delegate ()
         {
             call();
-            SetEffectHoliding(false);
+            SetEffectHolding(false);
         });
 
     }
@@ -864,7 +864,7 @@ public class Role : MonoBehaviour {
                     DieCubes[i, j, k].transform.rotation = RoleCube.transform.rotation;
                     DieCubes[i, j, k].SetActive(true);
 
-                    DieCubeBoxs[i, j, k].enabled = true;
+                    DieCubeBoxes[i, j, k].enabled = true;
                     DieCubes[i, j, k].GetComponent<Rigidbody>().useGravity = true;
                     DieCubes[i, j, k].GetComponent<Rigidbody>().isKinematic = false;
                 }
@@ -883,7 +883,7 @@ public class Role : MonoBehaviour {
         Tween.MoveObject(DieCube, transform.position - Start, 0.01f, call);
 
         // Prop timers are frozen while dead and resumed by Relife.
-        SetEffectHoliding(true);
+        SetEffectHolding(true);
 
         Tween.Wait(0.5f, delegate ()
         {
@@ -910,7 +910,7 @@ public class Role : MonoBehaviour {
                     DieCubes[i, j, k].transform.SetParent(transform);
                     DieCubes[i, j, k].SetActive(false);
                     DieCubes[i, j, k].GetComponent<Rigidbody>().useGravity = false;
-                    DieCubeBoxs[i, j, k] = DieCubes[i, j, k].GetComponent<BoxCollider>();
+                    DieCubeBoxes[i, j, k] = DieCubes[i, j, k].GetComponent<BoxCollider>();
 
                 }
 
@@ -952,7 +952,7 @@ public class Role : MonoBehaviour {
 
     }
 
-    public void SetEffectHoliding(bool IsHolding)
+    public void SetEffectHolding(bool IsHolding)
     {
         foreach (KeyValuePair<int, PropEffectTweenHolder> KVPair in mDictionaryPropEffectTweenHolder)
         {
@@ -1023,16 +1023,16 @@ public class Role : MonoBehaviour {
 
 
         Renderer[] rs = MainRole.GetComponentsInChildren<Renderer>(true);
-        Texture2D t1 = (Texture2D)rs[0].material.mainTexture;
-        int width1 = t1.width;
-        int height1 = t1.height;
+        Texture2D texture = (Texture2D)rs[0].material.mainTexture;
+        int width = texture.width;
+        int height = texture.height;
 
       
 
         // The new body must contain an Animation with a default clip.
         Anim = MainRole.GetComponentInChildren<Animation>();
-        string Ani_name= Anim.clip.name;
-        RoleAnimState = Anim[Ani_name];
+        string clipName= Anim.clip.name;
+        RoleAnimState = Anim[clipName];
 
 
         for (int j = 0; j < 4; j++)
@@ -1041,9 +1041,9 @@ public class Role : MonoBehaviour {
             {
                 for (int l = 0; l < 4; l++)
                 {
-                    DieCubes[k, j, l].GetComponent<Renderer>().material.color = t1.GetPixel(
-                        UnityEngine.Random.Range(0, width1), 
-                        UnityEngine.Random.Range(0, height1));
+                    DieCubes[k, j, l].GetComponent<Renderer>().material.color = texture.GetPixel(
+                        UnityEngine.Random.Range(0, width), 
+                        UnityEngine.Random.Range(0, height));
                 }
 
             }
@@ -1102,14 +1102,14 @@ public class Role : MonoBehaviour {
         Vector3 Base = Obj.transform.localScale;
 
         Tween t = new Tween();
-        t.SetPlanTime(time).SetMiniUpdate(delegate (float Input)
+        t.SetPlanTime(time).SetMiniUpdate(delegate (float progress)
         {
 
             if (GameControl.Instance.MyGameUIControl.PanelGameWin.IsClosing)
                 t.SetTimePast(time);
 
-            float SX = Tween.GetSinValueRound(Input * 2f) * size + 1f;
-            float SY = Tween.GetSinValueRound(Input * 2f + 0.5f) * size + 1f;
+            float SX = Tween.GetSinValueRound(progress * 2f) * size + 1f;
+            float SY = Tween.GetSinValueRound(progress * 2f + 0.5f) * size + 1f;
             Obj.transform.localScale = new Vector3(Base.x * SX, Base.y * SY, Base.z *SX);
 
         }).SetCallBack(delegate ()
@@ -1135,16 +1135,16 @@ public class Role : MonoBehaviour {
         Vector3 Base= Obj.transform.localScale;
 
         Tween t = new Tween();
-        t.SetPlanTime(time).SetMiniUpdate(delegate (float Input)
+        t.SetPlanTime(time).SetMiniUpdate(delegate (float progress)
         {
 
             if (GameControl.Instance.MyGameUIControl.PanelGameWin.IsClosing)
                 t.SetTimePast(time);
 
-            // Amplitude fades as (1 - Input) so the first wobble settles before the endless Shake2
+            // Amplitude fades as (1 - progress) so the first wobble settles before the endless Shake2
             // begins.
-            float SX = Tween.GetSinValueRound(Input * 2f)* size*(1f-Input)+1f;
-            float SY = Tween.GetSinValueRound(Input * 2f + 0.5f) * size * (1f - Input) + 1f;
+            float SX = Tween.GetSinValueRound(progress * 2f)* size*(1f-progress)+1f;
+            float SY = Tween.GetSinValueRound(progress * 2f + 0.5f) * size * (1f - progress) + 1f;
             Obj.transform.localScale = new Vector3(Base.x * SX, Base.y*SY,Base.z);
 
         }).SetCallBack(delegate()
@@ -1229,7 +1229,7 @@ public class Role : MonoBehaviour {
     void ShowGetCoin(Tween.CallBack call)
     {
 
-        int num = GameControl.Instance.ground.RoleSys.GetGold();
+        int goldCount = GameControl.Instance.ground.RoleSys.GetGold();
 
         Vector3 PositionEnd = GameControl.Instance.MyGameCameraControl.GameCamera.WorldToScreenPoint(transform.position);
 
@@ -1240,7 +1240,7 @@ public class Role : MonoBehaviour {
         PositionEnd = GameControl.Instance.MyGameCameraControl.GameCamera.ScreenToWorldPoint(Floor);
 
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < goldCount; i++)
         {
             Tween.Wait(0.3f * i, delegate ()
             {
@@ -1275,14 +1275,14 @@ public class Role : MonoBehaviour {
         // More than two stars earns one energy, granted after the coin flights start.
         if (GameControl.Instance.ground.RoleSys.GetStar() > 2)
         {
-            Tween.Wait(num * 0.3f + 0.6f, delegate ()
+            Tween.Wait(goldCount * 0.3f + 0.6f, delegate ()
             {
                 SaveDataManager<EnergyManager>.Instance.Add(1);
             });
         }
 
-        // The callback follows the last coin's 1 s flight plus a margin: num 5 gives 2.6 s.
-        Tween.Wait(num * 0.3f + 1.1f, call);
+        // The callback follows the last coin's 1 s flight plus a margin: goldCount 5 gives 2.6 s.
+        Tween.Wait(goldCount * 0.3f + 1.1f, call);
     }
 
 
@@ -1316,7 +1316,7 @@ public class Role : MonoBehaviour {
 
 
 
-    public void JumpHeigh(float time, Tween.CallBack call,bool IsAtLeft)
+    public void JumpHigh(float time, Tween.CallBack call,bool IsAtLeft)
     {
 
         IsFalling = true;
@@ -1492,9 +1492,9 @@ public class Role : MonoBehaviour {
             // Role shrinks from 1 to near 0 over 0.4 s while both doors pulse.
             transform.localScale = Vector3.one * Tween.GetCosValue(arg * 0.499f);
 
-            Vector3 _scale = Vector3.one * ( 2f +Tween.GetSinValue(arg) * 0.5f - 2f*arg);
-            NowInDoor.transform.localScale = _scale;
-            NextDoor.gameObject.transform.localScale = _scale;
+            Vector3 scale = Vector3.one * ( 2f +Tween.GetSinValue(arg) * 0.5f - 2f*arg);
+            NowInDoor.transform.localScale = scale;
+            NextDoor.gameObject.transform.localScale = scale;
         }).SetCallBack(delegate () {
             // Deactivating the role pauses its FixedUpdate until MoveToNext reactivates it.
             gameObject.SetActive(false);
@@ -1509,9 +1509,9 @@ public class Role : MonoBehaviour {
 
 
             t1.SetPlanTime(0.4f).SetMiniUpdate(delegate (float arg) {
-                Vector3 _scale = Vector3.one * (Tween.GetSinValue(arg) * 0.5f + 2f * arg);
-                NowInDoor.transform.localScale = _scale;
-                NextDoor.gameObject.transform.localScale = _scale;
+                Vector3 scale = Vector3.one * (Tween.GetSinValue(arg) * 0.5f + 2f * arg);
+                NowInDoor.transform.localScale = scale;
+                NextDoor.gameObject.transform.localScale = scale;
             }).SetCallBack(delegate () {
             }).Do();
             

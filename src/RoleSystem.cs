@@ -539,11 +539,11 @@ public class RoleSystem : MonoBehaviour {
 		if(LiveRole > 1){
 			// With two or more alive, the first two roles jump in opposite directions and only the
 			// first one runs call.
-			RolesOnGround[0].JumpHeigh(0.5f, call,b);
-			RolesOnGround[1].JumpHeigh(0.5f, null,!b);
+			RolesOnGround[0].JumpHigh(0.5f, call,b);
+			RolesOnGround[1].JumpHigh(0.5f, null,!b);
 		}
 		else{
-			MyRole.JumpHeigh(0.5f, call, b);
+			MyRole.JumpHigh(0.5f, call, b);
 		}
 
 		// True when exactly one role is alive; with none alive MyRole still jumps and false is
