@@ -51,10 +51,10 @@ public class NoticePanel : MonoBehaviour
 			imgCoin.gameObject.SetActive(false);
 			text.gameObject.SetActive(true);
 
-			int num = SimpleApi.GetLength(content);
+			int length = SimpleApi.GetLength(content);
 			// Each unit from GetLength counts as half the font size wide; 10 units at size 24 with
 			// widthSpace 40 gives 160.
-			width = num * text.fontSize / 2 + widthSpace;
+			width = length * text.fontSize / 2 + widthSpace;
 			height = text.fontSize + heightSpace;
 
 			if(width > widthMax)

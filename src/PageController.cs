@@ -16,8 +16,8 @@ public class PageController : MonoBehaviour
 	public bool HideClearButton;
 	public Language language;
 #region singleton
-	private static PageController instane;
-	public static PageController Instance{get{return instane;}}
+	private static PageController instance;
+	public static PageController Instance{get{return instance;}}
 	#endregion
 
 #region MONO
@@ -30,7 +30,7 @@ public class PageController : MonoBehaviour
 		// objects run Start.
 		gameObject.AddComponent<Audio>();
 		Application.targetFrameRate = 60;
-		instane = this;
+		instance = this;
 
 		// This debug switch spends energy equal to the upper limit, so the player starts with
 		// none.
@@ -52,8 +52,8 @@ public class PageController : MonoBehaviour
 		Singleton<PanelManager>.Instance.Load();
 		if(!InAppPurchase.Instance)
 		{
-			GameObject obj2 = new GameObject("InAppPurchase");
-			obj2.AddComponent<InAppPurchase>();
+			GameObject purchaseObject = new GameObject("InAppPurchase");
+			purchaseObject.AddComponent<InAppPurchase>();
 		}
 		if(!ShareSDKManager.Instance)
 		{
