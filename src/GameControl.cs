@@ -402,7 +402,7 @@ public class GameControl : MonoBehaviour
         
     }
     public void Destory(Monster monster, Tween.CallBack call){
-        ground.RoleSys.DestoryMonster(monster, call);
+        ground.RoleSys.DestroyMonster(monster, call);
         // Destroying a monster ends a tool's turn, so the state goes back to PLAYING.
         GameState = STATE.PLAYING;
     }

@@ -177,7 +177,7 @@ public class Ground : MonoBehaviour {
         BrickCountOnGround = 0;
         GameControl.GameState = GameControl.STATE.PLAYING;
         IsPlaying = true;
-        RoleSys.GameSatrt();
+        RoleSys.GameStart();
     }
 
     /// <summary>

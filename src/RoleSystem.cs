@@ -13,7 +13,7 @@ public class RoleSystem : MonoBehaviour {
 
 	Role MyRole;
 
-	Role Frined;
+	Role Friend;
 	private int Star = 0;
 	private int Gold = 0;
 	private int ToolCount = 0;
@@ -50,7 +50,7 @@ public class RoleSystem : MonoBehaviour {
 			CheckAreas();
 
 			if(Input.GetMouseButtonDown(0)){
-				DoMouseDwon();
+				DoMouseDown();
 			}
 			if(Input.GetMouseButtonUp(0)){
 				DoMouseUp();
@@ -59,10 +59,10 @@ public class RoleSystem : MonoBehaviour {
 			x = y = m = 0;
 			if(Input.GetMouseButton(0)){
 				ImgDir.transform.position = Input.mousePosition;
-				Vector3 a_Info = ImgDir.transform.position - ImgBackground.transform.position;
+				Vector3 offset = ImgDir.transform.position - ImgBackground.transform.position;
 				
-				x = a_Info.x;
-				y = a_Info.y;
+				x = offset.x;
+				y = offset.y;
 				m = Vector3.Distance(ImgDir.transform.position, ImgBackground.transform.position);
 				// Turns the offset into a unit direction while m keeps the raw pixel distance; on
 				// the exact press frame m can be 0, making x and y NaN.
@@ -70,8 +70,8 @@ public class RoleSystem : MonoBehaviour {
 				y = y / m;
 				// The knob is clamped to 60 pixels from the stick centre, but m was measured
 				// before clamping, so it can exceed 60.
-				if(a_Info.magnitude > 60){
-					ImgDir.transform.position = ImgBackground.transform.position + a_Info/a_Info.magnitude * 60;
+				if(offset.magnitude > 60){
+					ImgDir.transform.position = ImgBackground.transform.position + offset/offset.magnitude * 60;
 				}
 			}
 
@@ -103,15 +103,15 @@ public class RoleSystem : MonoBehaviour {
 	}
 
 	void CheckListAreaIce(Role role){
-		var flag = false;
+		var inIce = false;
 		for (int i = 0; i < ListAreaIce.Count; i++) {
 			if(ListAreaIce[i].IsIn(role)){
-				flag = true;
+				inIce = true;
 				break;
 			}
 		}
 		// Ice applies a flat -0.15 speed change; overlapping ice zones do not stack.
-		role.SpeedLost = flag ? -0.15f : 0.0f;
+		role.SpeedLost = inIce ? -0.15f : 0.0f;
 	}
 
 	public void AddAreaIce(AreaIce iceArea){
@@ -135,15 +135,15 @@ public class RoleSystem : MonoBehaviour {
 	}
 
 	public void CheckListAreaFlame(Role role){
-		var flag = false;
+		var inFlame = false;
 		for (int i = 0; i < ListAreaFlame.Count; i++) {
 			if(ListAreaFlame[i].IsIn(role)){
-				flag = true;
+				inFlame = true;
 				break;
 			}
 		}
 
-		if(flag){
+		if(inFlame){
 			role.TimeCountTForAreaFlame += Time.deltaTime;
 			// Fire hurts once per TimeWaitForLostHP seconds of continuous stay; subtracting rather
 			// than zeroing keeps the leftover time, so a long frame does not lose part of the next
@@ -174,7 +174,7 @@ public class RoleSystem : MonoBehaviour {
 	/// </summary>
 	Role CreateRole(){
 		GameObject go = Resources.Load("Prefab/Role") as GameObject;
-		go = GameObject.Instantiate(go) as GameObject;
+		go = GameObject.Instantiate(go);
 		Role role = go.GetComponent<Role>();
 		role.Init();
 		role.SetGroundEffect(GroundEffectInfo);
@@ -205,7 +205,7 @@ public class RoleSystem : MonoBehaviour {
 		ShowDirControl = PlayerPrefs.GetInt("ControlDirShow") == 0;
 	}
 
-	public void GameSatrt(){
+	public void GameStart(){
 		IsPlaying = true;
 		for (int i = 0; i < RolesOnGround.Count; i++) {
 			RolesOnGround[i].IsProtectting = false;
@@ -229,7 +229,7 @@ public class RoleSystem : MonoBehaviour {
 		}
 	}
 
-	void DoMouseDwon(){
+	void DoMouseDown(){
 		ImgBackground.transform.position = Input.mousePosition;
 		ImgDir.transform.position = Input.mousePosition;
 		if(ShowDirControl){
@@ -272,12 +272,12 @@ public class RoleSystem : MonoBehaviour {
 	/// </summary>
 	public Role GetShotRole(Monster monster){
 		int index = 0;
-		float m = 100;
+		float nearest = 100;
 		for (int i = 0; i < RolesOnGround.Count; i++) {
 			if(RolesOnGround[i].IsPlaying){
-				float t = Vector3.Distance(monster.transform.position, RolesOnGround[i].transform.position);
-				if(m > t){
-					m = t;
+				float distance = Vector3.Distance(monster.transform.position, RolesOnGround[i].transform.position);
+				if(nearest > distance){
+					nearest = distance;
 					index = i;
 				}
 			}
@@ -294,7 +294,7 @@ public class RoleSystem : MonoBehaviour {
 		}
 	}
 
-	public void DestoryMonster(Monster monster, Tween.CallBack call){
+	public void DestroyMonster(Monster monster, Tween.CallBack call){
 		// Each power-up adds its own weight to ToolCount: cannon 1, saucer 2, ally 4.
 		ToolCount++;
 		
@@ -325,13 +325,11 @@ public class RoleSystem : MonoBehaviour {
 			anim.Play("ing");
 
 			Tween.Wait(0.5f, new Tween.CallBack(()=>{
-				Tween t2 = new Tween();
-			
 				Vector3 PosBegin = Tank.transform.FindChild("Ball").position;
 				Vector3 PosEnd = monster.transform.position;
 				TankBall.transform.position = PosBegin;
 				TankBall.SetActive(true);
-				// Reuses the first tween for the ball flight; t2 is not used.
+				// Reuses the first tween for the ball flight.
 				tween.SetPlanTime(0.8f).SetMiniUpdate(new Tween.DoTweenUpdate((float t)=>{
 					// Straight line from barrel to monster with a sine arc of up to 3 units on
 					// top.
@@ -380,9 +378,9 @@ public class RoleSystem : MonoBehaviour {
 				});
 			}
 
-			Landmine[] Landmines = GameControl.Instance.ground.transform.transform.GetComponentsInChildren<Landmine>();
-			for (int i = 0; i < Landmines.Length; i++) {
-				GameObject o = Landmines[i].gameObject;
+			Landmine[] landmines = GameControl.Instance.ground.transform.GetComponentsInChildren<Landmine>();
+			for (int i = 0; i < landmines.Length; i++) {
+				GameObject o = landmines[i].gameObject;
 				o.GetComponent<Collider>().enabled = false;
 				Tween.MoveBizer(o, o.transform.position,o.transform.position,  UFO.transform.position,UnityEngine.Random.Range(1.0f,1.5f),()=>{
 					GameObject.Destroy(o);
@@ -395,16 +393,14 @@ public class RoleSystem : MonoBehaviour {
 			tween.SetPlanTime(1.2f).SetMiniUpdate(new Tween.DoTweenUpdate((float t)=>{
 				// Targets shrink from full size to 0.3 over 1.2 s.
 				Vector3 size = Vector3.one * (1 - 0.7f * t);
-				for (int i = 0; i < Landmines.Length; i++) {
-					Landmines[i].transform.localScale = size;
+				for (int i = 0; i < landmines.Length; i++) {
+					landmines[i].transform.localScale = size;
 				}
 				for (int i = 0; i < spiders.Length; i++) {
 					spiders[i].transform.localScale = size;
 				}
 			})).Do();
 			
-			Tween tween2 = new Tween();
-			Vector3 PosNow = UFO.transform.position;
 			Tween.Wait(1.7f, new Tween.CallBack(()=>{
 				Tween.MoveBizer(UFO, Vector3.up * 3 + v + Vector3.forward * 3 , new Vector3(PointOut.x,3,PointOut.z), PointOut, 1.5f, new Tween.CallBack(()=>{
 					UFO.SetActive(false);
@@ -432,26 +428,26 @@ public class RoleSystem : MonoBehaviour {
 	public void GetNewFriend(Tween.CallBack call){
 		ToolCount+=4;
 		MusicManager.GetManager().Play("tool/friend_come");
-		Frined = CreateRole();
+		Friend = CreateRole();
 		List<int> Ids = Singleton<RoleModelManager>.Instance.GetRolesIdList();
 		int ModelID = Ids[Random.Range(0,Ids.Count)];
-		Frined.setRoleCube(Singleton<RoleModelManager>.Instance.GetRoleModel(ModelID), 
+		Friend.setRoleCube(Singleton<RoleModelManager>.Instance.GetRoleModel(ModelID), 
 		                   Singleton<RoleModelManager>.Instance.GetFootSprite(ModelID),true
 		                   ); 
-		Frined.IsPlaying = true;
-		Frined.Ready();
-		Frined.transform.rotation = MyRole.transform.rotation;
+		Friend.IsPlaying = true;
+		Friend.Ready();
+		Friend.transform.rotation = MyRole.transform.rotation;
 
 		// Throws if SetSupportFriendsLocation has not supplied at least one point.
 		Vector2 Location =LocationForSupportComeOut[Random.Range(0, LocationForSupportComeOut.Count)];
 		// The ally drops in from a height of 8.
-		Frined.transform.position = new Vector3(Location.x, 8f , Location.y);
+		Friend.transform.position = new Vector3(Location.x, 8f , Location.y);
 
-		Frined.DoAtFail = new Tween.CallBack(()=>{
-			Frined.HideDieCubes();
+		Friend.DoAtFail = new Tween.CallBack(()=>{
+			Friend.HideDieCubes();
 		});
 
-		Frined.ShowLifeLove();
+		Friend.ShowLifeLove();
 		Tween.Wait(1.0f, call);
 	}
 	
@@ -525,30 +521,30 @@ public class RoleSystem : MonoBehaviour {
 	}
 
 	public  bool RoleAndStarsMoveToShare(Tween.CallBack call){
-		int LiveRole = 0;
+		int liveRoles = 0;
 		for (int i = 0; i < RolesOnGround.Count; i++) {
 			RolesOnGround[i].SetTrailState(false);
 			if(RolesOnGround[i].GetHP() > 0){
-				LiveRole ++;
+				liveRoles ++;
 			}
 		}
 
-		// Random.Range(0,10) gives 0..9, so b is true for 6..9, 40% of the time.
-		bool b = Random.Range(0,10) > 5;
+		// Random.Range(0,10) gives 0..9, so atLeft is true for 6..9, 40% of the time.
+		bool atLeft = Random.Range(0,10) > 5;
 
-		if(LiveRole > 1){
+		if(liveRoles > 1){
 			// With two or more alive, the first two roles jump in opposite directions and only the
 			// first one runs call.
-			RolesOnGround[0].JumpHeigh(0.5f, call,b);
-			RolesOnGround[1].JumpHeigh(0.5f, null,!b);
+			RolesOnGround[0].JumpHeigh(0.5f, call,atLeft);
+			RolesOnGround[1].JumpHeigh(0.5f, null,!atLeft);
 		}
 		else{
-			MyRole.JumpHeigh(0.5f, call, b);
+			MyRole.JumpHeigh(0.5f, call, atLeft);
 		}
 
 		// True when exactly one role is alive; with none alive MyRole still jumps and false is
 		// returned.
-		return LiveRole == 1;
+		return liveRoles == 1;
 	}
 
 	public void SetRolesAnimSpeed(float speed){
@@ -599,8 +595,8 @@ public class RoleSystem : MonoBehaviour {
 		if(jd.Count > 0){
 			for (int i = 0; i < jd.Count; i++) {
 				// Each entry is "x_z"; a missing part or a non-number throws.
-				string[] s = jd[i].ToString().Split(new char[]{'_'});
-				LocationForSupportComeOut.Add(new Vector2(float.Parse(s[0]), float.Parse(s[1])));
+				string[] parts = jd[i].ToString().Split(new char[]{'_'});
+				LocationForSupportComeOut.Add(new Vector2(float.Parse(parts[0]), float.Parse(parts[1])));
 			}
 		}
 	}
@@ -609,13 +605,13 @@ public class RoleSystem : MonoBehaviour {
 
 	public int WinCount{
 		get{
-			int i = 0;
-			for (int j = 0; j < RolesOnGround.Count; j++) {
-				if(RolesOnGround[j].GetHP() > 0){
-					i++;
+			int count = 0;
+			for (int i = 0; i < RolesOnGround.Count; i++) {
+				if(RolesOnGround[i].GetHP() > 0){
+					count++;
 				}
 			}
-			return i;
+			return count;
 		}
 	}
 }
