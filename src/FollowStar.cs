@@ -107,7 +107,7 @@ public class FollowStar : MonoBehaviour
         Star.GetComponent<Rigidbody>().useGravity = false;
         Star.GetComponent<Rigidbody>().isKinematic = true;
         Star.GetComponent<Collider>().enabled = false;
-        Tween.MoveBizer(Star, Star.transform.position, new Vector3(Star.transform.position.x,10f,Star.transform.position.z), transform.position, 2f,
+        Tween.MoveBezier(Star, Star.transform.position, new Vector3(Star.transform.position.x,10f,Star.transform.position.z), transform.position, 2f,
         () =>
         {
             Light.SetActive(true);

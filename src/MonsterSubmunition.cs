@@ -52,7 +52,7 @@ public class MonsterSubmunition : Monster
                 }).Do();
             }).Do();
             MusicManager.GetManager().Play("Monster/Submunition_Fire", transform.position);
-            Tween.MoveBizer(b.gameObject, From, Middle, End, 1.5f, null);
+            Tween.MoveBezier(b.gameObject, From, Middle, End, 1.5f, null);
         }).Do();
     }
     private void DoFire(GameObject obj)

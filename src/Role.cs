@@ -778,7 +778,7 @@ public class Role : MonoBehaviour {
                     Tween.Wait(0.4f - 0.1f * offset_y, delegate ()
                     {
 
-                        Tween.MoveBizer(Obj, t.position, Millde, End, UnityEngine.Random.Range(1f, 2f), delegate ()
+                        Tween.MoveBezier(Obj, t.position, Millde, End, UnityEngine.Random.Range(1f, 2f), delegate ()
                         {
 
                             t.rotation = RoleCube.transform.rotation;
@@ -1190,7 +1190,7 @@ public class Role : MonoBehaviour {
                 Quaternion nowQ = Star.transform.rotation;
                 Vector3 Start = Star.transform.position;
 
-                Tween.MoveBizer(Star, Start, Camera.main.transform.position, Position, 0.35f, null);
+                Tween.MoveBezier(Star, Start, Camera.main.transform.position, Position, 0.35f, null);
 
 
                 t.SetPlanTime(0.35f).SetMiniUpdate(delegate (float t3)
@@ -1260,7 +1260,7 @@ public class Role : MonoBehaviour {
                     Coin.EffectObject.transform.Rotate(10f, 0f, 0f);
                 }).Do();
 
-                Tween.MoveBizer(Coin.EffectObject, transform.position, 
+                Tween.MoveBezier(Coin.EffectObject, transform.position, 
                     
                     GameControl.Instance.MyGameCameraControl.GameCamera.transform.position+Vector3.left*1f+ Vector3.back * 1f,
 
@@ -1409,7 +1409,7 @@ public class Role : MonoBehaviour {
 
 
 
-        Tween.MoveBizer(gameObject, Start, middle, End, 0.35f, call);
+        Tween.MoveBezier(gameObject, Start, middle, End, 0.35f, call);
 
 
 

@@ -366,14 +366,14 @@ public class RoleSystem : MonoBehaviour {
 		PointOut = new Vector3(PointOut.x , PointOut.y , v.z);
 
 		musicUFO = MusicManager.GetManager().PlayLoop("tool/ufo_fly");
-		Tween.MoveBizer(UFO, PointIn, new Vector3(PointIn.x,3,PointIn.z), Vector3.up * 3 + v + Vector3.forward * 3 , 1.5f, new Tween.CallBack(()=>{
+		Tween.MoveBezier(UFO, PointIn, new Vector3(PointIn.x,3,PointIn.z), Vector3.up * 3 + v + Vector3.forward * 3 , 1.5f, new Tween.CallBack(()=>{
 			Spider[] spiders = GameControl.Instance.ground.ObjectHolder.transform.GetComponentsInChildren<Spider>();
 			for (int i = 0; i < spiders.Length; i++) {
 				GameObject o = spiders[i].gameObject;
 				// Colliders are turned off first so spiders and mines drawn into the saucer cannot
 				// trigger on the way.
 				o.GetComponent<Collider>().enabled = false;
-				Tween.MoveBizer(o, o.transform.position,(o.transform.position + UFO.transform.position) * 0.5f,  UFO.transform.position,UnityEngine.Random.Range(1.0f,1.5f),()=>{
+				Tween.MoveBezier(o, o.transform.position,(o.transform.position + UFO.transform.position) * 0.5f,  UFO.transform.position,UnityEngine.Random.Range(1.0f,1.5f),()=>{
 					GameObject.Destroy(o);
 				});
 			}
@@ -382,7 +382,7 @@ public class RoleSystem : MonoBehaviour {
 			for (int i = 0; i < landmines.Length; i++) {
 				GameObject o = landmines[i].gameObject;
 				o.GetComponent<Collider>().enabled = false;
-				Tween.MoveBizer(o, o.transform.position,o.transform.position,  UFO.transform.position,UnityEngine.Random.Range(1.0f,1.5f),()=>{
+				Tween.MoveBezier(o, o.transform.position,o.transform.position,  UFO.transform.position,UnityEngine.Random.Range(1.0f,1.5f),()=>{
 					GameObject.Destroy(o);
 				});
 			}
@@ -402,7 +402,7 @@ public class RoleSystem : MonoBehaviour {
 			})).Do();
 			
 			Tween.Wait(1.7f, new Tween.CallBack(()=>{
-				Tween.MoveBizer(UFO, Vector3.up * 3 + v + Vector3.forward * 3 , new Vector3(PointOut.x,3,PointOut.z), PointOut, 1.5f, new Tween.CallBack(()=>{
+				Tween.MoveBezier(UFO, Vector3.up * 3 + v + Vector3.forward * 3 , new Vector3(PointOut.x,3,PointOut.z), PointOut, 1.5f, new Tween.CallBack(()=>{
 					UFO.SetActive(false);
 					call();
 				}));

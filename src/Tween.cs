@@ -160,9 +160,9 @@ public class Tween
         CostTime = 0;
         TweenManager.GetCtrl().AddFix(this);
     }
-    public Tween SetTimePast(float TimeLeft)
+    public Tween SetTimePast(float timePast)
     {
-        CostTime += TimeLeft;
+        CostTime += timePast;
         return this;
     }
     #endregion
@@ -170,13 +170,13 @@ public class Tween
     public static void MoveAndRotate(GameObject obj, Vector3 Dis, Vector3 Dir, float time, CallBack tcb=null)
     {
         Tween tween = new Tween();
-        Quaternion OriRort=obj.transform.localRotation;
+        Quaternion startRotation=obj.transform.localRotation;
         Vector3 From = obj.transform.localPosition;
         tween.SetPlanTime(time).SetMiniUpdate((float t) =>
         {
             // Restoring the starting rotation each frame keeps the rotations from piling up; the
             // axes are applied in x, y, z order.
-            obj.transform.localRotation = OriRort;
+            obj.transform.localRotation = startRotation;
             obj.transform.Rotate(new Vector3(Dir.x, 0, 0) * t);
             obj.transform.Rotate(new Vector3(0, Dir.y, 0) * t);
             obj.transform.Rotate(new Vector3(0, 0, Dir.z) * t);
@@ -200,8 +200,8 @@ public class Tween
             // Step is the progress since the previous frame: 0.3 then 0.5 moves Dis*0.2. The steps
             // add up to Dis because the final call passes 1. Movement applied to the object by
             // others meanwhile is kept.
-            float Dt=t-tween.OverPart;
-            obj.transform.position += Dis*Dt;
+            float step=t-tween.OverPart;
+            obj.transform.position += Dis*step;
         }).SetCallBack(tcb).Do();
     }
     public static void MoveUI(GameObject obj, Vector2 Dis, float time, CallBack tcb = null)
@@ -210,8 +210,8 @@ public class Tween
         RectTransform rect=obj.GetComponent<RectTransform>();
         tween.SetPlanTime(time).SetMiniUpdate((float t) =>
         {
-            float Dt = t - tween.OverPart;
-            rect.anchoredPosition += Dis * Dt;
+            float step = t - tween.OverPart;
+            rect.anchoredPosition += Dis * step;
         }).SetCallBack(tcb).Do();
     }
 
@@ -220,18 +220,18 @@ public class Tween
         Tween tween = new Tween();
         tween.SetPlanTime(time).SetMiniUpdate((float t) =>
         {
-            float Dt = t - tween.OverPart;
-            obj.transform.localPosition += Dis * Dt;
+            float step = t - tween.OverPart;
+            obj.transform.localPosition += Dis * step;
         }).SetCallBack(tcb).Do();
     }
 
     public static void RotateObject(GameObject obj, Vector3 Dir, float time, CallBack tcb = null)
     {
         Tween tween = new Tween();
-        Quaternion OriRort = obj.transform.localRotation;
+        Quaternion startRotation = obj.transform.localRotation;
         tween.SetPlanTime(time).SetMiniUpdate((float t) =>
         {
-            obj.transform.localRotation = OriRort;
+            obj.transform.localRotation = startRotation;
             // Ease in and out: t=0.25 gives about 0.146, t=0.5 gives 0.5, t=1 gives 1.
             float q = (1-Mathf.Cos(t * Mathf.PI)) * 0.5f;
             obj.transform.Rotate(new Vector3(Dir.x, 0, 0) * q);
@@ -242,10 +242,10 @@ public class Tween
     public static void RotateObjectNormal(GameObject obj, Vector3 Dir, float time, CallBack tcb = null)
     {
         Tween tween = new Tween();
-        Quaternion OriRort = obj.transform.localRotation;
+        Quaternion startRotation = obj.transform.localRotation;
         tween.SetPlanTime(time).SetMiniUpdate((float t) =>
         {
-            obj.transform.localRotation = OriRort;
+            obj.transform.localRotation = startRotation;
             obj.transform.Rotate(new Vector3(Dir.x, 0, 0) * t);
             obj.transform.Rotate(new Vector3(0, Dir.y, 0) * t);
             obj.transform.Rotate(new Vector3(0, 0, Dir.z) * t);
@@ -291,7 +291,7 @@ public class Tween
 
 
 
-    public static void MoveBizer(GameObject gameObject, Vector3 From, Vector3 Middle, Vector3 End, float time, CallBack cb)
+    public static void MoveBezier(GameObject gameObject, Vector3 From, Vector3 Middle, Vector3 End, float time, CallBack cb)
     {
         Tween tween = new Tween();
         tween.SetPlanTime(time).SetMiniUpdate((t) =>
@@ -310,24 +310,24 @@ public class Tween
         tween.SetPlanTime(time).SetCallBack(cb).Do();
         return tween;
     }
-    public static void ShowButton(Button btn, float Time, CallBack call = null, float alfa = 1f)
+    public static void ShowButton(Button btn, float time, CallBack call = null, float alpha = 1f)
     {
-        Color colorBegin = new Color(btn.image.color.r, btn.image.color.g, btn.image.color.b, 0f), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, alfa);
+        Color colorBegin = new Color(btn.image.color.r, btn.image.color.g, btn.image.color.b, 0f), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, alpha);
         btn.gameObject.SetActive(true);
         btn.image.color = colorBegin;
         Tween t = new Tween();
-        t.SetPlanTime(Time).SetMiniUpdate((fl) =>
+        t.SetPlanTime(time).SetMiniUpdate((fl) =>
         {
             btn.image.color = Color.Lerp(colorBegin, colorEnd, fl);
             // Overshoots then settles: fl=0.7 gives about 1.105, and fl=1 gives exactly 1.
             btn.transform.localScale = Vector3.one * (GetSinValue(fl) * 0.5f + fl);
         }).SetCallBack(call).Do();
     }
-    public static void HideButton(Button btn, float Time = 0.4f, CallBack call = null)
+    public static void HideButton(Button btn, float time = 0.4f, CallBack call = null)
     {
         Color colorBegin = new Color(btn.image.color.r, btn.image.color.g, btn.image.color.b, btn.image.color.a), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, 0f);
         Tween t = new Tween();
-        t.SetPlanTime(Time).SetMiniUpdate((fl) =>
+        t.SetPlanTime(time).SetMiniUpdate((fl) =>
         {
             btn.image.color = Color.Lerp(colorBegin, colorEnd, fl);
             // Shrinks to exactly 0 at fl=1.
@@ -338,7 +338,7 @@ public class Tween
             if (call != null) call();
         }).Do();
     }
-    public static void ShowPanel(GameObject panel, float Time = 0.4f, CallBack call = null)
+    public static void ShowPanel(GameObject panel, float time = 0.4f, CallBack call = null)
     {
         MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>(true);
 
@@ -351,7 +351,7 @@ public class Tween
         // Alpha and scale are zeroed before activation so the panel does not appear at full size
         // for a frame.
         panel.transform.localScale = Vector3.zero;
-        t.SetPlanTime(Time).SetMiniUpdate((r) =>
+        t.SetPlanTime(time).SetMiniUpdate((r) =>
         {
             panel.transform.localScale = Vector3.one * (GetSinValue(r) * 0.45f + r);
             for (int i = 0; i < imgs.Length; ++i)
@@ -362,12 +362,12 @@ public class Tween
         }).SetCallBack(call).Do();
         panel.SetActive(true);
     }
-    public static void HidePanel(GameObject panel, float Time, CallBack call = null)
+    public static void HidePanel(GameObject panel, float time, CallBack call = null)
     {
 
         MaskableGraphic[] imgs = panel.GetComponentsInChildren<MaskableGraphic>();
         Tween t = new Tween();
-        t.SetPlanTime(Time).SetMiniUpdate((r) =>
+        t.SetPlanTime(time).SetMiniUpdate((r) =>
         {
             // Ends at scale 0.05, not 0; the panel is then deactivated.
             panel.transform.localScale = Vector3.one * (1 + GetSinValue(r) * 0.45f-r*0.95f);
@@ -381,23 +381,23 @@ public class Tween
             if(call!=null)call();
         }).Do();
     }
-    public static void ShowUI(MaskableGraphic UI, float Time, CallBack call = null,float alfa=1f)
+    public static void ShowUI(MaskableGraphic UI, float time, CallBack call = null,float alpha=1f)
     {
-        Color colorBegin = new Color(UI.color.r, UI.color.g, UI.color.b, 0f), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, alfa);
+        Color colorBegin = new Color(UI.color.r, UI.color.g, UI.color.b, 0f), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, alpha);
         UI.gameObject.SetActive(true);
         UI.color = colorBegin;
         Tween t = new Tween();
-        t.SetPlanTime(Time).SetMiniUpdate((fl) =>
+        t.SetPlanTime(time).SetMiniUpdate((fl) =>
         {
             UI.color = Color.Lerp(colorBegin, colorEnd, fl);
             UI.transform.localScale = Vector3.one * (Mathf.Sin(Mathf.PI*fl) * 0.5f + fl);
         }).SetCallBack(call).Do();
     }
-    public static void HideUI(MaskableGraphic UI, float Time, CallBack call = null)
+    public static void HideUI(MaskableGraphic UI, float time, CallBack call = null)
     {
         Color colorBegin = new Color(UI.color.r,UI.color.g, UI.color.b, UI.color.a), colorEnd = new Color(colorBegin.r, colorBegin.g, colorBegin.b, 0f);
         Tween t = new Tween();
-        t.SetPlanTime(Time).SetMiniUpdate((fl) =>
+        t.SetPlanTime(time).SetMiniUpdate((fl) =>
         {
             UI.color = Color.Lerp(colorBegin, colorEnd, fl);
             UI.transform.localScale = Vector3.one * (1 + Mathf.Sin(Mathf.PI*fl) * 0.5f - fl);
@@ -423,7 +423,7 @@ public class Tween
     }
     public void Remove()
     {
-        TweenManager.GetCtrl().Memove(this);
+        TweenManager.GetCtrl().Remove(this);
     }
     #endregion
 }
@@ -523,7 +523,7 @@ public class TweenManager
         }
     }
 
-    public void Memove(Tween tween)
+    public void Remove(Tween tween)
     {
         // Only the per-frame list is searched; a tween started with DoFixed is not removed here.
         ListOfTween.Remove(tween);
