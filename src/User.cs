@@ -56,11 +56,11 @@ public class User{
         return form;
     }
 
-    public static void SetID(string p)
+    public static void SetID(string reply)
     {
         // Throws if the server reply is not a plain integer; the id is cached in memory and
         // persisted under "TestUserID".
-        ID = int.Parse(p);
+        ID = int.Parse(reply);
         PlayerPrefs.SetInt("TestUserID", ID);
     }
 
@@ -78,15 +78,15 @@ public class User{
         return PlayerPrefs.GetInt("TestUserID");
     }
 
-    public static void GameWin(int Time, int DeathNum)
+    public static void GameWin(int time, int deathTimes)
     {
-        AddLevelInfo(Time, DeathNum, 1);
+        AddLevelInfo(time, deathTimes, 1);
     }
 
 
-    public static void GameFail(int Time, int DeathNum)
+    public static void GameFail(int time, int deathTimes)
     {
-        AddLevelInfo(Time, DeathNum, 0);
+        AddLevelInfo(time, deathTimes, 0);
     }
 
     private static void AddLevelInfo(int time, int deathTimes, int result)
@@ -97,14 +97,14 @@ public class User{
     }
 
    
-    public static void CostMoney(int money,string Resion)
+    public static void CostMoney(int money,string reason)
     {
-        GameControl.Instance.StartCoroutine(CostInfo(true, money, Resion));
+        GameControl.Instance.StartCoroutine(CostInfo(true, money, reason));
     }
 
-    public static void CostCoin(int coin, string Resion)
+    public static void CostCoin(int coin, string reason)
     {
-        GameControl.Instance.StartCoroutine(CostInfo(false, coin,Resion));
+        GameControl.Instance.StartCoroutine(CostInfo(false, coin,reason));
     }
 
     public static void SetLoveCountries(int[] countries)
@@ -163,12 +163,12 @@ public class User{
     }
 
 
-    static IEnumerator CostInfo(bool IsMoney,int value ,string resion)
+    static IEnumerator CostInfo(bool isMoney,int value ,string reason)
     {
 
-        // IsMoney true posts to the money endpoint, false to the coin endpoint; the form fields
+        // isMoney true posts to the money endpoint, false to the coin endpoint; the form fields
         // are the same.
-        string url = IsMoney ? GameConfig.URL_Cost_Money : GameConfig.URL_Cost_Coin;
+        string url = isMoney ? GameConfig.URL_Cost_Money : GameConfig.URL_Cost_Coin;
 
         
         WWWForm form = new WWWForm();
@@ -176,7 +176,7 @@ public class User{
         form.AddField("user", ID.ToString());
         form.AddField("level", GameControl.Instance.NowWinLevel.ToString());
         form.AddField("v", value.ToString());
-        form.AddField("resion", resion);
+        form.AddField("resion", reason);
         form.AddField("p", Platform);
         form.AddField("c", Channel);
 
