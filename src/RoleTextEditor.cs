@@ -68,7 +68,7 @@ public class RoleTextEditor : MonoBehaviour
 	void AddOne(RoleInfo info)
 	{
 		content.sizeDelta += height * Vector2.up;
-		GameObject obj = Instantiate(row) as GameObject;
+		GameObject obj = Instantiate(row);
 		// New rows are added under the template's parent, which should be content, because Save
 		// only reads the direct children of content.
 		obj.transform.SetParent(row.transform.parent);
@@ -127,8 +127,8 @@ public class RoleTextEditor : MonoBehaviour
 			{
 				File.Delete(path);
 			}
-			FileInfo t = new FileInfo(path); 
-			StreamWriter sw = t.CreateText();
+			FileInfo file = new FileInfo(path); 
+			StreamWriter sw = file.CreateText();
 			
 			sw.WriteLine(roleJson);
 			sw.Close();

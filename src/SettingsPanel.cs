@@ -252,24 +252,24 @@ public class SettingsPanel : Panel
         // Cycles 0 -> 2 -> 4 -> 8 -> 0. Any other current value is doubled.
         int aa = QualitySettings.antiAliasing;
         int next = 0;
-        string txt = Singleton<TextManager>.Instance.Get("kangJuChi");
-        string txt2 = string.Empty;
+        string label = Singleton<TextManager>.Instance.Get("kangJuChi");
+        string qualityText = string.Empty;
         if (aa == 0)
         {
             next = 2;
-            txt2 = string.Format("{0} 2X", txt);
+            qualityText = string.Format("{0} 2X", label);
         }else if (aa == 8)
         {
             next = 0;
-            txt2 = string.Format("{0} {1}", txt, Singleton<TextManager>.Instance.Get("Off"));
+            qualityText = string.Format("{0} {1}", label, Singleton<TextManager>.Instance.Get("Off"));
         }else
         {
             next = aa * 2;
-            txt2 = string.Format("{0} {1}X", txt, next);
+            qualityText = string.Format("{0} {1}X", label, next);
         }
 
         QualitySettings.antiAliasing = next;
-        txtQuality.text = txt2;
+        txtQuality.text = qualityText;
 
         // What gets persisted is the value QualitySettings reports after the assignment, not
         // `next`.

@@ -125,12 +125,12 @@ public class ShareSDKManager : MonoBehaviour {
             // cn selects the ShareSDK platform list. Otherwise the native iOS share is used.
             if (cn)
             {
-                ShareContent scont = new ShareContent();
-                scont.SetTitle(title);
-                scont.SetText(content);
-                scont.SetImagePath(path);
-                scont.SetShareType(ContentType.Image);
-                sdk.ShowPlatformList(platformType, scont, 50, 100);
+                ShareContent shareContent = new ShareContent();
+                shareContent.SetTitle(title);
+                shareContent.SetText(content);
+                shareContent.SetImagePath(path);
+                shareContent.SetShareType(ContentType.Image);
+                sdk.ShowPlatformList(platformType, shareContent, 50, 100);
             }
             else
             {

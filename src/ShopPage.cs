@@ -342,10 +342,10 @@ public class ShopPage : MonoBehaviour {
 			dragFlag = true;
 
 			Ray ray = roleCamera.ScreenPointToRay(Input.mousePosition);
-			RaycastHit m;
+			RaycastHit hit;
 			GameObject go = null;
-			if (Physics.Raycast(ray, out m)) {
-				go = m.collider.gameObject;
+			if (Physics.Raycast(ray, out hit)) {
+				go = hit.collider.gameObject;
 			}
 			for (int i = 0; i < roleList.Count; i++) {
 				if (go == roleList[i].gameObject) {
@@ -382,10 +382,10 @@ public class ShopPage : MonoBehaviour {
 			downTime = Time.time;
 
 			Ray ray = roleCamera.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
-			RaycastHit m;
+			RaycastHit hit;
 			GameObject go = null;
-			if (Physics.Raycast(ray, out m)) {
-				go = m.collider.gameObject;
+			if (Physics.Raycast(ray, out hit)) {
+				go = hit.collider.gameObject;
 			}
 			for (int i = 0; i < roleList.Count; i++) {
 				if (go == roleList[i].gameObject) {
@@ -399,8 +399,8 @@ public class ShopPage : MonoBehaviour {
 			if (clickIndex >= 0) {
 				currentIndex = clickIndex;
 			} else {
-				int c = Mathf.Clamp((int)(-moveSpeed) / 8, -8, 8);
-				currentIndex = Mathf.Clamp(c + currentIndex, 0, roleList.Count - 1);
+				int step = Mathf.Clamp((int)(-moveSpeed) / 8, -8, 8);
+				currentIndex = Mathf.Clamp(step + currentIndex, 0, roleList.Count - 1);
 			}
 		}
 	}
@@ -537,13 +537,13 @@ public class ShopPage : MonoBehaviour {
 		
 	// load sample roles. essential.
 	private void LoadAllRoles() {
-		TextAsset str = Resources.Load<TextAsset> ("Shop/RoleInfo");
-		if (str) {
-			roles = JsonMapper.ToObject<List<RoleInfo>> (str.text);
+		TextAsset roleFile = Resources.Load<TextAsset> ("Shop/RoleInfo");
+		if (roleFile) {
+			roles = JsonMapper.ToObject<List<RoleInfo>> (roleFile.text);
 			sampleRole = Resources.Load ("Prefabs/RoleSample") as GameObject;
 			currentIndex = -1;
 			for (int i = 0; i < roles.Count; i++) {
-				GameObject go = GameObject.Instantiate (sampleRole) as GameObject;
+				GameObject go = GameObject.Instantiate (sampleRole);
 				go.transform.name = roles [i].id.ToString ();
 				ShopRole role = go.GetComponent<ShopRole> ();
 				role.ID = roles [i].id;

@@ -15,7 +15,7 @@ public class TempLevels : MonoBehaviour
 
 	void Start()
 	{
-		Button StrButton=PanelLevels.transform.FindChild("Button").gameObject.GetComponent<Button>();
+		Button templateButton=PanelLevels.transform.FindChild("Button").gameObject.GetComponent<Button>();
 
 		// The layout scales with screen width against a 1024-wide reference.
 		float scale=Screen.width/1024f;
@@ -32,14 +32,14 @@ public class TempLevels : MonoBehaviour
 
 
 
-			Button Btn = Instantiate(StrButton) as Button;
-			Btn.transform.SetParent(StrButton.transform.parent);
-			Btn.transform.localScale = new Vector3(1, 1, 1);
-			Btn.transform.position = StrButton.transform.position + new Vector3(x, -y, 0);
+			Button button = Instantiate(templateButton);
+			button.transform.SetParent(templateButton.transform.parent);
+			button.transform.localScale = new Vector3(1, 1, 1);
+			button.transform.position = templateButton.transform.position + new Vector3(x, -y, 0);
 
-			Btn.transform.FindChild("Text").gameObject.GetComponent<Text>().text = index.ToString();
+			button.transform.FindChild("Text").gameObject.GetComponent<Text>().text = index.ToString();
 
-			Btn.onClick.AddListener(() =>
+			button.onClick.AddListener(() =>
 			{
 				NowLevel = index;
 				Application.LoadLevel("main");
@@ -47,7 +47,7 @@ public class TempLevels : MonoBehaviour
 
 		}
 		// The template is hidden only after all clones are made.
-		StrButton.gameObject.SetActive(false);
+		templateButton.gameObject.SetActive(false);
     }
 
     // Update is called once per frame
