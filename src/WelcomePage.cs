@@ -206,16 +206,16 @@ public class WelcomePage : MonoBehaviour
         if (!IsRelease() && !PageController.Instance.HideClearButton)
             Tween.ShowButton(btnClear, t);
         List<int> idList = Singleton<RoleModelManager>.Instance.GetRolesIdList();
-        bool tip = false;
+        bool hasNewUnlock = false;
         for (int i = 0; i < idList.Count; ++i)
         {
             if (SaveDataManager<PlayerDataManager>.Instance.GetRoleNewUnlock(idList[i]))
             {
-                tip = true;
+                hasNewUnlock = true;
                 break;
             }
         }
-        this.tip.SetActive(tip);
+        tip.SetActive(hasNewUnlock);
         Tween.ShowButton(btnShop, t, null);
         Tween.ShowButton(btnSettings, t, () => {
             if (callback != null)
@@ -595,22 +595,22 @@ public class WelcomePage : MonoBehaviour
             currentIndex = -1;
             for (int i = 0; i < rolesList.Count; i++)
             {
-                GameObject temp = Instantiate(sample);
-                temp.transform.name = rolesList[i].id.ToString();
-                ShopRole shopRole = temp.GetComponent<ShopRole>();
+                GameObject roleObject = Instantiate(sample);
+                roleObject.transform.name = rolesList[i].id.ToString();
+                ShopRole shopRole = roleObject.GetComponent<ShopRole>();
                 shopRole.ID = rolesList[i].id;
                 shopRole.trigger = true;
                 shopRole.del = TriggerDel;
-                temp.transform.parent = sampleModel;
-                temp.transform.localPosition = Vector3.zero;
+                roleObject.transform.parent = sampleModel;
+                roleObject.transform.localPosition = Vector3.zero;
                 if (shopRole.ID == SaveDataManager<PlayerDataManager>.Instance.GetUsingRoleId())
                 {
-                    temp.SetActive(true);
+                    roleObject.SetActive(true);
                     currentIndex = i;
                 }
                 else
                 {
-                    temp.SetActive(false);
+                    roleObject.SetActive(false);
                 }
                 shopRolesList.Add(shopRole);
             }
@@ -655,10 +655,10 @@ public class WelcomePage : MonoBehaviour
         LevelSaveInfo saveInfo = SaveDataManager<LevelSaveInfoManager>.Instance.GetLatestLevel();
         if (!saveInfo.IsLastLevel())
         {
-            int v = saveInfo.GetLevelPageNum();
+            int pageNum = saveInfo.GetLevelPageNum();
             foreach (RoleInfo r in rolesList)
             {
-                if (v >= r.unlock)
+                if (pageNum >= r.unlock)
                 {
                     GetShopRole(r.id).unlock = true;
                 }
@@ -760,7 +760,7 @@ public class WelcomePage : MonoBehaviour
         shopRolesList[currentIndex].NewUnlock = false;
         RoleInfo role = GetCurrentSelectedRole();
         string price;
-        LevelSaveInfo s = SaveDataManager<LevelSaveInfoManager>.Instance.GetLatestLevel();
+        LevelSaveInfo latestLevel = SaveDataManager<LevelSaveInfoManager>.Instance.GetLatestLevel();
         bool showUnlock = false;
         ShopRole shopRole = shopRolesList[currentIndex];
         if (shopRole.ID == SaveDataManager<PlayerDataManager>.Instance.GetUsingRoleId())
@@ -779,7 +779,7 @@ public class WelcomePage : MonoBehaviour
             txtUnlock.gameObject.SetActive(false);
             buyState = BuyState.USABLE;
         }
-        else if (!s.IsLastLevel() && role.unlock > s.GetLevelPageNum())
+        else if (!latestLevel.IsLastLevel() && role.unlock > latestLevel.GetLevelPageNum())
         {
             price = Singleton<TextManager>.Instance.Get("WeiJieSuo");
             btnBuy.interactable = false;
@@ -1143,8 +1143,8 @@ public class WelcomePage : MonoBehaviour
 
     public void SetRoleAndFoot()
     {
-        Sprite s = Singleton<RoleModelManager>.Instance.GetFootSprite(shopRolesList[currentIndex].ID);
-        GameControl.Instance.SetRoleStyle(shopRolesList[currentIndex].role, s);
+        Sprite foot = Singleton<RoleModelManager>.Instance.GetFootSprite(shopRolesList[currentIndex].ID);
+        GameControl.Instance.SetRoleStyle(shopRolesList[currentIndex].role, foot);
     }
 
     public void GetShopByRoleId(int id)
