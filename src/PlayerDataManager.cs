@@ -286,8 +286,8 @@ public int GetPlayerCoins()
 
 	public void SetRoleNewUnlock(int id, bool b)
 	{
-		int i = b ? 1 : 0;
-		PlayerPrefs.SetInt("NewUnlockRole" + id.ToString(), i);
+		int value = b ? 1 : 0;
+		PlayerPrefs.SetInt("NewUnlockRole" + id.ToString(), value);
 	}
 
 	public bool GetRoleNewUnlock(int id)

@@ -12,7 +12,7 @@ public class Story : MonoBehaviour
     public Animation anim;
     public Text skip;
 
-    private AsyncOperation asy;
+    private AsyncOperation welcomeLoad;
     private bool isPlaying;
     private float alphaTime;
     private bool tapFlag;
@@ -51,9 +51,9 @@ public class Story : MonoBehaviour
 
     IEnumerator LoadWelcome()
     {
-        asy = SceneManager.LoadSceneAsync("Welcome");
+        welcomeLoad = SceneManager.LoadSceneAsync("Welcome");
         // The scene loads in the background; the fade-out callback later allows activation.
-        asy.allowSceneActivation = false;
+        welcomeLoad.allowSceneActivation = false;
         yield return new WaitForEndOfFrame();
     }
 
@@ -71,13 +71,13 @@ public class Story : MonoBehaviour
 
     private void FadeOutToWelcome()
     {
-        // StartCoroutine runs LoadWelcome up to its first yield at once, so asy is set before the
-        // callback uses it.
+        // StartCoroutine runs LoadWelcome up to its first yield at once, so welcomeLoad is set
+        // before the callback uses it.
         StartCoroutine(LoadWelcome());
         Singleton<FadeManager>.Instance.FadeOut(() =>
         {
             MusicManager.GetManager().Clear();
-            asy.allowSceneActivation = true;
+            welcomeLoad.allowSceneActivation = true;
         });
     }
 

@@ -36,12 +36,12 @@ public class TextManager : Singleton<TextManager>
         if (txt)
         {
             txtDic.Clear();
-            string[] content = txt.text.Split('\n');
-            for (int i = 0; i < content.Length; i++)
+            string[] lines = txt.text.Split('\n');
+            for (int i = 0; i < lines.Length; i++)
             {
                 // Splits on every '=': "a=b=c" gives key "a" and value "b"; lines without '=' are
                 // skipped.
-                string[] kv = content[i].Split('=');
+                string[] kv = lines[i].Split('=');
                 if (kv.Length > 1)
                 {
                     // Add throws on a duplicate key; TrimEnd strips a trailing '\r' from CRLF
@@ -56,17 +56,17 @@ public class TextManager : Singleton<TextManager>
     {
         // A language saved under "Language" takes priority; -1 means none was saved, and then the
         // country code is used.
-        Language def;
+        Language language;
         int saved = PlayerPrefs.GetInt("Language", -1);
         if (saved >= 0)
         {
-            def = (Language)saved;
+            language = (Language)saved;
         }
         else
         {
-            def = GameCenterManager.GetInstance().GetCountryCode();
+            language = GameCenterManager.GetInstance().GetCountryCode();
         }
-        Load(def);
+        Load(language);
     }
 
     public string Get(string key)
