@@ -22,7 +22,7 @@ public class Landmine : Bullet {
     /// 炸人
     /// </summary>
     /// <param name="role"></param>
-    public override void Bomb(Role role,bool p)
+    public override void Bomb(Role role,bool hitRole)
     {
         
         GameObject Middle = new GameObject("bomb");
@@ -31,7 +31,7 @@ public class Landmine : Bullet {
         float angleStep = Mathf.PI * 2 / 10;
         GameObject[] objs = new GameObject[10];
         Vector3 DirBomb = role.transform.position - transform.position;
-        if (p) {
+        if (hitRole) {
             role.LittleJump(DirBomb, 1);
         }
         for (int i = 0; i < 10; i++)

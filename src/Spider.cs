@@ -19,10 +19,10 @@ public class Spider : Bullet
     private bool IsFollow;
 
     /// <summary>
-    /// IsOver is set first so DoRest and the landing squash stop at once. Only p decides whether
+    /// IsOver is set first so DoRest and the landing squash stop at once. Only hitRole decides whether
     /// the role is knocked back.
     /// </summary>
-    public override void Bomb(Role role, bool p)
+    public override void Bomb(Role role, bool hitRole)
     {
         IsOver = true;
         GameObject obj = new GameObject("bomb");
@@ -30,7 +30,7 @@ public class Spider : Bullet
         float angleStep = 2 * Mathf.PI / 10;
         GameObject[] objs = new GameObject[10];
         Vector3 dirPos = role.transform.position - transform.position;
-        if (p)
+        if (hitRole)
         {
             role.LittleJump(dirPos, 1);
         }
