@@ -60,7 +60,7 @@ public class GameControl : MonoBehaviour
         TweenManager.GetCtrl().InitSinTable();
         // Shared game data must be loaded before the managers initialise and before the win/fail
         // callbacks are wired to ground.
-        GetInfo2();
+        GetInfoFromResources();
         MyGameBackGround.InitNowLevel(SaveDataManager<LevelSaveInfoManager>.Instance.GetLatestLevel().GetLevelPageNum());
 	}
     
@@ -95,7 +95,7 @@ public class GameControl : MonoBehaviour
         SetWinAndFail();
     }
     
-    void GetInfo2(){
+    void GetInfoFromResources(){
         TextAsset ta = Resources.Load("LevelData/all") as TextAsset;
         
         JsonData jd = new JsonData(Json.Deserialize(ta.text));
@@ -121,7 +121,7 @@ public class GameControl : MonoBehaviour
 	{
         NowSelectLevel = index;
 		MyGameCameraControl.transform.position = new Vector3(0, CameraControlBeginHeight, 0);
-	    StartCoroutine(GetLevelInfo2(delegate() {
+	    StartCoroutine(GetLevelInfoFromServer(delegate() {
             Tween.Wait(0.5f, GroundUp);
         }));
 	}
@@ -132,7 +132,7 @@ public class GameControl : MonoBehaviour
     /// </summary>
     private void InitNextLevel(){
         NowSelectLevel++;
-        GetLevelInfo3();
+        GetLevelInfoFromResources();
     }
     
     /// <summary>
@@ -144,7 +144,7 @@ public class GameControl : MonoBehaviour
         MyGameCameraControl.CameraBackToReady();
     }
     
-    IEnumerator GetLevelInfo2(Tween.CallBack call)
+    IEnumerator GetLevelInfoFromServer(Tween.CallBack call)
 	{
         WWW www = new WWW(GameConfig.GetLevelURL(NowSelectLevel));
         yield return www;
@@ -157,7 +157,7 @@ public class GameControl : MonoBehaviour
             call();
         }
     }
-    void GetLevelInfo3()
+    void GetLevelInfoFromResources()
 	{
         
         TextAsset ta = (Resources.Load("LevelData/levels/" + NowSelectLevel, typeof(TextAsset))) as TextAsset;
@@ -354,10 +354,10 @@ public class GameControl : MonoBehaviour
         }).SetCallBack(delegate() {
             call();
             
-            // The level number goes up before the fetch, since GetLevelInfo2 builds its URL from
+            // The level number goes up before the fetch, since GetLevelInfoFromServer builds its URL from
             // NowSelectLevel.
             NowSelectLevel ++;
-            StartCoroutine(GetLevelInfo2(delegate() {
+            StartCoroutine(GetLevelInfoFromServer(delegate() {
                 
                 MyGameCameraControl.DoAtBegin();
                 MyGameCameraControl.transform.position = new Vector3(ground.RolePosition.x, 50f, ground.RolePosition.z + 11);
