@@ -711,7 +711,7 @@ public class GameUIControl : MonoBehaviour
         PanelTarget.GetComponentInChildren<HorizontalLayoutGroup>().enabled = false;
         for (var i = 0; i < TagUsed.Count; i++)
         {
-            if (TagUsed[i].IsAbleToDestory())
+            if (TagUsed[i].IsAbleToDestroy())
             {
                 AbleToDestroyList.Add(i);
                 fromPosition.Add(TagUsed[i].transform.position);
@@ -834,7 +834,7 @@ public class GameUIControl : MonoBehaviour
     {
         // Ignored unless play is running, so a tool can't be used while paused or while another
         // tool is in progress; the Cannon also needs a monster tag that it can pick.
-        if (!GameControl.Instance.ground.IsPlaying || !TagUsed.Exists(tag => tag.IsAbleToDestory()))
+        if (!GameControl.Instance.ground.IsPlaying || !TagUsed.Exists(tag => tag.IsAbleToDestroy()))
             return;
         SupportStop();
         ShowAllowTag();

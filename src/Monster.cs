@@ -92,7 +92,7 @@ public class Monster : MonoBehaviour {
     /// Drains one life per step so the UI steps down. It needs ui to be set, and if Life is already
     /// 0 or below it goes to -1 and still calls Die.
     /// </summary>
-    public virtual   void BeenDestory()
+    public virtual   void BeenDestroyed()
     {
         do {
             this.Life--;

@@ -338,7 +338,7 @@ public class RoleSystem : MonoBehaviour {
 					GameControl.Instance.MyGameCameraControl.DoShake(0.8f,2);
 					TankBall.SetActive(false);
 					anim.Play("end");
-					monster.BeenDestory();
+					monster.BeenDestroyed();
 					MusicManager.GetManager().Play("die");
 					Tween.Wait(1.2f, new Tween.CallBack(()=>{
 						Tank.SetActive(false);

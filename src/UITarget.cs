@@ -20,7 +20,7 @@ public class UITarget : MonoBehaviour
 	/// <summary>
 	/// Destroying is allowed only after WakeUP and before SetLife reaches index 0.
 	/// </summary>
-	public bool IsAbleToDestory(){
+	public bool IsAbleToDestroy(){
 		return !IsSleep && !IsOver;
 	}
 

@@ -76,7 +76,7 @@ public class RoundTests
 			play.Do("call " + UI + "/PanelTarget/Tags/TagBase(Clone) UITarget.ButtonAction", "wait 5");
 			Assert.Equal(2, SpecialTool.GetNum(SpecialTool.Type.Cannon));
 			Assert.DoesNotContain(GameObject.Find(UI + "/PanelTarget/Tags").GetComponentsInChildren<UITarget>(), t => t.BtnSelectToDestory.gameObject.activeSelf);
-			Assert.False(tag.IsAbleToDestory());
+			Assert.False(tag.IsAbleToDestroy());
 			Assert.Equal(0, monster.Life);
 			Assert.True(monster == null);
 			Assert.Null(GameObject.Find(UI + "/Tools/BtnCannon"));
@@ -105,7 +105,7 @@ public class RoundTests
 			// picked, so the Cannon is not fired and play runs on.
 			play.Do(PlayRound);
 			play.Do("wait 3");
-			foreach (UITarget tag in GameObject.Find(UI + "/PanelTarget/Tags").GetComponentsInChildren<UITarget>().Where(t => t.IsAbleToDestory()))
+			foreach (UITarget tag in GameObject.Find(UI + "/PanelTarget/Tags").GetComponentsInChildren<UITarget>().Where(t => t.IsAbleToDestroy()))
 			{
 				while (tag.Monster.Life > 0)
 				{
