@@ -840,9 +840,7 @@ public class LevelSaveInfoManager : SaveDataManager<LevelSaveInfoManager> {
                     }
                 }
                 if (a.IsMysteriousLevel() && !b.IsMysteriousLevel()) {
-                    if (a.GetLevelPageNum() > b.GetLevelPageNum()) {
-                        return 1;
-                    } else if (a.GetLevelPageNum() == b.GetLevelPageNum()) {
+                    if (a.GetLevelPageNum() >= b.GetLevelPageNum()) {
                         return 1;
                     } else {
                         return -1;
@@ -850,8 +848,6 @@ public class LevelSaveInfoManager : SaveDataManager<LevelSaveInfoManager> {
                 }
                 if (a.GetLevelPageNum() > b.GetLevelPageNum()) {
                     return 1;
-                } else if (a.GetLevelPageNum() == b.GetLevelPageNum()) {
-                    return -1;
                 } else {
                     return -1;
                 }
